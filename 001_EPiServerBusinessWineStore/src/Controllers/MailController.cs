@@ -1,0 +1,62 @@
+using System.Net.Mail;
+
+namespace EPiServer.Business.WineStore.Controllers
+{
+    /// <summary>
+    /// Provides methods for sending emails
+    /// </summary>
+    public class MailController
+    {
+        /// <summary>
+        /// Gets or sets a value indicating whether Secure Socket Layer (SSL) encryption is used to access the SMTP server.
+        /// </summary>
+        public bool EnableSecureSocketLayer { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the specified <see cref="P:System.Net.Mail.MailMessage.Body"/> is HTML.
+        /// </summary>
+        public bool IsBodyHtml { get; set; }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MailController"/> class.
+        /// </summary>
+        public MailController()
+            : this(false, false)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MailController" /> class.
+        /// </summary>
+        /// <param name="enableSecureSocketLayer">Whether Secure Socket Layer (SSL) encryption is used to access the SMTP server.</param>
+        /// <param name="isBodyHtml">Whether the specified <see cref="System.Net.Mail.MailMessage.Body" /> is HTML.</param>
+        public MailController(bool enableSecureSocketLayer, bool isBodyHtml)
+        {
+            EnableSecureSocketLayer = enableSecureSocketLayer;
+            IsBodyHtml = isBodyHtml;
+        }
+
+        /// <summary>
+        /// Sends an email.
+        /// </summary>
+        /// <param name="from">From email address.</param>
+        /// <param name="to">To email address.</param>
+        /// <param name="subject">Subject of the email.</param>
+        /// <param name="body">Body of the email.</param>
+        public void SendMail(string from, string to, string subject, string body)
+        {
+            // Host, port and credentials are not set here, so they come from the application's
+            // mail settings.
+            var smtpClient = new SmtpClient
+            {
+                EnableSsl = EnableSecureSocketLayer,
+            };
+
+            // The message is disposed after sending; the SMTP client is not.
+            using (MailMessage message = new MailMessage(from, to, subject, body) { IsBodyHtml = IsBodyHtml })
+            {
+                smtpClient.Send(message);
+            }
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using EPiServer.Business.WineStore.Objects;
+
+namespace EPiServer.Business.WineStore.Objects
+{
+    /// <summary>
+    /// The reviews result class
+    /// </summary>
+    public class ReviewsResult : IMessage, IAntiForgeryMessage
+    {
+        /// <summary>
+        /// Gets or sets a value indicating whether this instance is success.
+        /// </summary>
+        /// <value><c>true</c> if this instance is success; otherwise, <c>false</c>.</value>
+        public bool IsSuccess { get; set; }
+        /// <summary>
+        /// Gets or sets the message.
+        /// </summary>
+        /// <value>The message.</value>
+        public string Message { get; set; }
+        /// <summary>
+        /// Gets or sets the token key.
+        /// </summary>
+        /// <value>The token key.</value>
+        public string TokenKey { get; set; }
+        /// <summary>
+        /// Gets or sets the items.
+        /// </summary>
+        /// <value>The items.</value>
+        public IEnumerable<Review> Items { get; set; }
+    }
+}

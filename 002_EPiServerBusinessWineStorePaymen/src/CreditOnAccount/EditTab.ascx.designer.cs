@@ -1,0 +1,17 @@
+using System.Web;
+using System.Web.Caching;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+namespace EPiServer.Business.WineStore.Payment.CreditOnAccount
+{
+    public partial class EditTab
+    {
+        protected global::System.Web.UI.WebControls.Literal Literal1;
+        protected global::System.Web.UI.WebControls.TextBox CardNumber;
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator5;
+    }
+}

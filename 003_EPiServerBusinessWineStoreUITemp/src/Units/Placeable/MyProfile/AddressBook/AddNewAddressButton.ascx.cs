@@ -1,0 +1,11 @@
+using EPiServer.Business.WineStore.UI.Templates.WineStore.CommerceCustomControl.WineStore;
+
+namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.MyProfile.AddressBook
+{
+    /// <summary>
+    /// This user control is for adding new address button
+    /// </summary>
+    public class AddNewAddressButton : AddressBookControlBase
+    {
+    }
+}
