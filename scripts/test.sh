@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs the tests under Mono; fails when a test fails.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+bash scripts/setup.sh
+dotnet build WineStore.sln -nologo -v q
+runner="$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472)/xunit.console.exe"
+mono "$runner" tests/bin/Debug/Tests.dll -noshadow -xml tests/bin/Debug/results.xml
+python3 - <<'PY'
+import xml.etree.ElementTree as ET
+a = ET.parse("tests/bin/Debug/results.xml").getroot().find("assembly")
+print("%s passed, %s failed, %s skipped" % (a.get("passed"), int(a.get("failed")) + int(a.get("errors")), a.get("skipped")))
+PY

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
+
+namespace EPiServer.Business.WineStore.Tests
+{
+    /// <summary>
+    /// A current HttpContext with a session and request cookies, as a service call over HTTP has.
+    /// </summary>
+    public sealed class RequestContext : IDisposable
+    {
+        static RequestContext()
+        {
+            // The paths that ASP.NET's configuration reads in a hosted application domain.
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+        }
+
+        public RequestContext(string url = "http://localhost/")
+        {
+            var uri = new Uri(url);
+            var context = new HttpContext(new HttpRequest("", uri.GetLeftPart(UriPartial.Path), uri.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(
+                Guid.NewGuid().ToString("N"), new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
+                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+        }
+
+        public HttpContext Context
+        {
+            get { return HttpContext.Current; }
+        }
+
+        public void SetCookie(string name, string value)
+        {
+            Context.Request.Cookies.Set(new HttpCookie(name, value));
+        }
+
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+        }
+    }
+}
