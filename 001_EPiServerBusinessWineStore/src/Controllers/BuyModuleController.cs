@@ -15,6 +15,7 @@ namespace EPiServer.Business.WineStore.Controllers
     using Mediachase.Commerce.Website.Helpers;
     using Mediachase.Commerce.Catalog;
     using System.Globalization;
+    using PromotionHelper = Helpers.PromotionHelper;
 
     /// <summary>
     /// A class used to provide functions that support for BuyModule feature.
@@ -39,6 +40,12 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <param name="isInCompareList">The function that checks an entry existed in compare list or not.</param>
         /// <param name="cartHelper">The <see cref="CartHelper"/> object.</param>
         /// <param name="productHelper">the <see cref="ProductHelper"/> object</param>
+        public BuyModuleController()
+            : this(CatalogContext.Current.GetCatalogEntry, new PromotionHelper(), StoreHelper.GetDiscountPrice,
+                new Services.CompareProductService().IsInCompareList, new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new ProductHelper())
+        {
+        }
+
         public BuyModuleController(Func<string, CatalogEntryResponseGroup, Entry> getCatalogContext,
             PromotionHelper promotionHelper, Func<Entry, Price> getDiscountPrice, Func<string, ResultMessage> isInCompareList, CartHelper cartHelper, ProductHelper productHelper)
         {

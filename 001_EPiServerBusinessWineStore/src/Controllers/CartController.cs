@@ -3,6 +3,7 @@ namespace EPiServer.Business.WineStore.Controllers
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using Mediachase.Commerce.Catalog;
     using Mediachase.Commerce.Catalog.Managers;
     using Mediachase.Commerce.Catalog.Objects;
     using Mediachase.Commerce.Orders;
@@ -29,6 +30,12 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <param name="productHelper">The product helper.</param>
         /// <param name="responseGroup">The response group.</param>
         /// <param name="getCatalogEntry">The method to get catalog entry.</param>
+        public CartController()
+            : this(new CartHelper(Cart.DefaultName), new CartHelper(CartHelper.WishListName), new ProductHelper(),
+                new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.CatalogEntryFull), CatalogContext.Current.GetCatalogEntry)
+        {
+        }
+
         public CartController(CartHelper cartHelper, CartHelper cartHelperToRemove, ProductHelper productHelper,
                                 CatalogEntryResponseGroup responseGroup, Func<string, CatalogEntryResponseGroup, Entry> getCatalogEntry)
         {

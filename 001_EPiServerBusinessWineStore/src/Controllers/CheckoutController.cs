@@ -31,6 +31,7 @@ using Mediachase.Commerce.Shared;
 using Mediachase.Commerce.Website;
 using Mediachase.Commerce.Website.BaseControls;
 using Mediachase.Commerce.Website.Helpers;
+using PromotionHelper = EPiServer.Business.WineStore.Helpers.PromotionHelper;
 using Mediachase.Data.Provider;
 
 namespace EPiServer.Business.WineStore.Controllers

@@ -18,6 +18,11 @@ namespace EPiServer.Business.WineStore.Controllers
         private Func<UrlBuilder, object, Encoding, bool> _convertToExternal;
         private Func<PageReference, PageDataCollection> _getLanguageBranches;
 
+        public LanguagePickerController()
+            : this(UriSupport.AbsoluteUrlBySettings, Global.UrlRewriteProvider.ConvertToExternal, DataFactory.Instance.GetLanguageBranches)
+        {
+        }
+
         public LanguagePickerController(
             Func<string, string> absoluteUrlBySettings, 
             Func<UrlBuilder, object, Encoding, bool> convertToExternal, 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using EPiServer.Business.Commerce;
 using EPiServer.Business.Commerce.Tags;
+using EPiServer.Core;
 
 namespace EPiServer.Business.WineStore.Controllers
 {
@@ -11,6 +12,11 @@ namespace EPiServer.Business.WineStore.Controllers
         private string _defaultItemText;
         private Func<TagCollection> _listAllSearchPhrases;
         private Action<TagCollection> _increaseSearchPhrasesHit;
+
+        public QuickSearchController()
+            : this(LanguageManager.Instance.Translate("/WineStore/Home/PopularSearches"), PopularSearchPhrases.List, PopularSearchPhrases.IncreaseHit)
+        {
+        }
 
         public QuickSearchController(string defaultItemText, Func<TagCollection> listPopularSearchPhrases, Action<TagCollection> increaseSearchPhrasesHit)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using EPiServer.Business.Commerce;
 using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Managers;
 using Mediachase.Commerce.Catalog.Objects;
@@ -21,6 +22,11 @@ namespace EPiServer.Business.WineStore.Controllers
         private readonly Func<string, string> _getCookie;
         private readonly Func<string, CatalogEntryResponseGroup, Entry> _getCatalogEntry;
         private readonly Action<string, string> _setCookie;
+
+        public RecentlyViewedController()
+            : this(CookieHelper.Get, CatalogContext.Current.GetCatalogEntry, CookieHelper.Set)
+        {
+        }
 
         public RecentlyViewedController(
             Func<string, string> getCookie,

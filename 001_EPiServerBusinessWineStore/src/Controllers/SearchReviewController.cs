@@ -11,6 +11,7 @@ using EPiServer.Business.WineStore.Helpers;
 using EPiServer.Business.WineStore.Objects;
 using EPiServer.Common;
 using EPiServer.Common.Comments;
+using Comment = EPiServer.Business.Commerce.Services.Comment;
 using EPiServer.Common.Queries;
 
 namespace EPiServer.Business.WineStore.Controllers

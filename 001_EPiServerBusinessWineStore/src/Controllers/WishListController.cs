@@ -12,6 +12,7 @@ using Mediachase.Commerce.Customers;
 using Mediachase.Commerce.Orders;
 using Mediachase.Commerce.Security;
 using Mediachase.Commerce.Website.Helpers;
+using PromotionHelper = EPiServer.Business.WineStore.Helpers.PromotionHelper;
 using Mediachase.MetaDataPlus;
 
 namespace EPiServer.Business.WineStore.Controllers

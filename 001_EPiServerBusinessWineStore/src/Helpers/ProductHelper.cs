@@ -9,13 +9,17 @@ using EPiServer.Business.Commerce.Services;
 using EPiServer.Business.WineStore.Extensions;
 using EPiServer.Business.WineStore.Objects;
 using EPiServer.Common;
+using EPiServer.Common.Settings;
 using EPiServer.Core;
+using Mediachase.Commerce;
 using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Dto;
 using Mediachase.Commerce.Catalog.Managers;
 using Mediachase.Commerce.Catalog.Objects;
+using Mediachase.Commerce.Customers;
 using Mediachase.Commerce.Orders;
 using Mediachase.Commerce.Storage;
+using Mediachase.Commerce.Website;
 using Mediachase.Commerce.Website.Helpers;
 using Mediachase.MetaDataPlus.Configurator;
 
@@ -55,6 +59,20 @@ namespace EPiServer.Business.WineStore.Helpers
     #endregion
 
     #region Constructors
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ProductHelper"/> class with the host's current contexts.
+    /// </summary>
+    public ProductHelper()
+      : this(SiteContext.Current.CurrencyCode, FrameworkContext.Current.CurrentDateTime, DefaultSecurity.CurrentUser, CustomerContext.Current.CurrentContact == null ? null : CustomerContext.Current.CurrentContact.CustomerGroup)
+    {
+      _getProductViewPage = (entryRow, languageCode) => DataFactory.Instance.GetPage(new PageReference(MappedPPDB.Instance.LoadMapping("CatalogPageProvider", entryRow).Id, "CatalogPageProvider"), new LanguageSelector(languageCode));
+      _getProductParentPageLink = GetProductParentPageLink;
+      _getProductGuid = GetProductGuid;
+      _getCatalogEntryDataObject = CatalogContext.Current.GetCatalogEntryDto;
+      _getCommentList = new ProductComment().GetCommentList;
+      _getProductGuidByProductCode = GetProductGuid;
+    }
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ProductHelper"/> class.

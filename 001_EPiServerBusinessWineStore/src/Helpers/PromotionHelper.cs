@@ -1,14 +1,19 @@
 using EPiServer.Business.Commerce;
 using EPiServer.Business.Commerce.Marketing.Services;
 using EPiServer.Business.WineStore.Services;
+using EPiServer.Business.WineStore.Controllers;
 using EPiServer.Common.Security;
+using EPiServer.Common.Settings;
+using Mediachase.Commerce;
 using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Dto;
 using Mediachase.Commerce.Catalog.Objects;
+using Mediachase.Commerce.Customers;
 using Mediachase.Commerce.Marketing;
 using Mediachase.Commerce.Marketing.Dto;
 using Mediachase.Commerce.Marketing.Objects;
 using Mediachase.Commerce.Security;
+using Mediachase.Commerce.Website;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +39,16 @@ namespace EPiServer.Business.WineStore.Helpers
         private string _customerGroup;
         private string _currentCurrencyCode;
         private DateTime _dateTimeNow;
+
+        public PromotionHelper()
+            : this(new PrivatePromotionGroup(), new PrivatePromotionHelper(), new DefaultStoreHelper(), CatalogContext.Current.GetCatalogDto, new PromotionEntryPopulate(), null)
+        {
+            this._getPromotionDisplayName = GetPromotionDisplayName;
+            this._currentUser = DefaultSecurity.CurrentUser;
+            this._customerGroup = CustomerContext.Current.CurrentContact == null ? null : CustomerContext.Current.CurrentContact.CustomerGroup;
+            this._currentCurrencyCode = SiteContext.Current.CurrencyCode;
+            this._dateTimeNow = FrameworkContext.Current.CurrentDateTime;
+        }
 
         public PromotionHelper(IPromotionGroup privatePromotionGroup, IPromotionHelper privatePromotionHelper, IStoreHelper privateStoreHelper, Func<int, CatalogDto> getCatalogObject, IPromotionEntryPopulate promotionEntryPopulate, Func<PromotionItemRecord, string, string> getPromotionDisplayName)
         {

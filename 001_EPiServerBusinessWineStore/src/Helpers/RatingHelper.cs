@@ -1,4 +1,5 @@
 using EPiServer.Business.Commerce.Services;
+using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Dto;
 using EPiServer.Business.WineStore.Extensions;
 using System;
@@ -16,6 +17,14 @@ namespace EPiServer.Business.WineStore.Helpers
         private Func<string, int, RatingMessage> _getRatingValue;
         private Func<string, double> _getAverageRated;
         private Func<string, Guid> _getProductGuid;
+
+        public RatingHelper()
+        {
+            this._getCatalogEntryDataObject = CatalogContext.Current.GetCatalogEntryDto;
+            this._getRatingValue = new ProductRating().GetRatingValue;
+            this._getAverageRated = GetAverageRated;
+            this._getProductGuid = new ProductHelper().GetProductGuid;
+        }
 
         public RatingHelper(Func<string, CatalogEntryDto> getCatalogEntryDataObject, Func<string, double> getAverageRated)
         {

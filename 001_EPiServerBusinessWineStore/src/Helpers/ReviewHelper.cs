@@ -6,6 +6,7 @@ using EPiServer.Common.Queries;
 using EPiServer.Common.Sorting;
 using EPiServer.Business.Commerce.DynamicEntities;
 using EPiServer.Business.WineStore.Controllers;
+using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Managers;
 using Mediachase.Commerce.Catalog.Objects;
 using log4net;
@@ -23,6 +24,15 @@ namespace EPiServer.Business.WineStore.Helpers
 		private Func<Entry, string> _getEntryUrl;
 		private Func<string, String> _resolveUrlBySettings;
 		private Func<EPiServerComment, IEntity> _getEntity;
+
+		public ReviewHelper()
+		{
+			_getProductEntity = ProductEntityHandler.GetProductEntity;
+			_getCatalogEntry = CatalogContext.Current.GetCatalogEntry;
+			_getEntryUrl = new DefaultStoreHelper().GetEntryPath;
+			_resolveUrlBySettings = UriSupport.ResolveUrlBySettings;
+			_getEntity = GetEntity;
+		}
 
 		public ReviewHelper(Func<Guid, int, ProductEntity> getProductEntity, Func<int, CatalogEntryResponseGroup, Entry> getCatalogEntry,
 			Func<Entry, string> getEntryUrl, Func<string, String> resolveUrlBySettings, Func<EPiServerComment, IEntity> getEntity)

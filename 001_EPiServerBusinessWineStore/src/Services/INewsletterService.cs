@@ -4,7 +4,6 @@ namespace EPiServer.Business.WineStore.Services
     using System.ServiceModel.Activation;
     using System.ServiceModel.Web;
     using EPiServer.Business.Commerce.Services;
-    using EPiServer.Business.WineStore.Models.Pages;
     using EPiServer.Business.WineStore.Objects;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mediachase.Commerce.Marketing.PromotionGroup;
+using PromotionGroupKey = Mediachase.Commerce.Marketing.PromotionGroup.PromotionGroupKey;
 
 namespace EPiServer.Business.WineStore.Services
 {

@@ -14,6 +14,7 @@ namespace EPiServer.Business.WineStore.Services
     using Mediachase.Commerce.Catalog;
     using Mediachase.Commerce.Catalog.Objects;
     using Mediachase.Commerce.Website.Helpers;
+    using PromotionHelper = EPiServer.Business.WineStore.Helpers.PromotionHelper;
 
     /// <summary>
     /// Allowed lets the service run with or without ASP.NET compatibility, so HttpUtility and other
@@ -60,6 +61,12 @@ namespace EPiServer.Business.WineStore.Services
         /// Full constructor. Every helper that ToProductOverview uses must be supplied here,
         /// because it reads them all without null checks.
         /// </summary>
+        public SearchProductService()
+            : this(new SearchProductController(), CatalogContext.Current, new DefaultLanguageManager(), new PrivateUriSupport(), new DefaultStoreHelper(),
+                new CompareProductService().IsInCompareList, new PromotionHelper(), new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new RatingHelper(), new ProductHelper())
+        {
+        }
+
         public SearchProductService(SearchProductController searchProductHandler, ICatalogSystem catalogContext, ILanguageManager languageManager,
             IUriSupport uriSupport, IStoreHelper storeHelper, Func<string, ResultMessage> isInCompareList,
             PromotionHelper promotionHelper, CartHelper cartHelper, RatingHelper ratingHelper, ProductHelper productHelper)

@@ -1,0 +1,74 @@
+// Stand-in for the commerce vendor library (EPiServer.Business.Commerce.Extensions): extension methods for pages, users, comments and entries.
+using System;
+using System.Web.Script.Serialization;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using EPiServer.Common.Comments;
+using EPiServer.Common.Security;
+using Mediachase.Commerce.Catalog.Objects;
+using Comment = EPiServer.Business.Commerce.Services.Comment;
+
+namespace EPiServer.Business.Commerce.Extensions
+{
+    public static class ExtensionMethods
+    {
+        /// <summary>Adds a script element for url to the page, once per key.</summary>
+        public static void RegisterClientScriptFile(this Page page, string key, string url)
+        {
+            page.ClientScript.RegisterClientScriptInclude(typeof(ExtensionMethods), key, url);
+        }
+
+        /// <summary>Adds a stylesheet link for url to the page head, once per key.</summary>
+        public static void RegisterStyleSheetFile(this Page page, string key, string url)
+        {
+            var itemKey = typeof(ExtensionMethods).FullName + ".StyleSheet." + key;
+            if (page.Items.Contains(itemKey))
+            {
+                return;
+            }
+            if (page.Header == null)
+            {
+                throw new InvalidOperationException("Registering a stylesheet needs a <head runat=\"server\"> on the page.");
+            }
+            var link = new HtmlLink { Href = url };
+            link.Attributes["rel"] = "stylesheet";
+            link.Attributes["type"] = "text/css";
+            page.Header.Controls.Add(link);
+            page.Items[itemKey] = true;
+        }
+
+        /// <summary>The object as a JSON string.</summary>
+        public static string ToSerializableString(this object value)
+        {
+            return new JavaScriptSerializer().Serialize(value);
+        }
+
+        /// <summary>The community comment as the serialisable comment of the store's services.</summary>
+        public static Comment ToSerializable(this IComment comment)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>True when the user has the administrator role.</summary>
+        public static bool IsAdmin(this IUser user)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>True when the user may delete the comment: an administrator or its author.</summary>
+        public static bool HasRemoveAccessRights(this IUser user, IComment comment)
+        {
+            if (user == null || comment == null)
+            {
+                return false;
+            }
+            return user.IsAdmin() || (comment.Author != null && comment.Author.EntityID == user.ID);
+        }
+
+        /// <summary>True when the catalog entry can be offered (active and in stock).</summary>
+        public static bool IsAvailable(this Entry entry)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

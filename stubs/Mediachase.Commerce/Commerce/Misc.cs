@@ -1,0 +1,72 @@
+// Stand-in for the commerce host library (Mediachase.Commerce.Assets, .Storage, .Engine, .Engine.Template, .Manager.Apps_Code.Order): asset entities, meta class cache, context controls, templates and back-office order helpers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using Mediachase.BusinessFoundation.Data;
+using Mediachase.Commerce.Orders;
+using Mediachase.MetaDataPlus;
+using Mediachase.MetaDataPlus.Configurator;
+
+namespace Mediachase.Commerce.Assets
+{
+    /// <summary>A file or folder in the asset library.</summary>
+    public class FolderElementEntity : EntityObject
+    {
+        public string Name { get => GetValue<string>("Name"); set => this["Name"] = value; }
+
+        /// <summary>The application-relative URL of the file (starting with "/").</summary>
+        public string GetUrl()
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
+
+namespace Mediachase.Commerce.Storage
+{
+    public static class MetaHelper
+    {
+        public static MetaClass LoadMetaClassCached(MetaDataContext context, int metaClassId)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
+
+namespace Mediachase.Commerce.Engine
+{
+    /// <summary>A user control that takes its context (e.g. "Code") from a dictionary.</summary>
+    public interface IContextUserControl
+    {
+        void LoadContext(IDictionary context);
+    }
+}
+
+namespace Mediachase.Commerce.Engine.Template
+{
+    public static class TemplateService
+    {
+        /// <summary>Renders the named template (e.g. an e-mail body) with the given values.</summary>
+        public static string Process(string templateName, CultureInfo culture, Dictionary<string, object> context)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
+
+namespace Mediachase.Commerce.Manager.Apps_Code.Order
+{
+    public static class OrderHelper
+    {
+        public static void SwitchPurchaseOrderToEditMode(PurchaseOrder purchaseOrder, Guid userId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void ExitPurchaseOrderFromEditMode(int orderGroupId)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
