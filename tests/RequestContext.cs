@@ -12,8 +12,8 @@ namespace EPiServer.Business.WineStore.Tests
     {
         static RequestContext()
         {
-            // The paths that ASP.NET's configuration reads in a hosted application domain.
-            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            // The paths that ASP.NET's configuration reads in a hosted application domain: the site's web root.
+            AppDomain.CurrentDomain.SetData(".appPath", SiteRoot);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
         }
 
@@ -25,6 +25,12 @@ namespace EPiServer.Business.WineStore.Tests
                 Guid.NewGuid().ToString("N"), new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
                 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             HttpContext.Current = context;
+        }
+
+        /// <summary>The web root of the repository: site/ beside tests/.</summary>
+        public static string SiteRoot
+        {
+            get { return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../site")) + Path.DirectorySeparatorChar; }
         }
 
         public HttpContext Context

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Web.Profile;
 using System.Web.Security;
 using Mediachase.BusinessFoundation.Data;
+using Mediachase.Commerce.Security;
 
 namespace Mediachase.Commerce.Customers
 {
@@ -119,20 +120,27 @@ namespace Mediachase.Commerce.Customers
 
     public class CustomerContext
     {
+        private static readonly CustomerContext _current = new CustomerContext();
+
         public static CustomerContext Current
         {
-            get { throw new NotImplementedException(); }
+            get { return _current; }
         }
 
         /// <summary>The signed-in user's contact; null when anonymous.</summary>
         public CustomerContact CurrentContact
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var user = SecurityContext.Current.CurrentUser;
+                return user == null ? null : GetContactForUser(user);
+            }
         }
 
+        /// <summary>The contact's key: the member's key, or the anonymous visitor's.</summary>
         public Guid CurrentContactId
         {
-            get { throw new NotImplementedException(); }
+            get { return SecurityContext.Current.CurrentUserId; }
         }
 
         public string CurrentContactName

@@ -12,24 +12,44 @@ namespace Mediachase.Commerce.Security
 
     public class SecurityContext
     {
+        private static readonly SecurityContext _current = new SecurityContext();
+
         public static SecurityContext Current
         {
-            get { throw new NotImplementedException(); }
+            get { return _current; }
         }
 
+        /// <summary>The signed-in member, or null for an anonymous visitor.</summary>
         public MembershipUser CurrentUser
         {
-            get { throw new NotImplementedException(); }
+            get { return string.IsNullOrEmpty(CurrentUserName) ? null : Membership.GetUser(CurrentUserName); }
         }
 
+        /// <summary>The member's key; an anonymous visitor gets one key for the session.</summary>
         public Guid CurrentUserId
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var user = CurrentUser;
+                if (user != null) return (Guid)user.ProviderUserKey;
+                var anonymousId = HostState.Get<Guid>("SecurityContext.AnonymousId");
+                if (anonymousId == Guid.Empty)
+                {
+                    anonymousId = Guid.NewGuid();
+                    HostState.Set("SecurityContext.AnonymousId", anonymousId);
+                }
+                return anonymousId;
+            }
         }
 
+        /// <summary>The signed-in member's name, or null.</summary>
         public string CurrentUserName
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var context = System.Web.HttpContext.Current;
+                return context != null && context.User != null && context.User.Identity.IsAuthenticated ? context.User.Identity.Name : null;
+            }
         }
 
         public ProfileBase CurrentUserProfile

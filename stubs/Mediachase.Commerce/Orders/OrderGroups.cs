@@ -1,6 +1,7 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders): order groups (cart, purchase order), order forms and addresses.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Mediachase.Commerce.Orders.Search;
 using Mediachase.MetaDataPlus;
@@ -29,6 +30,46 @@ namespace Mediachase.Commerce.Orders
         public decimal Total { get; set; }
         public OrderFormCollection OrderForms { get; private set; }
         public OrderAddressCollection OrderAddresses { get; private set; }
+
+        /// <summary>Stores the group (numbering a new one), or removes it when it was deleted.</summary>
+        public override void AcceptChanges()
+        {
+            OrderStore.Save(this);
+        }
+    }
+
+    /// <summary>The stand-in's order storage: carts and purchase orders of this process.</summary>
+    internal static class OrderStore
+    {
+        private static readonly List<OrderGroup> _groups = new List<OrderGroup>();
+        private static int _lastId;
+
+        public static void Save(OrderGroup group)
+        {
+            lock (_groups)
+            {
+                if (group.ObjectState == MetaObjectState.Deleted)
+                {
+                    _groups.Remove(group);
+                    return;
+                }
+                if (!_groups.Contains(group))
+                {
+                    group.OrderGroupId = ++_lastId;
+                    if (group.Created == DateTime.MinValue) group.Created = DateTime.UtcNow;
+                    _groups.Add(group);
+                }
+                group.ObjectState = MetaObjectState.Unchanged;
+            }
+        }
+
+        public static T[] Find<T>(Func<T, bool> predicate) where T : OrderGroup
+        {
+            lock (_groups)
+            {
+                return _groups.OfType<T>().Where(predicate).ToArray();
+            }
+        }
     }
 
     public class Cart : OrderGroup

@@ -10,14 +10,35 @@ namespace Mediachase.Commerce.Website
     /// <summary>The storefront's current site, language and currency.</summary>
     public class SiteContext
     {
+        private static readonly SiteContext _current = new SiteContext();
+
+        /// <summary>The storefront's context; currency and language are the visitor's own.</summary>
         public static SiteContext Current
         {
-            get { throw new NotImplementedException(); }
+            get { return _current; }
         }
 
-        public Guid SiteId { get; set; }
-        public string LanguageName { get; set; }
-        public string CurrencyCode { get; set; }
+        public Guid SiteId
+        {
+            get { return Core.AppContext.Current.ApplicationId; }
+        }
+
+        /// <summary>The visitor's language: the request's UI culture.</summary>
+        public string LanguageName
+        {
+            get
+            {
+                var name = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
+                return string.IsNullOrEmpty(name) ? "en" : name;
+            }
+        }
+
+        /// <summary>The visitor's currency, kept in the session.</summary>
+        public string CurrencyCode
+        {
+            get { return HostState.Get<string>("SiteContext.CurrencyCode"); }
+            set { HostState.Set("SiteContext.CurrencyCode", value); }
+        }
     }
 
     /// <summary>A payment method's checkout control.</summary>

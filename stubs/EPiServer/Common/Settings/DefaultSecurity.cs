@@ -9,7 +9,15 @@ namespace EPiServer.Common.Settings
         /// <summary>The signed-in community user, or null for an anonymous visitor.</summary>
         public static IUser CurrentUser
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var context = System.Web.HttpContext.Current;
+                if (context == null || context.User == null || !context.User.Identity.IsAuthenticated)
+                {
+                    return null;
+                }
+                return GetUserByUserName(context.User.Identity.Name);
+            }
         }
 
         /// <summary>The community user with this user name, or null.</summary>

@@ -36,11 +36,31 @@ namespace Mediachase.Commerce.Catalog
         CatalogNodeDto FindNodesDto(CatalogSearchParameters parameters, CatalogSearchOptions options, ref int totalRecords);
     }
 
+    /// <summary>The stand-in's catalog system.</summary>
+    internal class CatalogSystem : ICatalogSystem
+    {
+        public CatalogDto GetCatalogDto(Guid siteId) { throw new NotImplementedException(); }
+        public CatalogDto GetCatalogDto(int catalogId) { throw new NotImplementedException(); }
+        public Entry GetCatalogEntry(int catalogEntryId) { throw new NotImplementedException(); }
+        public Entry GetCatalogEntry(int catalogEntryId, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
+        public Entry GetCatalogEntry(string code) { throw new NotImplementedException(); }
+        public Entry GetCatalogEntry(string code, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
+        public CatalogEntryDto GetCatalogEntryDto(string code) { throw new NotImplementedException(); }
+        public CatalogEntryDto GetCatalogEntryDto(string code, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
+        public CatalogNode GetCatalogNode(int catalogNodeId) { throw new NotImplementedException(); }
+        public CatalogNode GetCatalogNode(int catalogNodeId, CatalogNodeResponseGroup responseGroup) { throw new NotImplementedException(); }
+        public CatalogNode GetCatalogNode(string code) { throw new NotImplementedException(); }
+        public CatalogNodeDto GetCatalogNodeDto(int catalogNodeId) { throw new NotImplementedException(); }
+        public CatalogNodeDto FindNodesDto(CatalogSearchParameters parameters, CatalogSearchOptions options, ref int totalRecords) { throw new NotImplementedException(); }
+    }
+
     public static class CatalogContext
     {
+        private static readonly ICatalogSystem _current = new CatalogSystem();
+
         public static ICatalogSystem Current
         {
-            get { throw new NotImplementedException(); }
+            get { return _current; }
         }
 
         public static MetaDataContext MetaDataContext

@@ -31,6 +31,7 @@ namespace Mediachase.Commerce.Orders.Dto
                 var id = AddColumn("CountryId", typeof(int));
                 AddColumn("Code", typeof(string));
                 AddColumn("Name", typeof(string));
+                AddColumn("Visible", typeof(bool));
                 PrimaryKey = new[] { id };
             }
         }
@@ -44,6 +45,7 @@ namespace Mediachase.Commerce.Orders.Dto
             public int CountryId { get { return Get<int>("CountryId"); } set { Set("CountryId", value); } }
             public string Code { get { return Get<string>("Code"); } set { Set("Code", value); } }
             public string Name { get { return Get<string>("Name"); } set { Set("Name", value); } }
+            public bool Visible { get { return Get<bool>("Visible"); } set { Set("Visible", value); } }
         }
 
         public class StateProvinceDataTable : TypedDataTable<StateProvinceRow>

@@ -8,18 +8,36 @@ namespace Mediachase.Commerce.Orders.Managers
     {
         public static CountryDto GetCountries()
         {
-            throw new NotImplementedException();
+            return GetCountries(false);
         }
 
         public static CountryDto GetCountries(bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(country => returnInactive || country.Visible);
         }
 
         /// <summary>The country with this code (and its states); an empty Country table if none.</summary>
         public static CountryDto GetCountry(string countryCode, bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(country => string.Equals(country.Code, countryCode, StringComparison.OrdinalIgnoreCase) && (returnInactive || country.Visible));
+        }
+
+        /// <summary>The countries of App_Data/Countries.xml that match, with their states.</summary>
+        private static CountryDto Load(Func<CountryDto.CountryRow, bool> match)
+        {
+            var all = new CountryDto();
+            all.ReadXml(HostState.MapPath("App_Data/Countries.xml"), System.Data.XmlReadMode.IgnoreSchema);
+            var result = new CountryDto();
+            foreach (CountryDto.CountryRow country in all.Country.Rows)
+            {
+                if (!match(country)) continue;
+                result.Country.ImportRow(country);
+                foreach (CountryDto.StateProvinceRow state in all.StateProvince.Select("CountryId = " + country.CountryId))
+                {
+                    result.StateProvince.ImportRow(state);
+                }
+            }
+            return result;
         }
     }
 

@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Orders;
+using Mediachase.Commerce.Security;
 
 namespace Mediachase.Commerce.Website.Helpers
 {
@@ -103,7 +104,8 @@ namespace Mediachase.Commerce.Website.Helpers
 
         private Cart LoadCart()
         {
-            throw new NotImplementedException();
+            var customerId = _customerId ?? SecurityContext.Current.CurrentUserId;
+            return OrderStore.Find<Cart>(c => c.Name == _name && c.CustomerId == customerId).FirstOrDefault() ?? new Cart(_name, customerId);
         }
     }
 }
