@@ -14,8 +14,8 @@ namespace EPiServer.Business.WineStore
 
     public enum EncodeType
     {
-        HtmlEncode,
-        JavaScriptEncode
+        Html,
+        JavaScript
     }
 
     public enum ServiceMessage

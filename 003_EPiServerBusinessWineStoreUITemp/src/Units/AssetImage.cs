@@ -21,7 +21,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
         /// Gets or sets the group of the asset to be displayed.
         /// </summary>
         /// <value>The group of the asset to be displayed.</value>
-        [DefaultValue(AssetGroup.Thumbnail)]
+        [DefaultValue(AssetGroup.SmallAssetGroup)]
         public AssetGroup AssetGroup 
         { 
             get; 

@@ -5,7 +5,6 @@ using EPiServer.Business.Commerce;
 using EPiServer.Core;
 using EPiServer.Common.Comments;
 using EPiServer.Business.Commerce.Extensions;
-using EPiServer.Business.WineStore.Helpers.Constant;
 using EPiServer.Business.WineStore.Controllers;
 using EPiServer.Business.WineStore.Services;
 using Mediachase.Commerce.Catalog;

@@ -1,4 +1,3 @@
-using EPiServer.Business.WineStore.UI.Templates.WineStore.CommerceCustomControl.WineStore;
 
 namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.MyProfile.AddressBook
 {

@@ -7,7 +7,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using EPiServer.Business.Commerce;
 using EPiServer.Business.WineStore.Helpers;
-using EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.MyWishlist;
 using Mediachase.BusinessFoundation.Data.Business;
 using Mediachase.Commerce.Customers;
 using Mediachase.Web.Console.BaseClasses;

@@ -2,7 +2,6 @@ using System;
 using System.Web.UI.HtmlControls;
 using EPiServer.Business.Commerce.Proxy.DataAccess;
 using EPiServer.Business.WineStore.Controllers;
-using EPiServer.Business.WineStore.Repositories;
 using Mediachase.Commerce.Customers;
 using Mediachase.Commerce.Security;
 using Mediachase.Web.Console.BaseClasses;

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.ObjectModel;
+using EPiServer.Business.WineStore.Controllers;
+using CarouselImage = EPiServer.Business.WineStore.Controllers.Carousel;
+
+namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
+{
+    /// <summary>
+    /// Rolling promotion images; the images go to the carousel script as data.
+    /// </summary>
+    public partial class Carousel : ControlBase
+    {
+        private readonly CarouselController _carouselController = new CarouselController();
+
+        /// <summary>
+        /// Gets or sets the images to roll.
+        /// </summary>
+        public Collection<CarouselImage> CarouselImages { get; set; }
+
+        /// <summary>
+        /// Gets or sets the seconds between images (1 to 1000; 3 by default).
+        /// </summary>
+        public int ImageRollingInterval
+        {
+            get { return _carouselController.ImageRollingInterval; }
+            set { _carouselController.ImageRollingInterval = value; }
+        }
+
+        /// <summary>
+        /// Without images the container is hidden and no script is written.
+        /// </summary>
+        protected override void OnPreRender(EventArgs e)
+        {
+            CarouselContainer.Visible = CarouselImages != null && CarouselImages.Count > 0;
+            if (CarouselContainer.Visible)
+            {
+                Page.ClientScript.RegisterStartupScript(typeof(Carousel), ClientID, _carouselController.GetCarouselScripts(CarouselImages, CarouselContainer.ClientID), true);
+            }
+
+            base.OnPreRender(e);
+        }
+    }
+}
