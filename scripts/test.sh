@@ -4,6 +4,9 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 bash scripts/setup.sh
 dotnet build WineStore.sln -nologo -v q
+bash scripts/bin.sh
+# The tests host site/ in-process (SiteHost), so their assembly is loaded from site/bin too.
+cp -f tests/bin/Debug/{Tests,xunit.assert,xunit.abstractions,xunit.core}.dll site/bin/
 runner="$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472)/xunit.console.exe"
 mono "$runner" tests/bin/Debug/Tests.dll -noshadow -xml tests/bin/Debug/results.xml
 python3 - <<'PY'

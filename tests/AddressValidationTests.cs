@@ -18,6 +18,11 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void ACompleteAddressIsValid()
         {
+            SiteHost.Run(ACompleteAddressIsValidInSite);
+        }
+
+        private static void ACompleteAddressIsValidInSite()
+        {
             using (new RequestContext())
             {
                 var results = ValidAddress().ValidationResults.ToList();
@@ -28,6 +33,11 @@ namespace EPiServer.Business.WineStore.Tests
 
         [Fact]
         public void BlankFieldsABadEmailAndAnUnknownCountryAreReported()
+        {
+            SiteHost.Run(BlankFieldsABadEmailAndAnUnknownCountryAreReportedInSite);
+        }
+
+        private static void BlankFieldsABadEmailAndAnUnknownCountryAreReportedInSite()
         {
             using (new RequestContext())
             {

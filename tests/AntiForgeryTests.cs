@@ -20,6 +20,11 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void ValidTokenRunsTheCallAndRenewsTheToken_WrongOrMissingTokenDoesNot()
         {
+            SiteHost.Run(ValidTokenRunsTheCallAndRenewsTheToken_WrongOrMissingTokenDoesNotInSite);
+        }
+
+        private static void ValidTokenRunsTheCallAndRenewsTheToken_WrongOrMissingTokenDoesNotInSite()
+        {
             using (var request = new RequestContext())
             {
                 var service = new MutatingService();
@@ -42,6 +47,11 @@ namespace EPiServer.Business.WineStore.Tests
 
         [Fact]
         public void EmptySessionTokenRejectsEvenAnEmptyValue()
+        {
+            SiteHost.Run(EmptySessionTokenRejectsEvenAnEmptyValueInSite);
+        }
+
+        private static void EmptySessionTokenRejectsEvenAnEmptyValueInSite()
         {
             using (new RequestContext())
             {

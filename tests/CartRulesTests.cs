@@ -11,6 +11,11 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void CartServiceRefusesAnEmptyCodeOrANonPositiveQuantityWithItsMessage()
         {
+            SiteHost.Run(CartServiceRefusesAnEmptyCodeOrANonPositiveQuantityWithItsMessageInSite);
+        }
+
+        private static void CartServiceRefusesAnEmptyCodeOrANonPositiveQuantityWithItsMessageInSite()
+        {
             using (new RequestContext())
             {
                 var service = new CartService();
@@ -28,6 +33,11 @@ namespace EPiServer.Business.WineStore.Tests
 
         [Fact]
         public void CartControllerRejectsAnEmptyCodeAndANonPositiveQuantity()
+        {
+            SiteHost.Run(CartControllerRejectsAnEmptyCodeAndANonPositiveQuantityInSite);
+        }
+
+        private static void CartControllerRejectsAnEmptyCodeAndANonPositiveQuantityInSite()
         {
             using (new RequestContext())
             {

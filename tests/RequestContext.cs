@@ -1,26 +1,21 @@
 using System;
 using System.IO;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.SessionState;
 
 namespace EPiServer.Business.WineStore.Tests
 {
     /// <summary>
-    /// A current HttpContext with a session and request cookies, as a service call over HTTP has.
+    /// A current HttpContext with a session and request cookies, as a service call over HTTP has; used inside
+    /// the site's application domain (SiteHost.Run).
     /// </summary>
     public sealed class RequestContext : IDisposable
     {
-        static RequestContext()
-        {
-            // The paths that ASP.NET's configuration reads in a hosted application domain: the site's web root.
-            AppDomain.CurrentDomain.SetData(".appPath", SiteRoot);
-            AppDomain.CurrentDomain.SetData(".appVPath", "/");
-        }
-
         public RequestContext(string url = "http://localhost/")
         {
             var uri = new Uri(url);
-            var context = new HttpContext(new HttpRequest("", uri.GetLeftPart(UriPartial.Path), uri.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            var context = new HttpContext(new SimpleWorkerRequest(uri.AbsolutePath.TrimStart('/'), uri.Query.TrimStart('?'), new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(
                 Guid.NewGuid().ToString("N"), new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
                 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));

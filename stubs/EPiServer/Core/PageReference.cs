@@ -31,19 +31,20 @@ namespace EPiServer.Core
             get { return _emptyReference; }
         }
 
+        /// <summary>The site's start page, from the page data.</summary>
         public static PageReference StartPage
         {
-            get { throw new NotImplementedException(); }
+            get { return PageStore.Current.StartPage; }
         }
 
         public static PageReference RootPage
         {
-            get { throw new NotImplementedException(); }
+            get { return PageStore.Current.RootPage; }
         }
 
         public static PageReference WasteBasket
         {
-            get { throw new NotImplementedException(); }
+            get { return PageStore.Current.WasteBasket; }
         }
 
         public static bool IsNullOrEmpty(PageReference pageLink)

@@ -1,5 +1,5 @@
 // Stand-in for the CMS host library (EPiServer.DataAbstraction): page types.
-using System;
+using EPiServer.Core;
 
 namespace EPiServer.DataAbstraction
 {
@@ -7,10 +7,11 @@ namespace EPiServer.DataAbstraction
     {
         public int ID { get; set; }
 
-        /// <summary>The page type with that name.</summary>
+        /// <summary>The page type with that name (exact match), or null when the site has none.</summary>
         public static PageType Load(string name)
         {
-            throw new NotImplementedException();
+            var type = PageStore.Current.FindPageType(name);
+            return type == null ? null : new PageType { ID = type.Id };
         }
     }
 }

@@ -9,14 +9,17 @@ namespace EPiServer
     {
         private PageData _currentPage;
 
-        /// <summary>The page being rendered: the one whose id is in the request query ("id"), else the start page.</summary>
+        /// <summary>
+        /// The page being rendered: the one whose id is in the request query ("id"), else the start page, in the
+        /// language of the query value "epslanguage" when the page has it. A missing page ends the request with 404.
+        /// </summary>
         public PageData CurrentPage
         {
             get
             {
                 if (_currentPage == null)
                 {
-                    _currentPage = DataFactory.Instance.GetPage(RequestedPageLink(Context));
+                    _currentPage = LoadRequestedPage(Context);
                 }
                 return _currentPage;
             }
@@ -25,6 +28,24 @@ namespace EPiServer
         public string Translate(string key)
         {
             return LanguageManager.Instance.Translate(key);
+        }
+
+        /// <summary>Texts of the request come in its content language (see ContentLanguage).</summary>
+        protected override void InitializeCulture()
+        {
+            base.InitializeCulture();
+            System.Threading.Thread.CurrentThread.CurrentUICulture = EPiServer.Globalization.ContentLanguage.PreferredCulture;
+        }
+
+        internal static PageData LoadRequestedPage(HttpContext context)
+        {
+            var pageLink = RequestedPageLink(context);
+            var page = DataFactory.Instance.GetPage(pageLink);
+            if (page == null)
+            {
+                throw new HttpException(404, "The page " + pageLink + " was not found.");
+            }
+            return page;
         }
 
         internal static PageReference RequestedPageLink(HttpContext context)
@@ -51,7 +72,7 @@ namespace EPiServer
                 {
                     return page.CurrentPage;
                 }
-                return DataFactory.Instance.GetPage(PageBase.RequestedPageLink(Context));
+                return PageBase.LoadRequestedPage(Context);
             }
         }
 

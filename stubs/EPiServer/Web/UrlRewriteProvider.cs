@@ -1,4 +1,4 @@
-// Stand-in for the CMS host library (EPiServer.Web): the friendly-URL rewriter and the host's own initialization module.
+// Stand-in for the CMS host library (EPiServer.Web): the friendly-URL rewriter.
 using System;
 using System.Text;
 using EPiServer.Framework;
@@ -8,32 +8,23 @@ namespace EPiServer.Web
 {
     public class UrlRewriteProvider
     {
-        /// <summary>Whether friendly URLs are switched on for the site.</summary>
+        /// <summary>Whether friendly URLs are switched on for the site: never in the stand-in, which serves the internal URLs (template path and "?id=").</summary>
         public static bool IsFurlEnabled
         {
-            get { throw new NotImplementedException(); }
+            get { return false; }
         }
 
-        /// <summary>Rewrites the builder in place from the internal to the friendly form; internalObject is the PageReference or null.</summary>
+        /// <summary>
+        /// Rewrites the builder in place from the internal to the friendly form; internalObject is the PageReference or
+        /// null. Without friendly URLs the internal URL is the external one: the builder is left as it is.
+        /// </summary>
         public bool ConvertToExternal(UrlBuilder url, object internalObject, Encoding toEncoding)
         {
-            throw new NotImplementedException();
-        }
-    }
-
-    /// <summary>The host's web initialization; other modules declare a dependency on it.</summary>
-    public class InitializationModule : IInitializableModule
-    {
-        public void Initialize(InitializationEngine context)
-        {
-        }
-
-        public void Uninitialize(InitializationEngine context)
-        {
-        }
-
-        public void Preload(string[] parameters)
-        {
+            if (url == null)
+            {
+                throw new ArgumentNullException("url");
+            }
+            return true;
         }
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in for the commerce host library (Mediachase.BusinessFoundation.Data*): entity objects, keys, filters, data context, business/entity managers, meta model and modules.
+// Stand-in for the commerce host library (Mediachase.BusinessFoundation.Data, .Business): entity objects, keys, filters, business/entity managers (data context and meta model: MetaModel.cs).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Xml;
 using Mediachase.BusinessFoundation.Data.Meta.Management;
 
@@ -91,11 +92,17 @@ namespace Mediachase.BusinessFoundation.Data
 
         public EntityObjectPropertyCollection Properties { get; } = new EntityObjectPropertyCollection();
 
-        /// <summary>Typed read of a property value; null/DBNull gives the default.</summary>
+        /// <summary>Typed read of a property value; null/DBNull gives the default. Stored numbers read as enums,
+        /// Guids as PrimaryKeyId, other values are converted to the type.</summary>
         protected T GetValue<T>(string name)
         {
             object value = this[name];
-            return value == null || value == DBNull.Value ? default(T) : (T)value;
+            if (value == null || value == DBNull.Value) return default(T);
+            if (value is T) return (T)value;
+            var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+            if (type.IsEnum) return (T)Enum.ToObject(type, value);
+            if (type == typeof(PrimaryKeyId) && value is Guid) return (T)(object)new PrimaryKeyId((Guid)value);
+            return (T)Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public object this[string name]
@@ -139,129 +146,89 @@ namespace Mediachase.BusinessFoundation.Data
         public static SortingElement Empty => new SortingElement();
     }
 
-    /// <summary>The business-object data context of the current request/thread.</summary>
-    public class DataContext
-    {
-        public DataContext(string connectionString)
-        {
-            ConnectionString = connectionString;
-            MetaModel = new MetaClassManager();
-        }
-
-        public static DataContext Current { get; set; }
-
-        public string ConnectionString { get; }
-
-        public PrimaryKeyId CurrentUserId { get; set; }
-
-        public MetaClassManager MetaModel { get; }
-    }
-
     public static class EntityManager
     {
+        /// <summary>
+        /// The entities of a meta class that pass all filters (an "In" filter keeps those whose
+        /// Source property, e.g. "PrimaryKeyId", is among its values). Served: "FolderElement" (the
+        /// asset files of the catalog data).
+        /// </summary>
         public static T[] List<T>(string metaClassName, params FilterElement[] filters) where T : EntityObject
         {
-            throw new NotImplementedException();
+            if (!string.Equals(metaClassName, "FolderElement", StringComparison.OrdinalIgnoreCase))
+            {
+                throw new NotImplementedException();
+            }
+            var result = new System.Collections.Generic.List<T>();
+            foreach (var record in Mediachase.Commerce.Catalog.CatalogStore.Current.FolderElements)
+            {
+                var entity = (T)Activator.CreateInstance(typeof(T));
+                entity.MetaClassName = "FolderElement";
+                entity.PrimaryKeyId = record.Id;
+                entity["Name"] = record.Name;
+                entity["Url"] = record.Url;
+                if (Matches(entity, filters))
+                {
+                    result.Add(entity);
+                }
+            }
+            return result.ToArray();
+        }
+
+        internal static bool Matches(EntityObject entity, FilterElement[] filters)
+        {
+            foreach (var filter in filters ?? new FilterElement[0])
+            {
+                if (filter == null || string.IsNullOrEmpty(filter.Source))
+                {
+                    continue;
+                }
+                object value = filter.Source == "PrimaryKeyId" ? (object)entity.PrimaryKeyId : entity[filter.Source];
+                var text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+                var values = filter.Value as System.Collections.IEnumerable;
+                if (filter.Value is string || values == null)
+                {
+                    values = new[] { filter.Value };
+                }
+                var found = false;
+                foreach (var candidate in values)
+                {
+                    if (string.Equals(Convert.ToString(candidate, System.Globalization.CultureInfo.InvariantCulture), text, StringComparison.OrdinalIgnoreCase))
+                    {
+                        found = true;
+                        break;
+                    }
+                }
+                if (!found)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }
 
 namespace Mediachase.BusinessFoundation.Data.Business
 {
+    /// <summary>Business objects of any meta class (e.g. "GiftCard"), kept by the entity store of DataContext.Current.</summary>
     public static class BusinessManager
     {
+        /// <summary>The entities of the class that pass all filters, in the order they were stored (sorting elements are not applied).</summary>
         public static EntityObject[] List(string metaClassName, FilterElement[] filters, SortingElement[] sorting)
         {
-            throw new NotImplementedException();
+            return EntityStore.List<EntityObject>(metaClassName).Where(e => EntityManager.Matches(e, filters)).ToArray();
         }
 
+        /// <summary>Stores the entity's properties; the entity must exist.</summary>
         public static void Update(EntityObject entity)
         {
-            throw new NotImplementedException();
-        }
-    }
-}
-
-namespace Mediachase.BusinessFoundation.Data.Meta.Management
-{
-    public class MetaClassManager
-    {
-        internal MetaClassManager()
-        {
-        }
-
-        public MetaClassManagerEditScope BeginEdit(string scope, AccessLevel accessLevel)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class MetaClassManagerEditScope : IDisposable
-    {
-        public void SaveChanges()
-        {
-            throw new NotImplementedException();
-        }
-
-        public void Dispose()
-        {
-            throw new NotImplementedException();
-        }
-    }
-}
-
-namespace Mediachase.BusinessFoundation.Data.Meta.Schema
-{
-    public class SchemaDocument
-    {
-        public void LoadDefault()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class SyncCommand
-    {
-    }
-
-    public class SelectedElementCollection : Collection<string>
-    {
-        public bool IsSelectAllMode { get; set; }
-    }
-
-    public class MetaModelGenerator
-    {
-        public SchemaDocument Schema { get; set; }
-
-        public SelectedElementCollection SelectedElements { get; } = new SelectedElementCollection();
-
-        public XmlDocument Generate()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public static class MetaModelSync
-    {
-        public static SyncCommand[] FindModifications(SchemaDocument schema, XmlDocument modified, XmlDocument original)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static void Execute(SchemaDocument schema, SyncCommand[] commands)
-        {
-            throw new NotImplementedException();
-        }
-    }
-}
-
-namespace Mediachase.BusinessFoundation.Data.Modules
-{
-    public static class ModuleManager
-    {
-        public static void InitializeActiveModules()
-        {
-            throw new NotImplementedException();
+            if (entity == null) throw new ArgumentNullException("entity");
+            if (!entity.PrimaryKeyId.HasValue || EntityStore.Load<EntityObject>(entity.MetaClassName, (Guid)entity.PrimaryKeyId.Value) == null)
+            {
+                throw new ArgumentException("No stored " + entity.MetaClassName + " entity with key " + entity.PrimaryKeyId + ".");
+            }
+            EntityStore.Save(entity);
         }
     }
 }

@@ -1,16 +1,40 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Core, .Core.Dto, .Core.Managers): application context, roles, settings and configuration.
 using System;
+using System.Configuration;
 using System.Data;
 using Mediachase.Commerce.Core.Dto;
 using Mediachase.Data;
+using Mediachase.Data.Provider;
 
 namespace Mediachase.Commerce.Core
 {
+    /// <summary>The commerce application this site runs as: the Application row named by CommerceManagerSettings.ApplicationName.</summary>
     public class AppContext
     {
+        private static AppContext _current;
+
         public static AppContext Current
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                if (_current == null)
+                {
+                    string name = CommerceManagerSettings.ApplicationName;
+                    var table = DataService.LoadTable(new DataCommand
+                    {
+                        ConnectionString = CoreConfiguration.Instance.Connection.AppDatabase,
+                        CommandType = CommandType.StoredProcedure,
+                        CommandText = "[ecf_ApplicationByName]",
+                        Parameters = new DataParameters { new DataParameter("Name", name, DataParameterType.NVarChar, 200) }
+                    });
+                    if (table.Rows.Count == 0)
+                    {
+                        throw new InvalidOperationException("No commerce application named '" + name + "'.");
+                    }
+                    _current = new AppContext { ApplicationId = (Guid)table.Rows[0]["ApplicationId"] };
+                }
+                return _current;
+            }
         }
 
         public Guid ApplicationId { get; set; }
@@ -24,10 +48,10 @@ namespace Mediachase.Commerce.Core
 
     public static class CommerceManagerSettings
     {
-        /// <summary>Name of the commerce application the back office manages.</summary>
+        /// <summary>Name of the commerce application the back office manages (appSetting "CommerceManagerApplicationName").</summary>
         public static string ApplicationName
         {
-            get { throw new NotImplementedException(); }
+            get { return ConfigurationManager.AppSettings["CommerceManagerApplicationName"]; }
         }
     }
 
@@ -38,9 +62,20 @@ namespace Mediachase.Commerce.Core
 
     public class CoreConfiguration
     {
+        private static CoreConfiguration _instance;
+
+        /// <summary>The commerce configuration; AppDatabase is the connection string "EcfSqlConnection".</summary>
         public static CoreConfiguration Instance
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                if (_instance == null)
+                {
+                    var settings = ConfigurationManager.ConnectionStrings["EcfSqlConnection"];
+                    _instance = new CoreConfiguration { Connection = new ConnectionConfig { AppDatabase = settings == null ? null : settings.ConnectionString } };
+                }
+                return _instance;
+            }
         }
 
         public ConnectionConfig Connection { get; set; }
@@ -86,27 +121,34 @@ namespace Mediachase.Commerce.Core.Dto
 
 namespace Mediachase.Commerce.Core.Managers
 {
+    /// <summary>The common settings, kept in the CommonSettings table of the commerce database.</summary>
     public static class CommonSettingsManager
     {
+        /// <summary>Setting names. The default currency is one setting, so both currency names are the same.</summary>
         public static class SettingsNames
         {
             public const string DefaultCurrency = "DefaultCurrency";
-            public const string DefaultCurrencyCode = "DefaultCurrencyCode";
+            public const string DefaultCurrencyCode = "DefaultCurrency";
         }
 
+        /// <summary>The value of the DefaultCurrency setting, or null when there is none.</summary>
         public static string GetDefaultCurrency()
         {
-            throw new NotImplementedException();
+            var rows = GetSettingsDto().CommonSettings.Select("Name = '" + SettingsNames.DefaultCurrency + "'");
+            return rows.Length == 0 ? null : ((SettingsDto.CommonSettingsRow)rows[0]).Value;
         }
 
         public static SettingsDto GetSettingsDto()
         {
-            throw new NotImplementedException();
+            var dto = new SettingsDto();
+            TableStore.Fill(dto.CommonSettings, CoreConfiguration.Instance.Connection.AppDatabase, "SELECT SettingId, Name, Value FROM CommonSettings ORDER BY SettingId");
+            return dto;
         }
 
+        /// <summary>Stores the added, changed and deleted settings.</summary>
         public static void SaveSettings(SettingsDto settings)
         {
-            throw new NotImplementedException();
+            TableStore.Save(settings.CommonSettings, CoreConfiguration.Instance.Connection.AppDatabase);
         }
     }
 }

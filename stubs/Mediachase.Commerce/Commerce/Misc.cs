@@ -18,7 +18,7 @@ namespace Mediachase.Commerce.Assets
         /// <summary>The application-relative URL of the file (starting with "/").</summary>
         public string GetUrl()
         {
-            throw new NotImplementedException();
+            return GetValue<string>("Url");
         }
     }
 }
@@ -27,9 +27,10 @@ namespace Mediachase.Commerce.Storage
 {
     public static class MetaHelper
     {
+        /// <summary>The meta class with this id (the catalog's data is held in memory); null if unknown.</summary>
         public static MetaClass LoadMetaClassCached(MetaDataContext context, int metaClassId)
         {
-            throw new NotImplementedException();
+            return MetaClass.Load(context, metaClassId);
         }
     }
 }

@@ -1,7 +1,11 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Security): the security context and role info.
 using System;
+using System.Data;
+using System.Linq;
 using System.Web.Profile;
 using System.Web.Security;
+using Mediachase.Commerce.Customers.Profile;
+using Mediachase.Data.Provider;
 
 namespace Mediachase.Commerce.Security
 {
@@ -52,30 +56,50 @@ namespace Mediachase.Commerce.Security
             }
         }
 
+        /// <summary>The signed-in member's customer profile (State from the CustomerProfile table), or null when
+        /// anonymous or when no profile is stored for the member.</summary>
         public ProfileBase CurrentUserProfile
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var user = CurrentUser;
+                if (user == null) return null;
+                var table = AccountStore.Query("SELECT State FROM CustomerProfile WHERE UserKey = @UserKey", AccountStore.Parameter("UserKey", user.ProviderUserKey));
+                return table.Rows.Count == 0 ? null : new CustomerProfileWrapper { State = (int)table.Rows[0]["State"] };
+            }
         }
 
+        /// <summary>Gives the member a commerce global role (kept apart from the ASP.NET roles); the role must be registered.</summary>
         public void AssignUserToGlobalRole(MembershipUser user, string roleName)
         {
-            throw new NotImplementedException();
+            if (user == null) throw new ArgumentNullException("user");
+            if (!GetAllRegisteredRoles().Any(r => r.RoleName == roleName)) throw new ArgumentException("No commerce role named '" + roleName + "'.", "roleName");
+            AccountStore.Execute("INSERT OR IGNORE INTO CommerceRoleAssignment (UserKey, RoleName) VALUES (@UserKey, @RoleName)",
+                AccountStore.Parameter("UserKey", user.ProviderUserKey), AccountStore.Parameter("RoleName", roleName));
         }
 
+        /// <summary>The registered commerce global roles.</summary>
         public RoleInfo[] GetAllRegisteredRoles()
         {
-            throw new NotImplementedException();
+            return LoadRoles("SELECT RoleName FROM CommerceRole ORDER BY RoleName");
         }
 
+        /// <summary>The commerce global roles the member has.</summary>
         public RoleInfo[] ListAllUserRoleAssignments(MembershipUser user)
         {
-            throw new NotImplementedException();
+            if (user == null) throw new ArgumentNullException("user");
+            return LoadRoles("SELECT RoleName FROM CommerceRoleAssignment WHERE UserKey = @UserKey ORDER BY RoleName", AccountStore.Parameter("UserKey", user.ProviderUserKey));
         }
 
-        /// <summary>A key made of the current user's identity and the given name (e.g. a coupon cookie key).</summary>
+        /// <summary>A key made of the given name and the current user's key (the member's, or the anonymous visitor's).</summary>
         public string GetCurrentUserComplexKey(string key)
         {
-            throw new NotImplementedException();
+            return key + "_" + CurrentUserId.ToString("N");
+        }
+
+        private static RoleInfo[] LoadRoles(string sql, params DataParameter[] parameters)
+        {
+            return AccountStore.Query(sql, parameters).Rows.Cast<DataRow>().Select(r => new RoleInfo { RoleName = (string)r["RoleName"] }).ToArray();
         }
     }
 }

@@ -14,10 +14,23 @@ namespace Mediachase.Commerce.Shared
 
     public static class CurrencyFormatter
     {
-        /// <summary>Converts an amount from one currency into another (the target may be adjusted).</summary>
+        /// <summary>
+        /// Converts an amount from one currency into another with the catalog's rates; without a rate
+        /// (or a target) the amount stays as it is and the target becomes the source currency.
+        /// </summary>
         public static decimal ConvertCurrency(decimal amount, string fromCurrencyCode, ref string toCurrencyCode)
         {
-            throw new NotImplementedException();
+            if (string.IsNullOrEmpty(fromCurrencyCode))
+            {
+                return amount;
+            }
+            var rate = string.IsNullOrEmpty(toCurrencyCode) ? null : Catalog.CatalogStore.Current.Rate(fromCurrencyCode, toCurrencyCode);
+            if (rate == null)
+            {
+                toCurrencyCode = fromCurrencyCode;
+                return amount;
+            }
+            return amount * rate.Value;
         }
 
         /// <summary>Formats the amount in the given currency, using a culture whose currency it is (current culture preferred).</summary>

@@ -1,6 +1,8 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Website): site context, payment option controls, errors, compare list and resources.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Web;
 using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Orders;
@@ -33,10 +35,10 @@ namespace Mediachase.Commerce.Website
             }
         }
 
-        /// <summary>The visitor's currency, kept in the session.</summary>
+        /// <summary>The visitor's currency, kept in the session; until one is chosen, the default currency of the site's catalog.</summary>
         public string CurrencyCode
         {
-            get { return HostState.Get<string>("SiteContext.CurrencyCode"); }
+            get { return HostState.Get<string>("SiteContext.CurrencyCode") ?? Catalog.CatalogStore.Current.DefaultCurrency(SiteId); }
             set { HostState.Set("SiteContext.CurrencyCode", value); }
         }
     }
@@ -99,41 +101,127 @@ namespace Mediachase.Commerce.Website
     /// <summary>The product compare list (kept in a cookie) and user time.</summary>
     public static class CommonHelper
     {
+        /// <summary>The compare list's cookie: "MetaClass=id,id;MetaClass=id", meta classes in the order first added.</summary>
+        private const string CompareCookieName = "CompareProducts";
+
         /// <summary>Adds a product to the compare cookie of a meta class; returns the count.</summary>
         public static int SetCompareCookie(string productId, string metaClass)
         {
-            throw new NotImplementedException();
+            var lists = ReadCompareLists();
+            List<string> ids;
+            if (!lists.TryGetValue(metaClass ?? string.Empty, out ids))
+            {
+                ids = new List<string>();
+                lists.Add(metaClass ?? string.Empty, ids);
+            }
+            if (!ids.Contains(productId))
+            {
+                ids.Add(productId);
+            }
+            WriteCompareLists(lists);
+            return ids.Count;
         }
 
         /// <summary>Removes a product from the compare cookie of a meta class; returns the count left.</summary>
         public static int RemoveProductFromCookie(string productId, string metaClass)
         {
-            throw new NotImplementedException();
+            var lists = ReadCompareLists();
+            List<string> ids;
+            if (!lists.TryGetValue(metaClass ?? string.Empty, out ids))
+            {
+                return 0;
+            }
+            ids.Remove(productId);
+            if (ids.Count == 0)
+            {
+                lists.Remove(metaClass ?? string.Empty);
+            }
+            WriteCompareLists(lists);
+            return ids.Count;
         }
 
         public static void ClearCompareCookie()
         {
-            throw new NotImplementedException();
+            WriteCompareLists(new Dictionary<string, List<string>>());
         }
 
+        /// <summary>The meta classes that have products in the compare list.</summary>
         public static string[] GetCompareMetaClasses()
         {
-            throw new NotImplementedException();
+            return ReadCompareLists().Keys.ToArray();
         }
 
+        /// <summary>The compared entries of a meta class that still exist; Entry is null when there are none.</summary>
         public static Entries GetCompareProducts(string metaClass)
         {
-            throw new NotImplementedException();
+            var catalog = Catalog.CatalogContext.Current;
+            var entries = GetCompareProductsIds(metaClass).Select(catalog.GetCatalogEntry).Where(e => e != null).ToArray();
+            return new Entries { Entry = entries.Length == 0 ? null : entries, TotalResults = entries.Length };
         }
 
         public static int GetCompareProductsAmount(string metaClass)
         {
-            throw new NotImplementedException();
+            return GetCompareProductsIds(metaClass).Count;
         }
 
         public static IList<int> GetCompareProductsIds(string metaClass)
         {
-            throw new NotImplementedException();
+            List<string> ids;
+            var result = new List<int>();
+            if (ReadCompareLists().TryGetValue(metaClass ?? string.Empty, out ids))
+            {
+                foreach (var id in ids)
+                {
+                    int value;
+                    if (int.TryParse(id, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
+                    {
+                        result.Add(value);
+                    }
+                }
+            }
+            return result;
+        }
+
+        private static Dictionary<string, List<string>> ReadCompareLists()
+        {
+            var lists = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+            var context = HttpContext.Current;
+            string text;
+            if (context == null)
+            {
+                text = HostState.Get<string>(CompareCookieName);
+            }
+            else
+            {
+                var cookie = context.Response.Cookies.AllKeys.Contains(CompareCookieName) ? context.Response.Cookies[CompareCookieName] : context.Request.Cookies[CompareCookieName];
+                text = cookie == null ? null : HttpUtility.UrlDecode(cookie.Value);
+            }
+            foreach (var part in (text ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var pair = part.Split('=');
+                if (pair.Length == 2 && !lists.ContainsKey(pair[0]))
+                {
+                    lists.Add(pair[0], pair[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList());
+                }
+            }
+            return lists;
+        }
+
+        private static void WriteCompareLists(Dictionary<string, List<string>> lists)
+        {
+            var text = string.Join(";", lists.Where(l => l.Value.Count > 0).Select(l => l.Key + "=" + string.Join(",", l.Value)));
+            var context = HttpContext.Current;
+            if (context == null)
+            {
+                HostState.Set(CompareCookieName, text);
+                return;
+            }
+            var cookie = new HttpCookie(CompareCookieName, HttpUtility.UrlEncode(text)) { Path = "/", HttpOnly = false };
+            if (text.Length == 0)
+            {
+                cookie.Expires = DateTime.UtcNow.AddDays(-1);
+            }
+            context.Response.Cookies.Set(cookie);
         }
 
         /// <summary>A stored (UTC) time in the current user's time zone.</summary>

@@ -35,4 +35,41 @@ namespace EPiServer.Common.Security
             get { return User.ID; }
         }
     }
+
+    /// <summary>The community user of a member of the commerce membership provider: ID is the member's number,
+    /// UniqueID its provider key.</summary>
+    internal sealed class MembershipCommunityUser : IUser
+    {
+        private readonly Mediachase.Commerce.Security.CommerceMembershipUser _user;
+
+        public MembershipCommunityUser(Mediachase.Commerce.Security.CommerceMembershipUser user)
+        {
+            _user = user;
+        }
+
+        public int ID
+        {
+            get { return _user.UserId; }
+        }
+
+        public Guid UniqueID
+        {
+            get { return (Guid)_user.ProviderUserKey; }
+        }
+
+        public string EMail
+        {
+            get { return _user.Email; }
+        }
+
+        public string UserName
+        {
+            get { return _user.UserName; }
+        }
+
+        public object GetUserProfile()
+        {
+            return new { ID, UserName, EMail };
+        }
+    }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the community host library (EPiServer.Common.Settings): access to the signed-in community user.
 using System;
+using System.Web.Security;
 using EPiServer.Common.Security;
+using Mediachase.Commerce.Security;
 
 namespace EPiServer.Common.Settings
 {
@@ -20,10 +22,13 @@ namespace EPiServer.Common.Settings
             }
         }
 
-        /// <summary>The community user with this user name, or null.</summary>
+        /// <summary>The community user of the member with this user name, or null (also when the membership provider
+        /// is not the commerce one).</summary>
         public static IUser GetUserByUserName(string userName)
         {
-            throw new NotImplementedException();
+            if (string.IsNullOrEmpty(userName)) return null;
+            var user = Membership.GetUser(userName, false) as CommerceMembershipUser;
+            return user == null ? null : new MembershipCommunityUser(user);
         }
     }
 }

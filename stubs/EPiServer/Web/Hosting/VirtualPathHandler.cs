@@ -15,10 +15,12 @@ namespace EPiServer.Web.Hosting
             get { return _instance; }
         }
 
-        /// <summary>The registered providers with their configuration (Name etc.).</summary>
+        private readonly Dictionary<VirtualPathProvider, ProviderSettings> _providers = new Dictionary<VirtualPathProvider, ProviderSettings>();
+
+        /// <summary>The registered providers with their configuration (Name etc.): the stand-in registers none, so the site's files are served by ASP.NET itself.</summary>
         public IDictionary<VirtualPathProvider, ProviderSettings> VirtualPathProviders
         {
-            get { throw new NotImplementedException(); }
+            get { return _providers; }
         }
     }
 }

@@ -1,11 +1,14 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Catalog): catalog system, context, cache and sale types.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Web.Caching;
 using Mediachase.Commerce.Catalog.Dto;
 using Mediachase.Commerce.Catalog.Managers;
 using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Catalog.Search;
+using Mediachase.Commerce.Shared;
 using Mediachase.MetaDataPlus;
 
 namespace Mediachase.Commerce.Catalog
@@ -36,22 +39,268 @@ namespace Mediachase.Commerce.Catalog
         CatalogNodeDto FindNodesDto(CatalogSearchParameters parameters, CatalogSearchOptions options, ref int totalRecords);
     }
 
-    /// <summary>The stand-in's catalog system.</summary>
+    /// <summary>The stand-in's catalog system over <see cref="CatalogStore"/>; every entry is loaded in full, whatever the response group.</summary>
     internal class CatalogSystem : ICatalogSystem
     {
-        public CatalogDto GetCatalogDto(Guid siteId) { throw new NotImplementedException(); }
-        public CatalogDto GetCatalogDto(int catalogId) { throw new NotImplementedException(); }
-        public Entry GetCatalogEntry(int catalogEntryId) { throw new NotImplementedException(); }
-        public Entry GetCatalogEntry(int catalogEntryId, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
-        public Entry GetCatalogEntry(string code) { throw new NotImplementedException(); }
-        public Entry GetCatalogEntry(string code, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
-        public CatalogEntryDto GetCatalogEntryDto(string code) { throw new NotImplementedException(); }
-        public CatalogEntryDto GetCatalogEntryDto(string code, CatalogEntryResponseGroup responseGroup) { throw new NotImplementedException(); }
-        public CatalogNode GetCatalogNode(int catalogNodeId) { throw new NotImplementedException(); }
-        public CatalogNode GetCatalogNode(int catalogNodeId, CatalogNodeResponseGroup responseGroup) { throw new NotImplementedException(); }
-        public CatalogNode GetCatalogNode(string code) { throw new NotImplementedException(); }
-        public CatalogNodeDto GetCatalogNodeDto(int catalogNodeId) { throw new NotImplementedException(); }
-        public CatalogNodeDto FindNodesDto(CatalogSearchParameters parameters, CatalogSearchOptions options, ref int totalRecords) { throw new NotImplementedException(); }
+        public CatalogDto GetCatalogDto(Guid siteId)
+        {
+            return CatalogObjects.CatalogDto(CatalogStore.Current.Catalogs.Where(c => c.SiteId == siteId));
+        }
+
+        public CatalogDto GetCatalogDto(int catalogId)
+        {
+            return CatalogObjects.CatalogDto(CatalogStore.Current.Catalogs.Where(c => c.Id == catalogId));
+        }
+
+        public Entry GetCatalogEntry(int catalogEntryId)
+        {
+            var store = CatalogStore.Current;
+            return CatalogObjects.Entry(store, store.FindEntry(catalogEntryId), true);
+        }
+
+        public Entry GetCatalogEntry(int catalogEntryId, CatalogEntryResponseGroup responseGroup)
+        {
+            return GetCatalogEntry(catalogEntryId);
+        }
+
+        public Entry GetCatalogEntry(string code)
+        {
+            var store = CatalogStore.Current;
+            return CatalogObjects.Entry(store, store.FindEntry(code), true);
+        }
+
+        public Entry GetCatalogEntry(string code, CatalogEntryResponseGroup responseGroup)
+        {
+            return GetCatalogEntry(code);
+        }
+
+        public CatalogEntryDto GetCatalogEntryDto(string code)
+        {
+            return CatalogObjects.EntryDto(CatalogStore.Current.FindEntry(code));
+        }
+
+        public CatalogEntryDto GetCatalogEntryDto(string code, CatalogEntryResponseGroup responseGroup)
+        {
+            return GetCatalogEntryDto(code);
+        }
+
+        public CatalogNode GetCatalogNode(int catalogNodeId)
+        {
+            return CatalogObjects.Node(CatalogStore.Current.FindNode(catalogNodeId));
+        }
+
+        public CatalogNode GetCatalogNode(int catalogNodeId, CatalogNodeResponseGroup responseGroup)
+        {
+            return GetCatalogNode(catalogNodeId);
+        }
+
+        public CatalogNode GetCatalogNode(string code)
+        {
+            return CatalogObjects.Node(CatalogStore.Current.FindNode(code));
+        }
+
+        public CatalogNodeDto GetCatalogNodeDto(int catalogNodeId)
+        {
+            return CatalogObjects.NodeDto(CatalogStore.Current.Nodes.Where(n => n.Id == catalogNodeId));
+        }
+
+        /// <summary>The nodes whose codes are listed in the parameters; the total is their number.</summary>
+        public CatalogNodeDto FindNodesDto(CatalogSearchParameters parameters, CatalogSearchOptions options, ref int totalRecords)
+        {
+            var codes = parameters == null ? new string[0] : parameters.CatalogNodes.Cast<string>().ToArray();
+            var dto = CatalogObjects.NodeDto(CatalogStore.Current.Nodes.Where(n => codes.Contains(n.Code, StringComparer.OrdinalIgnoreCase)));
+            totalRecords = dto.CatalogNode.Count;
+            return dto;
+        }
+    }
+
+    /// <summary>Builds the catalog's objects and DataSets from the store's records.</summary>
+    internal static class CatalogObjects
+    {
+        /// <summary>The entry with all its parts (associated entries without their own associations); null for no record.</summary>
+        public static Entry Entry(CatalogStore store, EntryRecord record, bool withAssociations)
+        {
+            if (record == null)
+            {
+                return null;
+            }
+            var currency = CurrentCurrency();
+            var entry = new Entry
+            {
+                CatalogEntryId = record.Id,
+                ID = record.Code,
+                Name = record.Name,
+                EntryType = record.EntryType,
+                MetaClassId = record.MetaClassId,
+                IsActive = record.IsActive,
+                StartDate = record.StartDate,
+                EndDate = record.EndDate,
+                ItemAttributes = new ItemAttributes
+                {
+                    Attribute = Attributes(record.Meta),
+                    Images = new Images { Image = new Image[0] },
+                    MinQuantity = record.Variation == null ? 0m : record.Variation.MinQuantity,
+                    MaxQuantity = record.MaxQuantity,
+                    ListPrice = record.Variation == null ? null : Price(record.Variation.ListPrice, record.Variation.Currency, currency)
+                },
+                SalePrices = record.SalePrices.Count == 0 ? null : new SalePrices
+                {
+                    SalePrice = record.SalePrices.Select(s => new SalePrice
+                    {
+                        SaleType = s.SaleType,
+                        SaleCode = s.SaleCode,
+                        StartDate = s.StartDate,
+                        EndDate = s.EndDate,
+                        UnitPrice = Price(s.UnitPrice, s.Currency, s.Currency)
+                    }).ToArray()
+                },
+                Assets = record.Assets.Select(a => new ItemAsset { AssetKey = a.Key, AssetType = a.AssetType, GroupName = a.GroupName, SortOrder = a.SortOrder }).ToArray(),
+                Nodes = new Nodes { CatalogNode = record.NodeCodes.Select(store.FindNode).Where(n => n != null).Select(Node).ToArray() }
+            };
+            entry.Associations = !withAssociations ? new Association[0] : record.Associations
+                .GroupBy(a => a.Name)
+                .Select(g => new Association
+                {
+                    Name = g.Key,
+                    EntryAssociations = new EntryAssociations
+                    {
+                        Association = g.Select(a => new EntryAssociation { Entry = Entry(store, store.FindEntry(a.EntryCode), false), SortOrder = a.SortOrder })
+                            .Where(a => a.Entry != null).ToArray()
+                    }
+                }).ToArray();
+            return entry;
+        }
+
+        public static CatalogNode Node(NodeRecord record)
+        {
+            if (record == null)
+            {
+                return null;
+            }
+            return new CatalogNode
+            {
+                CatalogNodeId = record.Id,
+                CatalogId = record.CatalogId,
+                ParentNodeId = record.ParentNodeId,
+                ID = record.Code,
+                Name = record.Name,
+                ItemAttributes = new ItemAttributes
+                {
+                    Attribute = Attributes(record.Meta),
+                    Images = new Images { Image = record.Images.Select(i => new Image { Url = AppRelative(i.Url), ThumbnailUrl = AppRelative(i.ThumbnailUrl) }).ToArray() }
+                }
+            };
+        }
+
+        /// <summary>The entry's row, its SEO rows and its variation row; no rows for no record.</summary>
+        public static CatalogEntryDto EntryDto(EntryRecord record)
+        {
+            var dto = new CatalogEntryDto();
+            if (record != null)
+            {
+                var row = (CatalogEntryDto.CatalogEntryRow)dto.CatalogEntry.NewRow();
+                row.CatalogEntryId = record.Id;
+                row.CatalogId = record.CatalogId;
+                row.Code = record.Code;
+                row.Name = record.Name;
+                row.ClassTypeId = record.EntryType;
+                row.MetaClassId = record.MetaClassId;
+                row.TemplateName = record.TemplateName;
+                row.IsActive = record.IsActive;
+                row.StartDate = record.StartDate;
+                row.EndDate = record.EndDate;
+                dto.CatalogEntry.Rows.Add(row);
+                foreach (var seo in record.Seo)
+                {
+                    var seoRow = (CatalogEntryDto.CatalogItemSeoRow)dto.CatalogItemSeo.NewRow();
+                    seoRow.CatalogEntryId = record.Id;
+                    seoRow.LanguageCode = seo.LanguageCode;
+                    seoRow.Uri = seo.Uri;
+                    seoRow.Title = seo.Title;
+                    seoRow.Description = seo.Description;
+                    seoRow.Keywords = seo.Keywords;
+                    dto.CatalogItemSeo.Rows.Add(seoRow);
+                }
+                if (record.Variation != null)
+                {
+                    var variationRow = (CatalogEntryDto.VariationRow)dto.Variation.NewRow();
+                    variationRow.CatalogEntryId = record.Id;
+                    variationRow.ListPrice = record.Variation.ListPrice;
+                    variationRow.TaxCategoryId = record.Variation.TaxCategoryId;
+                    variationRow.MinQuantity = record.Variation.MinQuantity;
+                    variationRow.MaxQuantity = record.MaxQuantity;
+                    dto.Variation.Rows.Add(variationRow);
+                }
+            }
+            dto.AcceptChanges();
+            return dto;
+        }
+
+        public static CatalogNodeDto NodeDto(IEnumerable<NodeRecord> records)
+        {
+            var dto = new CatalogNodeDto();
+            foreach (var record in records)
+            {
+                var row = (CatalogNodeDto.CatalogNodeRow)dto.CatalogNode.NewRow();
+                row.CatalogNodeId = record.Id;
+                row.CatalogId = record.CatalogId;
+                row.ParentNodeId = record.ParentNodeId;
+                row.Code = record.Code;
+                row.Name = record.Name;
+                row.MetaClassId = record.MetaClassId;
+                row.IsActive = record.IsActive;
+                dto.CatalogNode.Rows.Add(row);
+            }
+            dto.AcceptChanges();
+            return dto;
+        }
+
+        public static CatalogDto CatalogDto(IEnumerable<CatalogRecord> records)
+        {
+            var dto = new CatalogDto();
+            foreach (var record in records)
+            {
+                var row = (CatalogDto.CatalogRow)dto.Catalog.NewRow();
+                row.CatalogId = record.Id;
+                row.Name = record.Name;
+                row.StartDate = record.StartDate;
+                row.EndDate = record.EndDate;
+                row.IsActive = record.IsActive;
+                dto.Catalog.Rows.Add(row);
+            }
+            dto.AcceptChanges();
+            return dto;
+        }
+
+        /// <summary>The visitor's currency.</summary>
+        public static string CurrentCurrency()
+        {
+            return Website.SiteContext.Current.CurrencyCode;
+        }
+
+        /// <summary>An amount in <paramref name="fromCurrency"/> as a price in <paramref name="toCurrency"/> (kept as it is when there is no rate).</summary>
+        public static Price Price(decimal amount, string fromCurrency, string toCurrency)
+        {
+            var currency = string.IsNullOrEmpty(toCurrency) ? fromCurrency : toCurrency;
+            var converted = Math.Round(CurrencyFormatter.ConvertCurrency(amount, fromCurrency, ref currency), 2);
+            return new Price { Amount = converted, CurrencyCode = currency, FormattedPrice = CurrencyFormatter.FormatCurrency(converted, currency) };
+        }
+
+        /// <summary>A "~/" URL made absolute to the application ("/app/..."); other URLs as they are.</summary>
+        public static string AppRelative(string url)
+        {
+            if (string.IsNullOrEmpty(url) || !url.StartsWith("~/", StringComparison.Ordinal))
+            {
+                return url;
+            }
+            var appPath = HttpRuntime.AppDomainAppVirtualPath ?? "/";
+            return appPath.TrimEnd('/') + url.Substring(1);
+        }
+
+        private static ItemAttribute[] Attributes(IEnumerable<KeyValuePair<string, string>> meta)
+        {
+            return meta.Select(m => new ItemAttribute { Name = m.Key, Value = new[] { m.Value ?? string.Empty } }).ToArray();
+        }
     }
 
     public static class CatalogContext
@@ -63,11 +312,7 @@ namespace Mediachase.Commerce.Catalog
             get { return _current; }
         }
 
-        public static MetaDataContext MetaDataContext
-        {
-            get { throw new NotImplementedException(); }
-            set { throw new NotImplementedException(); }
-        }
+        public static MetaDataContext MetaDataContext { get; set; } = new MetaDataContext();
     }
 
     /// <summary>Cache of catalog data (kept in the ASP.NET runtime cache).</summary>
@@ -172,17 +417,29 @@ namespace Mediachase.Commerce.Catalog.Managers
 
     public static class CatalogTaxManager
     {
+        /// <summary>The tax category's name; empty for an unknown id.</summary>
         public static string GetTaxCategoryNameById(int taxCategoryId)
         {
-            throw new NotImplementedException();
+            string name;
+            return CatalogStore.Current.TaxCategories.TryGetValue(taxCategoryId, out name) ? name : string.Empty;
         }
     }
 
     public static class CurrencyManager
     {
+        /// <summary>The store's currencies.</summary>
         public static CurrencyDto GetCurrencyDto()
         {
-            throw new NotImplementedException();
+            var dto = new CurrencyDto();
+            foreach (var currency in CatalogStore.Current.Currencies)
+            {
+                var row = (CurrencyDto.CurrencyRow)dto.Currency.NewRow();
+                row.CurrencyCode = currency.Code;
+                row.Name = currency.Name;
+                dto.Currency.Rows.Add(row);
+            }
+            dto.AcceptChanges();
+            return dto;
         }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders.Managers): countries, payment/shipping methods, notes and order edits.
 using System;
+using Mediachase.Commerce.Core;
 using Mediachase.Commerce.Orders.Dto;
+using Mediachase.Data.Provider;
 
 namespace Mediachase.Commerce.Orders.Managers
 {
@@ -41,60 +43,124 @@ namespace Mediachase.Commerce.Orders.Managers
         }
     }
 
+    /// <summary>Payment methods of the current application, kept in the PaymentMethod and PaymentMethodParameter tables.</summary>
     public static class PaymentManager
     {
-        /// <summary>The payment method with this id; Guid.Empty gives an empty DTO to add rows to.</summary>
+        private const string Filter = "ApplicationId = @ApplicationId AND (@ReturnInactive = 1 OR IsActive = 1)";
+
+        /// <summary>Empty: every language; otherwise the language ignoring case, and for a neutral one ("en") also its
+        /// specific cultures ("en-us").</summary>
+        internal const string LanguageFilter = "(@LanguageId = '' OR LanguageId = @LanguageId COLLATE NOCASE OR LanguageId LIKE @LanguageId || '-%')";
+
+        /// <summary>The payment method with this id and its parameters; Guid.Empty gives an empty DTO to add rows to.</summary>
         public static PaymentMethodDto GetPaymentMethod(Guid paymentMethodId, bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(Filter + " AND PaymentMethodId = @Id", null, paymentMethodId, returnInactive);
         }
 
-        /// <summary>The payment methods of a language (empty string: all languages).</summary>
+        /// <summary>The payment methods of a language (see LanguageFilter), by Ordering, with their parameters.</summary>
         public static PaymentMethodDto GetPaymentMethods(string languageId, bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(Filter + " AND " + LanguageFilter, languageId ?? string.Empty, Guid.Empty, returnInactive);
         }
 
         public static PaymentMethodDto GetPaymentMethods(string languageId)
         {
-            throw new NotImplementedException();
+            return GetPaymentMethods(languageId, false);
         }
 
         /// <summary>Stores the added, changed and deleted rows of the DTO.</summary>
         public static void SavePayment(PaymentMethodDto dto)
         {
-            throw new NotImplementedException();
+            string connectionString = CoreConfiguration.Instance.Connection.AppDatabase;
+            using (var scope = new TransactionScope())
+            {
+                TableStore.Save(dto.PaymentMethod, connectionString);
+                TableStore.Save(dto.PaymentMethodParameter, connectionString);
+                scope.Complete();
+            }
+        }
+
+        private static PaymentMethodDto Load(string where, string languageId, Guid id, bool returnInactive)
+        {
+            string connectionString = CoreConfiguration.Instance.Connection.AppDatabase;
+            var parameters = new[]
+            {
+                new DataParameter("ApplicationId", AppContext.Current.ApplicationId, DataParameterType.UniqueIdentifier),
+                new DataParameter("ReturnInactive", returnInactive, DataParameterType.Int),
+                new DataParameter("LanguageId", languageId, DataParameterType.NVarChar),
+                new DataParameter("Id", id, DataParameterType.UniqueIdentifier)
+            };
+            var dto = new PaymentMethodDto();
+            TableStore.Fill(dto.PaymentMethod, connectionString, "SELECT * FROM PaymentMethod WHERE " + where + " ORDER BY Ordering, rowid", parameters);
+            TableStore.Fill(dto.PaymentMethodParameter, connectionString,
+                "SELECT * FROM PaymentMethodParameter WHERE PaymentMethodId IN (SELECT PaymentMethodId FROM PaymentMethod WHERE " + where + ") ORDER BY ParameterId", parameters);
+            return dto;
         }
     }
 
+    /// <summary>Shipping providers and methods of the current application, kept in the ShippingOption, ShippingMethod,
+    /// ShippingCountry and ShippingRegion tables.</summary>
     public static class ShippingManager
     {
-        /// <summary>The shipping method with this id; Guid.Empty gives an empty DTO to add rows to.</summary>
+        private const string Filter = "ApplicationId = @ApplicationId AND (@ReturnInactive = 1 OR IsActive = 1)";
+        private const string LanguageFilter = PaymentManager.LanguageFilter;
+
+        /// <summary>The shipping method with this id, its provider and restrictions; Guid.Empty gives an empty DTO to add rows to.</summary>
         public static ShippingMethodDto GetShippingMethod(Guid shippingMethodId, bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(Filter + " AND ShippingMethodId = @Id", null, shippingMethodId, returnInactive, false);
         }
 
         public static ShippingMethodDto GetShippingMethod(Guid shippingMethodId)
         {
-            throw new NotImplementedException();
+            return GetShippingMethod(shippingMethodId, false);
         }
 
-        /// <summary>The shipping options and the methods of a language (empty string: all languages).</summary>
+        /// <summary>All shipping providers, and the methods of a language (see PaymentManager.LanguageFilter) with their restrictions.</summary>
         public static ShippingMethodDto GetShippingMethods(string languageId, bool returnInactive)
         {
-            throw new NotImplementedException();
+            return Load(Filter + " AND " + LanguageFilter, languageId ?? string.Empty, Guid.Empty, returnInactive, true);
         }
 
         public static ShippingMethodDto GetShippingMethods(string languageId)
         {
-            throw new NotImplementedException();
+            return GetShippingMethods(languageId, false);
         }
 
         /// <summary>Stores the added, changed and deleted rows of the DTO.</summary>
         public static void SaveShipping(ShippingMethodDto dto)
         {
-            throw new NotImplementedException();
+            string connectionString = CoreConfiguration.Instance.Connection.AppDatabase;
+            using (var scope = new TransactionScope())
+            {
+                TableStore.Save(dto.ShippingOption, connectionString);
+                TableStore.Save(dto.ShippingMethod, connectionString);
+                TableStore.Save(dto.ShippingCountry, connectionString);
+                TableStore.Save(dto.ShippingRegion, connectionString);
+                scope.Complete();
+            }
+        }
+
+        private static ShippingMethodDto Load(string where, string languageId, Guid id, bool returnInactive, bool allOptions)
+        {
+            string connectionString = CoreConfiguration.Instance.Connection.AppDatabase;
+            var parameters = new[]
+            {
+                new DataParameter("ApplicationId", AppContext.Current.ApplicationId, DataParameterType.UniqueIdentifier),
+                new DataParameter("ReturnInactive", returnInactive, DataParameterType.Int),
+                new DataParameter("LanguageId", languageId, DataParameterType.NVarChar),
+                new DataParameter("Id", id, DataParameterType.UniqueIdentifier)
+            };
+            string methods = "SELECT ShippingMethodId FROM ShippingMethod WHERE " + where;
+            var dto = new ShippingMethodDto();
+            TableStore.Fill(dto.ShippingOption, connectionString, allOptions
+                ? "SELECT * FROM ShippingOption WHERE ApplicationId = @ApplicationId ORDER BY rowid"
+                : "SELECT * FROM ShippingOption WHERE ShippingOptionId IN (SELECT ShippingOptionId FROM ShippingMethod WHERE " + where + ")", parameters);
+            TableStore.Fill(dto.ShippingMethod, connectionString, "SELECT * FROM ShippingMethod WHERE " + where + " ORDER BY rowid", parameters);
+            TableStore.Fill(dto.ShippingCountry, connectionString, "SELECT * FROM ShippingCountry WHERE ShippingMethodId IN (" + methods + ")", parameters);
+            TableStore.Fill(dto.ShippingRegion, connectionString, "SELECT * FROM ShippingRegion WHERE ShippingMethodId IN (" + methods + ")", parameters);
+            return dto;
         }
     }
 

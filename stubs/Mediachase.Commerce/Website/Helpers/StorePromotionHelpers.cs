@@ -1,39 +1,163 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Website.Helpers): entry names, URLs and prices, payment plug-ins, promotion evaluation.
 using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Web;
 using System.Web.UI;
+using System.Xml.Linq;
+using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Objects;
+using Mediachase.Commerce.Customers;
+using Mediachase.Commerce.Security;
 using Mediachase.Commerce.Marketing;
 
 namespace Mediachase.Commerce.Website.Helpers
 {
     public static class StoreHelper
     {
-        /// <summary>The entry's display name in the current language.</summary>
+        private const string ProductPageTemplate = "~/Templates/WineStore/Pages/WineDetail.aspx";
+
+        /// <summary>The entry's display name (its DisplayName meta field, else its name); empty for no entry.</summary>
         public static string GetEntryDisplayName(Entry entry)
         {
-            throw new NotImplementedException();
+            return entry == null ? string.Empty : DisplayName(entry.ItemAttributes, entry.Name);
         }
 
+        /// <summary>The node's display name (its DisplayName meta field, else its name); empty for no node.</summary>
         public static string GetNodeDisplayName(CatalogNode node)
         {
-            throw new NotImplementedException();
+            return node == null ? string.Empty : DisplayName(node.ItemAttributes, node.Name);
         }
 
+        /// <summary>
+        /// The product page of the entry ("~/..."): the catalog page provider's entry page of the CMS
+        /// page tree (App_Data/Pages.xml) with the entry code as "ec"; empty for no entry.
+        /// </summary>
         public static string GetEntryUrl(Entry entry)
         {
-            throw new NotImplementedException();
+            if (entry == null)
+            {
+                return string.Empty;
+            }
+            var code = HttpUtility.UrlEncode(entry.ID);
+            var page = CatalogEntryPage.Find();
+            return page == null
+                ? ProductPageTemplate + "?ec=" + code
+                : string.Format(CultureInfo.InvariantCulture, "{0}?id={1}__{2}&ec={3}", page.Template, entry.CatalogEntryId, page.Provider, code);
         }
 
-        /// <summary>The price of the entry for this quantity in the current currency (never null).</summary>
+        /// <summary>
+        /// The lowest price of the entry for this quantity in the visitor's currency: the list price or
+        /// an applicable sale price (never null for an entry with a list price).
+        /// </summary>
         public static Price GetSalePrice(Entry entry, decimal quantity)
         {
-            throw new NotImplementedException();
+            if (entry == null)
+            {
+                return null;
+            }
+            var listPrice = entry.ItemAttributes == null ? null : entry.ItemAttributes.ListPrice;
+            var sale = BestSalePrice(entry, quantity);
+            return sale != null && (listPrice == null || sale.Amount < listPrice.Amount) ? sale : listPrice;
         }
 
-        /// <summary>The entry's price after catalog promotions, or null when none applies.</summary>
+        /// <summary>
+        /// The entry's price after discounts. There are no catalog promotions here, so it is the best
+        /// sale price that applies to the visitor for the entry's minimum quantity, or null.
+        /// </summary>
         public static Price GetDiscountPrice(Entry entry)
         {
-            throw new NotImplementedException();
+            if (entry == null)
+            {
+                return null;
+            }
+            var quantity = entry.ItemAttributes == null || entry.ItemAttributes.MinQuantity <= 0 ? 1m : entry.ItemAttributes.MinQuantity;
+            return BestSalePrice(entry, quantity);
+        }
+
+        private static string DisplayName(ItemAttributes attributes, string name)
+        {
+            var attribute = attributes == null ? null : attributes["DisplayName"];
+            var value = attribute == null || attribute.Value == null || attribute.Value.Length == 0 ? null : attribute.Value[0];
+            return string.IsNullOrEmpty(value) ? name ?? string.Empty : value;
+        }
+
+        /// <summary>
+        /// The cheapest sale price in the visitor's currency that is running now, whose minimum
+        /// quantity is reached, and that is for all customers, for the signed-in user (Customer) or
+        /// for the user's customer group (CustomerPriceGroup); null if none.
+        /// </summary>
+        private static Price BestSalePrice(Entry entry, decimal quantity)
+        {
+            var record = CatalogStore.Current.FindEntry(entry.ID);
+            if (record == null || record.SalePrices.Count == 0)
+            {
+                return null;
+            }
+            var currency = CatalogObjects.CurrentCurrency();
+            var now = FrameworkContext.Current.CurrentDateTime;
+            string userName = null, customerGroup = null;
+            if (record.SalePrices.Any(s => s.SaleType != SaleType.TypeKey.AllCustomers.ToString()))
+            {
+                userName = SecurityContext.Current.CurrentUserName;
+                var contact = userName == null ? null : CustomerContext.Current.CurrentContact;
+                customerGroup = contact == null ? null : contact.CustomerGroup;
+            }
+            var best = record.SalePrices
+                .Where(s => string.Equals(s.Currency, currency, StringComparison.OrdinalIgnoreCase)
+                    && s.StartDate <= now && s.EndDate >= now
+                    && s.MinQuantity <= quantity
+                    && (s.SaleType == SaleType.TypeKey.AllCustomers.ToString()
+                        || (s.SaleType == SaleType.TypeKey.Customer.ToString() && userName != null && s.SaleCode == userName)
+                        || (s.SaleType == SaleType.TypeKey.CustomerPriceGroup.ToString() && customerGroup != null && s.SaleCode == customerGroup)))
+                .OrderBy(s => s.UnitPrice)
+                .FirstOrDefault();
+            return best == null ? null : CatalogObjects.Price(best.UnitPrice, best.Currency, best.Currency);
+        }
+
+        /// <summary>Where the CMS serves catalog entries: the page provider's name and its entry page type's template.</summary>
+        private sealed class CatalogEntryPage
+        {
+            public string Provider;
+            public string Template;
+
+            private static readonly object Sync = new object();
+            private static DateTime _readWriteTime;
+            private static CatalogEntryPage _read;
+
+            /// <summary>Read from the page tree, again when the file changes; null without a page tree or provider.</summary>
+            public static CatalogEntryPage Find()
+            {
+                var path = HostState.MapPath("App_Data/Pages.xml");
+                if (!File.Exists(path))
+                {
+                    return null;
+                }
+                var writeTime = File.GetLastWriteTimeUtc(path);
+                lock (Sync)
+                {
+                    if (writeTime != _readWriteTime)
+                    {
+                        _read = Read(path);
+                        _readWriteTime = writeTime;
+                    }
+                    return _read;
+                }
+            }
+
+            private static CatalogEntryPage Read(string path)
+            {
+                var root = XDocument.Load(path).Root;
+                var provider = root.Elements("pageProvider").FirstOrDefault(p => (string)p.Attribute("name") == "CatalogPageProvider");
+                if (provider == null)
+                {
+                    return null;
+                }
+                var pageType = root.Elements("pageType").FirstOrDefault(t => (string)t.Attribute("id") == (string)provider.Attribute("entryPageType"));
+                var template = pageType == null ? null : (string)pageType.Attribute("template");
+                return string.IsNullOrEmpty(template) ? null : new CatalogEntryPage { Provider = (string)provider.Attribute("name"), Template = template };
+            }
         }
 
         /// <summary>Loads the checkout control of the payment method with this system keyword into the parent.</summary>

@@ -49,10 +49,10 @@ namespace EPiServer.Business.Commerce.Extensions
             throw new NotImplementedException();
         }
 
-        /// <summary>True when the user has the administrator role.</summary>
+        /// <summary>True when the user has the ASP.NET role "Administrators".</summary>
         public static bool IsAdmin(this IUser user)
         {
-            throw new NotImplementedException();
+            return user != null && System.Web.Security.Roles.Enabled && System.Web.Security.Roles.IsUserInRole(user.UserName, "Administrators");
         }
 
         /// <summary>True when the user may delete the comment: an administrator or its author.</summary>
@@ -65,10 +65,11 @@ namespace EPiServer.Business.Commerce.Extensions
             return user.IsAdmin() || (comment.Author != null && comment.Author.EntityID == user.ID);
         }
 
-        /// <summary>True when the catalog entry can be offered (active and in stock).</summary>
+        /// <summary>True when the catalog entry can be offered: it exists, is active and is within its dates.</summary>
         public static bool IsAvailable(this Entry entry)
         {
-            throw new NotImplementedException();
+            var now = DateTime.UtcNow;
+            return entry != null && entry.IsActive && entry.StartDate <= now && entry.EndDate >= now;
         }
     }
 }

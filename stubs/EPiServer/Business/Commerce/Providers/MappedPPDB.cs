@@ -26,10 +26,21 @@ namespace EPiServer.Business.Commerce.Providers
             get { return _instance; }
         }
 
-        /// <summary>The mapping of the catalog entry for the named page provider (created if missing).</summary>
+        /// <summary>
+        /// The mapping of the catalog entry for the named page provider. The stand-in's catalog page provider serves
+        /// each entry under its CatalogEntryId, so the mapping is that id.
+        /// </summary>
         public virtual MappedPPDBMapping LoadMapping(string providerName, CatalogEntryDto.CatalogEntryRow entryRow)
         {
-            throw new NotImplementedException();
+            if (entryRow == null)
+            {
+                throw new ArgumentNullException("entryRow");
+            }
+            if (EPiServer.DataFactory.Instance.GetPageProvider(providerName) == null)
+            {
+                throw new ArgumentException("No page provider named '" + providerName + "' is registered.", "providerName");
+            }
+            return new MappedPPDBMapping { Id = entryRow.CatalogEntryId };
         }
 
         /// <summary>Joins the parts into one key: each part as "length:text". A null part counts as empty.</summary>

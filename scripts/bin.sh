@@ -1,0 +1,11 @@
+#!/usr/bin/env bash
+# Copies the built assemblies the site needs at run time into site/bin (after `dotnet build WineStore.sln`).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+mkdir -p site/bin
+for f in 001_EPiServerBusinessWineStore/bin/Debug/{EPiServer.Business.WineStore,EPiServer,Mediachase.Commerce,Lucene.Net,log4net} \
+         002_EPiServerBusinessWineStorePaymen/bin/Debug/EPiServer.Business.WineStore.Payment \
+         003_EPiServerBusinessWineStoreUITemp/bin/Debug/EPiServer.Business.WineStore.UI; do
+  cp -f "$f.dll" site/bin/
+  [ ! -f "$f.pdb" ] || cp -f "$f.pdb" site/bin/
+done

@@ -1,0 +1,14 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Pages.CompanyProfile.EditMember, EPiServer.Business.WineStore.UI" MasterPageFile="~/Templates/WineStore/MasterPages/CompanyProfileNested.master" %>
+<%@ Register TagPrefix="WineStore" TagName="MemberAccount" Src="~/Templates/WineStore/Units/Placeable/CompanyProfile/MemberAccount.ascx" %>
+<%@ Register TagPrefix="WineStore" TagName="AddNewAddressButton" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/AddNewAddressButton.ascx" %>
+<%@ Register TagPrefix="WineStore" TagName="DefaultAddress" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/DefaultAddress.ascx" %>
+<%@ Register TagPrefix="WineStore" TagName="MyAddressList" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/MyAddressList.ascx" %>
+<%@ Register TagPrefix="WineStore" TagName="UserAddressForm" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/UserAddressForm.ascx" %>
+<asp:Content ContentPlaceHolderID="MainContentArea" runat="server">
+    <WineStore:MemberAccount ID="MemberAccount" runat="server" />
+    <WineStore:AddNewAddressButton ID="AddNewAddressButtonControl" runat="server" />
+    <WineStore:DefaultAddress ID="DefaultBillingAddressControl" runat="server" />
+    <WineStore:DefaultAddress ID="DefaultShippingAddressControl" runat="server" />
+    <WineStore:MyAddressList ID="MyAddressList" runat="server" />
+    <WineStore:UserAddressForm ID="UserAddressForm" runat="server" />
+</asp:Content>

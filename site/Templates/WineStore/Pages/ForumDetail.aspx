@@ -1,0 +1,3 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Pages.ForumDetail, EPiServer.Business.WineStore.UI" MasterPageFile="~/Templates/WineStore/MasterPages/WineStore.master" %>
+<asp:Content ContentPlaceHolderID="MainContentArea" runat="server">
+</asp:Content>

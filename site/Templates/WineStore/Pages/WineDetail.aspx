@@ -1,0 +1,5 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Pages.WineDetail, EPiServer.Business.WineStore.UI" MasterPageFile="~/Templates/WineStore/MasterPages/WineStore.master" %>
+<asp:Content ContentPlaceHolderID="MainContentArea" runat="server">
+    <asp:PlaceHolder ID="ProductInfoHolder" runat="server" />
+    <%= FooterAdvertise %>
+</asp:Content>

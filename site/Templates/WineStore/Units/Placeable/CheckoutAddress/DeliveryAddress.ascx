@@ -1,0 +1,5 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.CheckoutAddress.DeliveryAddress, EPiServer.Business.WineStore.UI" %>
+<%@ Register TagPrefix="WineStore" TagName="AddressForm" Src="~/Templates/WineStore/Units/Placeable/CheckoutAddress/AddressForm.ascx" %>
+<div id="DeliveryAddressContainer" runat="server">
+    <WineStore:AddressForm ID="DeliveryAddressForm" runat="server" />
+</div>

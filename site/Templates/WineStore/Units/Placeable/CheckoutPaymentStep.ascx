@@ -1,0 +1,3 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.CheckoutPaymentStep, EPiServer.Business.WineStore.UI" %>
+<h2>Payment</h2>
+<a href="<%= PaymentMethodsUrl %>">Payment methods</a>

@@ -1,0 +1,18 @@
+<%@ Control Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.ShoppingBasketItemList, EPiServer.Business.WineStore.UI" %>
+<%@ Import Namespace="Mediachase.Commerce.Orders" %>
+<%@ Import Namespace="Mediachase.Commerce.Shared" %>
+<%@ Import Namespace="Mediachase.Commerce.Website" %>
+<asp:Repeater ID="ItemList" runat="server">
+    <HeaderTemplate><table></HeaderTemplate>
+    <ItemTemplate>
+        <tr>
+            <td><%# Eval("DisplayName") %></td>
+            <td><%# CurrencyFormatter.FormatCurrency(((LineItem)Container.DataItem).ListPrice, SiteContext.Current.CurrencyCode) %></td>
+            <td><asp:TextBox ID="Quantity" runat="server" Text='<%# string.Format("{0:0}", Eval("Quantity")) %>' />
+                <asp:HiddenField ID="LineItemCode" runat="server" Value='<%# Eval("CatalogEntryId") %>' /></td>
+            <td><%# GetFormattedItemDiscount((LineItem)Container.DataItem) %></td>
+            <td><asp:LinkButton runat="server" Text="Remove" CommandName="Remove" CommandArgument='<%# Eval("CatalogEntryId") %>' /></td>
+        </tr>
+    </ItemTemplate>
+    <FooterTemplate></table></FooterTemplate>
+</asp:Repeater>
