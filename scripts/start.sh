@@ -9,6 +9,8 @@ bash scripts/stop.sh
 bash scripts/setup.sh
 dotnet build WineStore.sln -nologo -v q
 bash scripts/bin.sh
+# The stand-ins' database is made from Schema.sql when missing; a newer schema makes it anew.
+[ ! -f site/App_Data/Commerce.db ] || [ site/App_Data/Commerce.db -nt site/App_Data/Schema.sql ] || rm -f site/App_Data/Commerce.db
 mkdir -p "$run/nginx"
 chmod 755 "$run"
 

@@ -367,3 +367,114 @@ INSERT INTO BusinessEntityField (MetaClassName, PrimaryKeyId, Name, Value, Value
     ('GiftCard', '32f8f389-50d8-4257-963d-e1efe000e519', 'GiftCardSecurityCode', '456', 'String'),
     ('GiftCard', '32f8f389-50d8-4257-963d-e1efe000e519', 'Amount', '50', 'Decimal'),
     ('GiftCard', '32f8f389-50d8-4257-963d-e1efe000e519', 'ExpirationDate', '2020-12-31T00:00:00.0000000', 'DateTime');
+
+-- Community: the entity standing for each catalog entry (ProductEntityHandler), keyed by the entry id; PageGuid is the
+-- guid of the catalog page provider's page of the entry.
+CREATE TABLE CommunityProductEntity (
+    CatalogEntryId INTEGER NOT NULL PRIMARY KEY,
+    PageGuid uniqueidentifier NOT NULL
+);
+INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (1, '9a15e2a3-77a3-bf1e-1eed-49dc1bc0a4e0');
+INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (2, '30521701-0367-466a-e7e1-6531a0ad406e');
+INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (3, 'd8a5ac80-c09a-1369-1ec1-964c10de3693');
+INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (7, '767923e2-6710-d5ec-cfa0-f9d330ffdd41');
+-- Entry 99 ("W-099") is no longer in the catalog; its review is what the RemoveCommentJob removes.
+INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (99, '39a671f1-4ab7-37fe-3581-c696df2b6324');
+
+-- Community comments (CommentHandler): reviews of product entities. Status: 1 approved, 2 pending approval.
+-- AuthorName is the community user name; AuthorId is filled when the author's user id is known at posting time.
+CREATE TABLE CommunityComment (
+    CommentId INTEGER PRIMARY KEY AUTOINCREMENT,
+    UniqueId uniqueidentifier NOT NULL,
+    EntityId INTEGER NOT NULL,
+    Header NVARCHAR(255) NOT NULL,
+    Body NVARCHAR(4000) NOT NULL,
+    AuthorName NVARCHAR(256) NOT NULL,
+    AuthorEmail NVARCHAR(256) NOT NULL,
+    AuthorId INTEGER NULL,
+    Status INTEGER NOT NULL,
+    Created DATETIME NOT NULL
+);
+-- Tags put on comments; reviews carry the tag of their product's region node ("catalognodeid_<node id>").
+CREATE TABLE CommunityEntityTag (
+    CommentId INTEGER NOT NULL,
+    TagName NVARCHAR(255) NOT NULL,
+    TaggerName NVARCHAR(256) NOT NULL,
+    TaggerEmail NVARCHAR(256) NOT NULL
+);
+CREATE TRIGGER CommunityComment_Delete AFTER DELETE ON CommunityComment
+BEGIN
+    DELETE FROM CommunityEntityTag WHERE CommentId = OLD.CommentId;
+    DELETE FROM CommunityReport WHERE CommentId = OLD.CommentId;
+END;
+-- Abuse reports on comments (ReportHandler).
+CREATE TABLE CommunityReport (
+    ReportId INTEGER PRIMARY KEY AUTOINCREMENT,
+    CommentId INTEGER NOT NULL,
+    AuthorName NVARCHAR(256) NOT NULL,
+    AuthorEmail NVARCHAR(256) NOT NULL,
+    Description NVARCHAR(1024),
+    Created DATETIME NOT NULL
+);
+-- Ratings (1 to 5) of product entities, one per author (RatingHandler, ProductRating).
+CREATE TABLE CommunityRating (
+    EntityId INTEGER NOT NULL,
+    AuthorName NVARCHAR(256) NOT NULL,
+    AuthorEmail NVARCHAR(256) NOT NULL COLLATE NOCASE,
+    RatingValue INTEGER NOT NULL,
+    Created DATETIME NOT NULL,
+    PRIMARY KEY (EntityId, AuthorEmail)
+);
+
+-- Sample reviews. Reviews by a member with the commerce role "Expert" are expert reviews: siteadmin@example.com is the
+-- shop's wine expert (its role assignment is added here, after the members' rows above).
+INSERT OR IGNORE INTO CommerceRoleAssignment (UserKey, RoleName) VALUES ('f5e30167-92d3-430c-8a78-6295db64d2be', 'Expert');
+INSERT INTO CommunityComment (UniqueId, EntityId, Header, Body, AuthorName, AuthorEmail, Status, Created) VALUES
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e01', 1, 'A benchmark Haut-Medoc',
+     'Cassis, cedar and a firm but ripe frame. It will keep for another decade; decant it an hour ahead.',
+     'siteadmin@example.com', 'siteadmin@example.com', 1, '2026-09-20 09:30:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e02', 1, 'Smooth and generous',
+     'We opened it with Sunday lunch. Soft tannins, plenty of dark fruit and a long finish.',
+     'anna@example.com', 'anna@example.com', 1, '2026-10-04 18:15:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e03', 1, 'Good value claret',
+     'Ordered a case for the office party and it went down well with everyone.',
+     'member@bacchus.example', 'member@bacchus.example', 1, '2026-11-12 12:00:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e04', 2, 'Worth the wait',
+     'A serious Pauillac: graphite, blackcurrant and tobacco. Ready now, but better in two years.',
+     'admin@bacchus.example', 'admin@bacchus.example', 1, '2026-11-28 20:45:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e05', 2, 'Still a little closed',
+     'Lovely nose but the fruit was tight on the first evening. Trying the second bottle at Christmas.',
+     'anna@example.com', 'anna@example.com', 2, '2026-12-08 21:10:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e06', 7, 'A fine introduction to Bordeaux',
+     'Two very different bottles side by side; a good way to learn the left bank.',
+     'member@bacchus.example', 'member@bacchus.example', 1, '2026-12-01 10:05:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e07', 7, 'Expert pick for gifts',
+     'The pair shows how age changes a claret. Serve the younger bottle first.',
+     'siteadmin@example.com', 'siteadmin@example.com', 1, '2026-11-03 16:20:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e08', 3, 'Proper Chianti',
+     'Cherry, herbs and bright acidity. Perfect with a tomato pasta.',
+     'anna@example.com', 'anna@example.com', 1, '2026-10-22 19:00:00'),
+    ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e09', 99, 'Gone too soon',
+     'This was our house wine for years. Sad to see it sold out.',
+     'member@bacchus.example', 'member@bacchus.example', 1, '2025-06-15 11:00:00');
+INSERT INTO CommunityEntityTag (CommentId, TagName, TaggerName, TaggerEmail)
+    SELECT CommentId, CASE EntityId WHEN 3 THEN 'catalognodeid_10' WHEN 99 THEN 'catalognodeid_0' ELSE 'catalognodeid_7' END,
+           AuthorName, AuthorEmail FROM CommunityComment;
+INSERT INTO CommunityReport (CommentId, AuthorName, AuthorEmail, Description, Created) VALUES
+    (8, 'member@bacchus.example', 'member@bacchus.example', 'Mentions a competitor''s shop.', '2026-10-25 08:00:00');
+INSERT INTO CommunityRating (EntityId, AuthorName, AuthorEmail, RatingValue, Created) VALUES
+    (1, 'siteadmin@example.com', 'siteadmin@example.com', 5, '2026-09-20 09:30:00'),
+    (1, 'anna@example.com', 'anna@example.com', 4, '2026-10-04 18:15:00'),
+    (1, 'member@bacchus.example', 'member@bacchus.example', 4, '2026-11-12 12:00:00'),
+    (2, 'admin@bacchus.example', 'admin@bacchus.example', 5, '2026-11-28 20:45:00'),
+    (2, 'anna@example.com', 'anna@example.com', 4, '2026-12-08 21:10:00'),
+    (7, 'member@bacchus.example', 'member@bacchus.example', 4, '2026-12-01 10:05:00'),
+    (7, 'siteadmin@example.com', 'siteadmin@example.com', 4, '2026-11-03 16:20:00'),
+    (3, 'anna@example.com', 'anna@example.com', 3, '2026-10-22 19:00:00');
+
+-- Phrases searched for in the quick search, with their hit counts (PopularSearchPhrases).
+CREATE TABLE PopularSearchPhrase (
+    Phrase NVARCHAR(255) NOT NULL PRIMARY KEY COLLATE NOCASE,
+    Hits INTEGER NOT NULL DEFAULT 0
+);
+INSERT INTO PopularSearchPhrase (Phrase, Hits) VALUES ('Bordeaux', 12), ('Chablis', 7), ('Sauvignon Blanc', 5), ('Chianti', 4), ('Gift', 2);

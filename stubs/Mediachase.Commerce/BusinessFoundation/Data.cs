@@ -150,14 +150,14 @@ namespace Mediachase.BusinessFoundation.Data
     {
         /// <summary>
         /// The entities of a meta class that pass all filters (an "In" filter keeps those whose
-        /// Source property, e.g. "PrimaryKeyId", is among its values). Served: "FolderElement" (the
-        /// asset files of the catalog data).
+        /// Source property, e.g. "PrimaryKeyId", is among its values). "FolderElement" gives the
+        /// asset files of the catalog data; other classes come from the entity store.
         /// </summary>
         public static T[] List<T>(string metaClassName, params FilterElement[] filters) where T : EntityObject
         {
             if (!string.Equals(metaClassName, "FolderElement", StringComparison.OrdinalIgnoreCase))
             {
-                throw new NotImplementedException();
+                return EntityStore.List<T>(metaClassName).Where(e => Matches(e, filters)).ToArray();
             }
             var result = new System.Collections.Generic.List<T>();
             foreach (var record in Mediachase.Commerce.Catalog.CatalogStore.Current.FolderElements)

@@ -21,19 +21,19 @@ namespace Mediachase.BusinessFoundation.Data
             "WHERE e.MetaClassName = @MetaClassName";
 
         /// <summary>The entity of the class with this key, or null.</summary>
-        public static T Load<T>(string metaClassName, Guid key) where T : EntityObject, new()
+        public static T Load<T>(string metaClassName, Guid key) where T : EntityObject
         {
             return Query<T>(metaClassName, " AND e.PrimaryKeyId = @Key", new DataParameter("Key", key, DataParameterType.UniqueIdentifier)).FirstOrDefault();
         }
 
         /// <summary>All entities of the class, in the order they were first stored.</summary>
-        public static List<T> List<T>(string metaClassName) where T : EntityObject, new()
+        public static List<T> List<T>(string metaClassName) where T : EntityObject
         {
             return Query<T>(metaClassName, string.Empty);
         }
 
         /// <summary>The entities of the class whose field has this value (compared as stored text).</summary>
-        public static List<T> ListWhere<T>(string metaClassName, string fieldName, object value) where T : EntityObject, new()
+        public static List<T> ListWhere<T>(string metaClassName, string fieldName, object value) where T : EntityObject
         {
             string text, type;
             Encode(value, out text, out type);
@@ -80,7 +80,7 @@ namespace Mediachase.BusinessFoundation.Data
             return found;
         }
 
-        private static List<T> Query<T>(string metaClassName, string where, params DataParameter[] parameters) where T : EntityObject, new()
+        private static List<T> Query<T>(string metaClassName, string where, params DataParameter[] parameters) where T : EntityObject
         {
             var command = Command(Select + where + " ORDER BY e.rowid, f.rowid");
             command.Parameters.Add(new DataParameter("MetaClassName", metaClassName, DataParameterType.NVarChar, 256));
@@ -92,7 +92,9 @@ namespace Mediachase.BusinessFoundation.Data
                 var key = row["PrimaryKeyId"] is Guid ? (Guid)row["PrimaryKeyId"] : new Guid(row["PrimaryKeyId"].ToString());
                 if (entity == null || entity.PrimaryKeyId != key)
                 {
-                    entity = new T { MetaClassName = metaClassName, PrimaryKeyId = key };
+                    entity = (T)Activator.CreateInstance(typeof(T));
+                    entity.MetaClassName = metaClassName;
+                    entity.PrimaryKeyId = key;
                     result.Add(entity);
                 }
                 if (row["Name"] != DBNull.Value)

@@ -58,16 +58,25 @@ namespace Mediachase.Commerce.Engine.Template
 
 namespace Mediachase.Commerce.Manager.Apps_Code.Order
 {
+    /// <summary>Edit mode of purchase orders: the user editing an order is kept on it until it leaves edit mode.</summary>
     public static class OrderHelper
     {
+        /// <summary>Puts the order into edit mode for the user; fails when another user has it in edit mode.</summary>
         public static void SwitchPurchaseOrderToEditMode(PurchaseOrder purchaseOrder, Guid userId)
         {
-            throw new NotImplementedException();
+            if (purchaseOrder == null) throw new ArgumentNullException("purchaseOrder");
+            if (purchaseOrder.EditedBy.HasValue && purchaseOrder.EditedBy.Value != userId)
+            {
+                throw new InvalidOperationException("The purchase order " + purchaseOrder.TrackingNumber + " is being edited by another user.");
+            }
+            purchaseOrder.EditedBy = userId;
         }
 
+        /// <summary>Takes the stored order with this id out of edit mode (nothing when there is none).</summary>
         public static void ExitPurchaseOrderFromEditMode(int orderGroupId)
         {
-            throw new NotImplementedException();
+            var purchaseOrder = OrderContext.Current.GetPurchaseOrderById(orderGroupId);
+            if (purchaseOrder != null) purchaseOrder.EditedBy = null;
         }
     }
 }

@@ -1,7 +1,12 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Marketing): marketing context and promotion evaluation inputs/results.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using Mediachase.Commerce.Catalog;
+using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Marketing.Objects;
+using Mediachase.Commerce.Orders;
 
 namespace Mediachase.Commerce.Marketing
 {
@@ -13,10 +18,24 @@ namespace Mediachase.Commerce.Marketing
             public const string Coupons = "Coupons";
         }
 
-        /// <summary>The current request's marketing context.</summary>
+        private static readonly object ItemKey = new object();
+        private static readonly MarketingContext NoRequestInstance = new MarketingContext();
+
+        /// <summary>The current request's marketing context (one for the process outside a request).</summary>
         public static MarketingContext Current
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var context = HttpContext.Current;
+                if (context == null) return NoRequestInstance;
+                var instance = context.Items[ItemKey] as MarketingContext;
+                if (instance == null)
+                {
+                    instance = new MarketingContext();
+                    context.Items[ItemKey] = instance;
+                }
+                return instance;
+            }
         }
 
         public MarketingContext()
@@ -25,6 +44,17 @@ namespace Mediachase.Commerce.Marketing
         }
 
         public Dictionary<string, object> MarketingProfileContext { get; private set; }
+
+        /// <summary>The coupon codes entered in this context (the Coupons value of the profile context).</summary>
+        internal string[] Coupons
+        {
+            get
+            {
+                object value;
+                var coupons = MarketingProfileContext.TryGetValue(ContextConstants.Coupons, out value) ? value as IEnumerable<string> : null;
+                return coupons == null ? new string[0] : coupons.Where(c => !string.IsNullOrEmpty(c)).Select(c => c.Trim()).ToArray();
+            }
+        }
     }
 
     /// <summary>Supplies project-specific data of a catalog entry to a promotion entry.</summary>
@@ -33,12 +63,28 @@ namespace Mediachase.Commerce.Marketing
         void Populate(ref PromotionEntry entry, object val);
     }
 
-    /// <summary>The host's populate step: copies the catalog entry's attributes into the promotion entry.</summary>
+    /// <summary>
+    /// The host's populate step: fills what the promotion entry lacks (entry code, node codes, catalog
+    /// names) from the catalog entry given as an Entry, a LineItem or an entry code.
+    /// </summary>
     public class PromotionEntryPopulate : IPromotionEntryPopulate
     {
         public void Populate(ref PromotionEntry entry, object val)
         {
-            throw new NotImplementedException();
+            if (entry == null) throw new ArgumentNullException("entry");
+            var catalogEntry = val as Entry;
+            var lineItem = val as LineItem;
+            var code = catalogEntry != null ? catalogEntry.ID : lineItem != null ? lineItem.CatalogEntryId : val as string;
+            var store = CatalogStore.Current;
+            var record = store.FindEntry(code ?? entry.CatalogEntryCode);
+            if (record == null) return;
+            if (string.IsNullOrEmpty(entry.CatalogEntryCode)) entry.CatalogEntryCode = record.Code;
+            if (string.IsNullOrEmpty(entry.CatalogNodeCodes)) entry.CatalogNodeCodes = string.Join(";", record.NodeCodes.ToArray());
+            if (string.IsNullOrEmpty(entry.CatalogNames))
+            {
+                var catalog = store.FindCatalog(record.CatalogId);
+                entry.CatalogNames = catalog == null ? string.Empty : catalog.Name;
+            }
         }
     }
 

@@ -1,6 +1,8 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders): order groups (cart, purchase order), order forms and addresses.
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Mediachase.Commerce.Orders.Search;
@@ -36,6 +38,35 @@ namespace Mediachase.Commerce.Orders
         {
             OrderStore.Save(this);
         }
+
+        /// <summary>Copies the customer, currency, totals, addresses and forms (with their items) into another group.</summary>
+        internal void CopyTo(OrderGroup target)
+        {
+            target.Name = Name;
+            target.CustomerId = CustomerId;
+            target.CustomerName = CustomerName;
+            target.BillingCurrency = BillingCurrency;
+            target.SiteId = SiteId;
+            target.ShippingTotal = ShippingTotal;
+            target.Total = Total;
+            foreach (var address in OrderAddresses)
+            {
+                target.OrderAddresses.Add(address.Copy());
+            }
+            foreach (var form in OrderForms)
+            {
+                target.OrderForms.Add(form.Copy());
+            }
+        }
+    }
+
+    /// <summary>A note on a purchase order (OrderNotesManager).</summary>
+    internal sealed class OrderNote
+    {
+        public DateTime Created;
+        public Guid CustomerId;
+        public string Type;
+        public string Detail;
     }
 
     /// <summary>The stand-in's order storage: carts and purchase orders of this process.</summary>
@@ -60,6 +91,14 @@ namespace Mediachase.Commerce.Orders
                     _groups.Add(group);
                 }
                 group.ObjectState = MetaObjectState.Unchanged;
+            }
+        }
+
+        public static bool Contains(OrderGroup group)
+        {
+            lock (_groups)
+            {
+                return _groups.Contains(group);
             }
         }
 
@@ -112,15 +151,30 @@ namespace Mediachase.Commerce.Orders
             }
         }
 
-        /// <summary>Stores this cart as a new purchase order and returns it.</summary>
+        /// <summary>
+        /// Stores a copy of this cart (customer, addresses, forms with line items, shipments, payments and
+        /// discounts, totals) as a new purchase order, status "InProgress", numbered "PO" + its id. The cart
+        /// itself stays as it is.
+        /// </summary>
         public PurchaseOrder SaveAsPurchaseOrder()
         {
-            throw new NotImplementedException();
+            var order = new PurchaseOrder { Status = PurchaseOrder.NewStatus, Created = DateTime.UtcNow };
+            CopyTo(order);
+            OrderStore.Save(order);
+            order.TrackingNumber = "PO" + order.OrderGroupId.ToString("D5", CultureInfo.InvariantCulture);
+            return order;
         }
     }
 
     public class PurchaseOrder : OrderGroup
     {
+        internal const string NewStatus = "InProgress";
+
+        public PurchaseOrder()
+        {
+            Notes = new List<OrderNote>();
+        }
+
         public string TrackingNumber { get; set; }
 
         public int Id
@@ -128,10 +182,52 @@ namespace Mediachase.Commerce.Orders
             get { return OrderGroupId; }
         }
 
-        /// <summary>One page of the purchase orders matching the search; total gets the full match count.</summary>
+        internal List<OrderNote> Notes { get; private set; }
+
+        /// <summary>The user who has the order in edit mode (OrderHelper), or null.</summary>
+        internal Guid? EditedBy { get; set; }
+
+        /// <summary>
+        /// One page of the stored purchase orders matching the search: the where clause and order by clause
+        /// are evaluated over a table of the orders' fields (OrderGroupId, Name, CustomerId, CustomerName,
+        /// BillingCurrency, SiteId, Status, TrackingNumber, Created, ShippingTotal, Total; Guids as text).
+        /// totalRecords gets the number of all matches.
+        /// </summary>
         public static PurchaseOrder[] Search(OrderSearch search, out int totalRecords)
         {
-            throw new NotImplementedException();
+            if (search == null) throw new ArgumentNullException("search");
+            var options = search.SearchOptions ?? new OrderSearchOptions();
+            var parameters = search.SearchParameters ?? new OrderSearchParameters();
+            totalRecords = 0;
+            if (options.Classes.Count > 0 && !options.Classes.Cast<string>().Any(c => string.Equals(c, "PurchaseOrder", StringComparison.OrdinalIgnoreCase)))
+            {
+                return new PurchaseOrder[0];
+            }
+
+            var orders = OrderStore.Find<PurchaseOrder>(o => true).ToDictionary(o => o.OrderGroupId);
+            var table = new DataTable("OrderGroup") { Locale = CultureInfo.InvariantCulture };
+            table.Columns.Add("OrderGroupId", typeof(int));
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("CustomerId", typeof(string));
+            table.Columns.Add("CustomerName", typeof(string));
+            table.Columns.Add("BillingCurrency", typeof(string));
+            table.Columns.Add("SiteId", typeof(string));
+            table.Columns.Add("Status", typeof(string));
+            table.Columns.Add("TrackingNumber", typeof(string));
+            table.Columns.Add("Created", typeof(DateTime));
+            table.Columns.Add("ShippingTotal", typeof(decimal));
+            table.Columns.Add("Total", typeof(decimal));
+            foreach (var order in orders.Values)
+            {
+                table.Rows.Add(order.OrderGroupId, order.Name, order.CustomerId.ToString(), order.CustomerName, order.BillingCurrency,
+                    order.SiteId, order.Status, order.TrackingNumber, order.Created, order.ShippingTotal, order.Total);
+            }
+
+            var rows = table.Select(parameters.SqlWhereClause ?? string.Empty, parameters.OrderByClause ?? string.Empty);
+            totalRecords = rows.Length;
+            var page = rows.Skip(Math.Max(0, options.StartingRecord));
+            if (options.RecordsToRetrieve > 0) page = page.Take(options.RecordsToRetrieve);
+            return page.Select(r => orders[(int)r["OrderGroupId"]]).ToArray();
         }
     }
 
@@ -158,6 +254,53 @@ namespace Mediachase.Commerce.Orders
         public ShipmentCollection Shipments { get; private set; }
         public PaymentCollection Payments { get; private set; }
         public OrderFormDiscountCollection Discounts { get; private set; }
+
+        /// <summary>The taxes added to the total (see the workflows).</summary>
+        internal decimal TaxTotal { get; set; }
+
+        /// <summary>A detached copy with copies of its line items (same ids), shipments, payments and discounts.</summary>
+        internal OrderForm Copy()
+        {
+            var copy = new OrderForm
+            {
+                Name = Name,
+                BillingAddressId = BillingAddressId,
+                DiscountAmount = DiscountAmount,
+                HandlingTotal = HandlingTotal,
+                ShippingTotal = ShippingTotal,
+                TaxTotal = TaxTotal,
+                Total = Total,
+                AuthorizedPaymentTotal = AuthorizedPaymentTotal,
+                CapturedPaymentTotal = CapturedPaymentTotal
+            };
+            foreach (var item in LineItems)
+            {
+                var line = item.Copy();
+                line.LineItemId = item.LineItemId;
+                copy.LineItems.Add(line);
+            }
+            foreach (var shipment in Shipments)
+            {
+                copy.Shipments.Add(shipment.Copy());
+            }
+            foreach (var payment in Payments)
+            {
+                copy.Payments.Add(payment.Copy());
+            }
+            foreach (var discount in Discounts)
+            {
+                copy.Discounts.Add((OrderFormDiscount)discount.Copy());
+            }
+            return copy;
+        }
+
+        /// <summary>Saves the form with its group: a group not stored yet is stored (and numbered).</summary>
+        public override void AcceptChanges()
+        {
+            if (ObjectState == MetaObjectState.Deleted) return;
+            ObjectState = MetaObjectState.Unchanged;
+            if (Parent != null && Parent.ObjectState != MetaObjectState.Deleted && !OrderStore.Contains(Parent)) OrderStore.Save(Parent);
+        }
 
         public override void Delete()
         {

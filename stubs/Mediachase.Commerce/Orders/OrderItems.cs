@@ -72,6 +72,68 @@ namespace Mediachase.Commerce.Orders
         public string ShippingMethodName { get; set; }
         public string WarehouseCode { get; set; }
 
+        /// <summary>The shipping rate of the shipment's method, in the order's currency (see the workflows).</summary>
+        internal decimal ShippingCost { get; set; }
+
+        /// <summary>Whether the shipment holds this line item index.</summary>
+        internal bool HasIndex(int index)
+        {
+            return _indexes.Contains(index);
+        }
+
+        /// <summary>The quantity shipped of the line item at this index; 0 when the shipment does not hold it.</summary>
+        internal decimal QuantityAt(int index)
+        {
+            return _indexes.Contains(index) ? GetQuantityAt(index) : 0m;
+        }
+
+        /// <summary>Drops the indexes (and their quantities) that match.</summary>
+        internal void RemoveIndexes(Func<int, bool> match)
+        {
+            foreach (var index in _indexes.Where(match).ToArray())
+            {
+                RemoveLineItemIndex(index);
+            }
+        }
+
+        /// <summary>Drops the index of a line item removed from the form and moves the later indexes down by one.</summary>
+        internal void LineItemRemoved(int index)
+        {
+            var indexes = _indexes.ToArray();
+            var quantities = new Dictionary<int, decimal>(_quantities);
+            _indexes.Clear();
+            _quantities.Clear();
+            foreach (var old in indexes)
+            {
+                if (old == index) continue;
+                var moved = old > index ? old - 1 : old;
+                _indexes.Add(moved);
+                decimal quantity;
+                if (quantities.TryGetValue(old, out quantity)) _quantities[moved] = quantity;
+            }
+        }
+
+        /// <summary>A detached copy with the same indexes and quantities.</summary>
+        internal Shipment Copy()
+        {
+            var copy = new Shipment
+            {
+                Created = Created,
+                CreatorId = CreatorId,
+                ShippingAddressId = ShippingAddressId,
+                ShippingMethodId = ShippingMethodId,
+                ShippingMethodName = ShippingMethodName,
+                WarehouseCode = WarehouseCode,
+                ShippingCost = ShippingCost
+            };
+            copy._indexes.AddRange(_indexes);
+            foreach (var pair in _quantities)
+            {
+                copy._quantities[pair.Key] = pair.Value;
+            }
+            return copy;
+        }
+
         public string[] LineItemIndexes
         {
             get { return _indexes.Select(i => i.ToString(CultureInfo.InvariantCulture)).ToArray(); }
@@ -172,6 +234,16 @@ namespace Mediachase.Commerce.Orders
         public string TransactionType { get; set; }
         public string BillingAddressId { get; set; }
         public decimal Amount { get; set; }
+
+        /// <summary>Set when the checkout workflow's gateway processed the payment.</summary>
+        internal bool Processed { get; set; }
+
+        internal Payment Copy()
+        {
+            var copy = (Payment)MemberwiseClone();
+            copy.Parent = null;
+            return copy;
+        }
 
         public override void Delete()
         {

@@ -2,8 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Web;
+using System.Xml.Linq;
 using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Orders;
 
@@ -224,19 +226,57 @@ namespace Mediachase.Commerce.Website
             context.Response.Cookies.Set(cookie);
         }
 
-        /// <summary>A stored (UTC) time in the current user's time zone.</summary>
+        /// <summary>
+        /// A stored time (UTC; an unspecified kind is taken as UTC) in the user's time zone. Users have no time
+        /// zone of their own here, so it is the site's (the server's) local time.
+        /// </summary>
         public static DateTime GetUserDateTime(DateTime dateTime)
         {
-            throw new NotImplementedException();
+            if (dateTime.Kind == DateTimeKind.Local) return dateTime;
+            if (dateTime == DateTime.MinValue || dateTime == DateTime.MaxValue) return dateTime;
+            return DateTime.SpecifyKind(dateTime, DateTimeKind.Utc).ToLocalTime();
         }
     }
 
-    /// <summary>The store's shared text resources.</summary>
+    /// <summary>
+    /// The store's shared text resources, read from App_Data/StoreResources.xml (String elements with Name, an
+    /// optional Language and the text): the string of the current UI culture, else of its neutral culture, else
+    /// the one without a language.
+    /// </summary>
     public class StoreResourceManager
     {
+        private const string RelativePath = "App_Data/StoreResources.xml";
+        private static readonly object Sync = new object();
+        private static XDocument _document;
+        private static DateTime _readWriteTime;
+
+        /// <summary>The text of the resource; null when there is none.</summary>
         public string GetString(string name)
         {
-            throw new NotImplementedException();
+            var document = Read();
+            if (document == null || string.IsNullOrEmpty(name)) return null;
+            var strings = document.Root.Elements("String").Where(e => string.Equals((string)e.Attribute("Name"), name, StringComparison.Ordinal)).ToArray();
+            var culture = CultureInfo.CurrentUICulture;
+            var match = strings.FirstOrDefault(e => string.Equals((string)e.Attribute("Language"), culture.Name, StringComparison.OrdinalIgnoreCase))
+                ?? strings.FirstOrDefault(e => string.Equals((string)e.Attribute("Language"), culture.TwoLetterISOLanguageName, StringComparison.OrdinalIgnoreCase))
+                ?? strings.FirstOrDefault(e => string.IsNullOrEmpty((string)e.Attribute("Language")));
+            return match == null ? null : match.Value;
+        }
+
+        private static XDocument Read()
+        {
+            var path = HostState.MapPath(RelativePath);
+            if (!File.Exists(path)) return null;
+            var writeTime = File.GetLastWriteTimeUtc(path);
+            lock (Sync)
+            {
+                if (_document == null || writeTime != _readWriteTime)
+                {
+                    _document = XDocument.Load(path);
+                    _readWriteTime = writeTime;
+                }
+                return _document;
+            }
         }
     }
 }

@@ -1,9 +1,11 @@
 // Stand-in for the community host library (EPiServer.Common.Queries): query criteria, sort orders and the query-result cache.
 // A criterion assigned to a property of another criterion knows its parent and its property path
-// (e.g. "Author.Email"), so that a store can turn a query into a filter expression.
+// (e.g. "Author.Email"); GetQuery gives its condition as an SQL-like expression over those paths
+// (=, IN, LIKE, AND, OR), which the community store evaluates over its tables.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using EPiServer.Common.Sorting;
 
@@ -21,6 +23,7 @@ namespace EPiServer.Common.Queries
     public abstract class CriterionBase : ICriterion
     {
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private readonly List<KeyValuePair<string, CriterionBase>> _children = new List<KeyValuePair<string, CriterionBase>>();
         private string _propertyName;
 
         /// <summary>The criterion (or query) this one is assigned to; null for a query itself.</summary>
@@ -45,6 +48,18 @@ namespace EPiServer.Common.Queries
             get { return "OR"; }
         }
 
+        /// <summary>The criteria assigned to this one's properties, in order of assignment.</summary>
+        internal IEnumerable<CriterionBase> Children
+        {
+            get { return _children.Select(c => c.Value); }
+        }
+
+        /// <summary>Text identifying what the criterion selects (the query-result cache key).</summary>
+        internal virtual string CacheKey
+        {
+            get { return GetType().FullName + ":" + GetQuery(AssignedPropertyPath); }
+        }
+
         public T GetParameterValue<T>(string name)
         {
             object value;
@@ -56,19 +71,42 @@ namespace EPiServer.Common.Queries
             _parameters[name] = value;
         }
 
-        /// <summary>Filter expression of this criterion over the given property.</summary>
+        /// <summary>Condition of this criterion over the given property; empty when it selects everything.
+        /// By default: the conditions of the assigned criteria, joined with AND.</summary>
         public virtual string GetQuery(string propertyName)
         {
-            throw new NotImplementedException();
+            return Join(Children.Select(c => c.GetQuery(c.AssignedPropertyPath)));
         }
 
-        /// <summary>Makes this criterion the parent of child; propertyName null keeps the parent's path.</summary>
+        internal static string Join(IEnumerable<string> parts)
+        {
+            return CommunityData.Combine(parts, "AND");
+        }
+
+        /// <summary>Makes this criterion the parent of child, in the slot of the property (replacing the former one);
+        /// propertyName null keeps the parent's path.</summary>
         protected T Attach<T>(T child, string propertyName) where T : CriterionBase
         {
+            return Attach(child, propertyName, propertyName ?? "." + typeof(T).Name);
+        }
+
+        /// <summary>Adds child as one more criterion of this one, on the parent's path.</summary>
+        protected T Append<T>(T child) where T : CriterionBase
+        {
+            return Attach(child, null, null);
+        }
+
+        private T Attach<T>(T child, string propertyName, string slot) where T : CriterionBase
+        {
+            if (slot != null)
+            {
+                _children.RemoveAll(c => c.Key == slot);
+            }
             if (child != null)
             {
                 child.ParentQuery = this;
                 child._propertyName = propertyName;
+                _children.Add(new KeyValuePair<string, CriterionBase>(slot, child));
             }
             return child;
         }
@@ -87,17 +125,31 @@ namespace EPiServer.Common.Queries
         internal SortingDirection Direction { get; private set; }
     }
 
+    /// <summary>A date property; selects every value (used as the property to sort on).</summary>
     [Serializable]
     public class DateTimeCriterion : CriterionBase
     {
     }
 
+    /// <summary>Matches an entity whose status is one of the flags of Value.</summary>
     [Serializable]
     public class EntityStatusCriterion : CriterionBase
     {
         public EntityStatus Value { get; set; }
+
+        public override string GetQuery(string propertyName)
+        {
+            var flags = Enum.GetValues(typeof(EntityStatus)).Cast<EntityStatus>().Distinct()
+                .Where(f => (Value & f) == f).Select(f => ((int)f).ToString(CultureInfo.InvariantCulture)).ToList();
+            if (flags.Count == 0)
+            {
+                flags.Add(((int)Value).ToString(CultureInfo.InvariantCulture));
+            }
+            return string.Format(CultureInfo.InvariantCulture, "{0} IN ({1})", propertyName, string.Join(", ", flags));
+        }
     }
 
+    /// <summary>Matches a text property equal to Value (when set) and matched by Includes (when set).</summary>
     [Serializable]
     public class StringCriterion : CriterionBase
     {
@@ -109,6 +161,12 @@ namespace EPiServer.Common.Queries
         {
             get { return _includes; }
             set { _includes = Attach(value, null); }
+        }
+
+        public override string GetQuery(string propertyName)
+        {
+            var equal = Value == null ? null : propertyName + " = " + CommunityData.Quote(Value);
+            return Join(new[] { equal, base.GetQuery(propertyName) });
         }
     }
 
@@ -140,7 +198,7 @@ namespace EPiServer.Common.Queries
         /// <summary>The value as a quoted string literal.</summary>
         protected virtual string FormatValue(string value)
         {
-            return "'" + (value ?? string.Empty).Replace("'", "''") + "'";
+            return CommunityData.Quote(value);
         }
     }
 
@@ -156,6 +214,7 @@ namespace EPiServer.Common.Queries
             set { _email = Attach(value, "Email"); }
         }
 
+        /// <summary>The author's user name.</summary>
         public StringCriterion Name
         {
             get { return _name; }
@@ -175,6 +234,7 @@ namespace EPiServer.Common.Queries
         }
     }
 
+    /// <summary>Matches one tag put on the entity.</summary>
     [Serializable]
     public class EntityTagCriterion : CriterionBase
     {
@@ -187,23 +247,26 @@ namespace EPiServer.Common.Queries
         }
     }
 
-    /// <summary>Matches entities carrying all the added tags.</summary>
+    /// <summary>Matches entities carrying a tag for each added tag criterion.</summary>
     [Serializable]
     public class MultipleEntityTagCriterion : CriterionBase
     {
-        private readonly List<EntityTagCriterion> _tags = new List<EntityTagCriterion>();
-
-        internal IList<EntityTagCriterion> Tags
+        internal IEnumerable<EntityTagCriterion> Tags
         {
-            get { return _tags; }
+            get { return Children.OfType<EntityTagCriterion>(); }
         }
 
         public void AddTag(EntityTagCriterion entityTag)
         {
-            _tags.Add(Attach(entityTag, null));
+            if (entityTag == null)
+            {
+                throw new ArgumentNullException("entityTag");
+            }
+            Append(entityTag);
         }
     }
 
+    /// <summary>Criteria on the collection of tags of an entity.</summary>
     [Serializable]
     public class TagCollectionCriterion : CriterionBase
     {
@@ -224,10 +287,14 @@ namespace EPiServer.Common.Queries
         BothStartsAndEnds
     }
 
-    /// <summary>Cache of query results; results of a query are kept until removed here.</summary>
+    /// <summary>
+    /// Cache of query results: the ordered ids a query selected, kept until removed here or until the data they were
+    /// read from changes (each store passes its data version).
+    /// </summary>
     public class QueryHandler
     {
         private static readonly QueryHandler _instance = new QueryHandler();
+        private readonly Dictionary<string, KeyValuePair<long, int[]>> _results = new Dictionary<string, KeyValuePair<long, int[]>>();
 
         protected QueryHandler()
         {
@@ -238,9 +305,36 @@ namespace EPiServer.Common.Queries
             get { return _instance; }
         }
 
+        /// <summary>Drops the cached result of the query (nothing for null).</summary>
         public virtual void RemoveQueryResultCache(IQuery query)
         {
-            throw new NotImplementedException();
+            var criterion = query as CriterionBase;
+            if (criterion == null)
+            {
+                return;
+            }
+            var key = criterion.CacheKey;
+            lock (_results)
+            {
+                _results.Remove(key);
+            }
+        }
+
+        internal int[] GetCachedResult(CriterionBase query, long dataVersion)
+        {
+            KeyValuePair<long, int[]> entry;
+            lock (_results)
+            {
+                return _results.TryGetValue(query.CacheKey, out entry) && entry.Key == dataVersion ? entry.Value : null;
+            }
+        }
+
+        internal void SetCachedResult(CriterionBase query, long dataVersion, int[] ids)
+        {
+            lock (_results)
+            {
+                _results[query.CacheKey] = new KeyValuePair<long, int[]>(dataVersion, ids);
+            }
         }
     }
 }

@@ -1,5 +1,8 @@
 // Stand-in for the community host library (EPiServer.Common.Rating): ratings of ratable entities.
 using System;
+using System.Data;
+using System.Globalization;
+using EPiServer.Business.Commerce.DynamicEntities;
 
 namespace EPiServer.Common.Rating
 {
@@ -12,6 +15,17 @@ namespace EPiServer.Common.Rating
         int RatingValue { get; }
     }
 
+    internal sealed class StoredRating : IRating
+    {
+        public StoredRating(int ratingValue)
+        {
+            RatingValue = ratingValue;
+        }
+
+        public int RatingValue { get; private set; }
+    }
+
+    /// <summary>Ratings (1 to 5), one per author and entity, kept in the CommunityRating table; authors are told apart by e-mail.</summary>
     public class RatingHandler
     {
         private static readonly RatingHandler _instance = new RatingHandler();
@@ -28,7 +42,35 @@ namespace EPiServer.Common.Rating
         /// <summary>The rating the author gave the entity, or null if none.</summary>
         public virtual IRating GetRating(IRatableEntity entity, IAuthor author)
         {
-            throw new NotImplementedException();
+            if (entity == null)
+            {
+                throw new ArgumentNullException("entity");
+            }
+            if (author == null)
+            {
+                throw new ArgumentNullException("author");
+            }
+            var table = CommunityData.Table(
+                "SELECT RatingValue FROM CommunityRating WHERE EntityId = @EntityId AND AuthorEmail = @AuthorEmail",
+                CommunityData.Parameter("EntityId", EntityIdOf(entity)),
+                CommunityData.Parameter("AuthorEmail", author.Email ?? string.Empty));
+            return table.Rows.Count == 0 ? null : new StoredRating(Convert.ToInt32(table.Rows[0][0], CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Average rating and number of ratings of the entity (0 and 0 when it has none).</summary>
+        internal void GetSummary(IRatableEntity entity, out double average, out int count)
+        {
+            var table = CommunityData.Table(
+                "SELECT COUNT(*), AVG(RatingValue) FROM CommunityRating WHERE EntityId = @EntityId",
+                CommunityData.Parameter("EntityId", EntityIdOf(entity)));
+            count = Convert.ToInt32(table.Rows[0][0], CultureInfo.InvariantCulture);
+            average = count == 0 || table.Rows[0][1] == DBNull.Value ? 0 : Convert.ToDouble(table.Rows[0][1], CultureInfo.InvariantCulture);
+        }
+
+        private static int EntityIdOf(IRatableEntity entity)
+        {
+            var product = entity as ProductEntity;
+            return product != null ? product.CatalogEntryId : entity.ID;
         }
     }
 }

@@ -7,9 +7,6 @@ namespace EPiServer.Common.Security
     {
         string EMail { get; }
         string UserName { get; }
-
-        /// <summary>Profile of the user as a plain object, serialised to JSON for page scripts.</summary>
-        object GetUserProfile();
     }
 
     public class UserAuthor : IAuthor
@@ -65,11 +62,6 @@ namespace EPiServer.Common.Security
         public string UserName
         {
             get { return _user.UserName; }
-        }
-
-        public object GetUserProfile()
-        {
-            return new { ID, UserName, EMail };
         }
     }
 }

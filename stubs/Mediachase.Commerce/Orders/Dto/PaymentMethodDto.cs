@@ -1,5 +1,6 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders.Dto): the payment method DataSet.
 using System;
+using System.Collections;
 using System.Data;
 using Mediachase.Data;
 
@@ -28,8 +29,18 @@ namespace Mediachase.Commerce.Orders.Dto
             get { return (PaymentMethodParameterDataTable)Tables["PaymentMethodParameter"]; }
         }
 
-        public class PaymentMethodDataTable : TypedDataTable<PaymentMethodRow>
+        /// <summary>
+        /// Payment methods. Bound as a data source, the table gives DataRowView items (as a DataTable does
+        /// through IListSource): Mono's data binding takes any IEnumerable first, so the untyped enumeration
+        /// is that of the default view, while typed enumeration (foreach, LINQ) gives the rows.
+        /// </summary>
+        public class PaymentMethodDataTable : TypedDataTable<PaymentMethodRow>, IEnumerable
         {
+            IEnumerator IEnumerable.GetEnumerator()
+            {
+                return DefaultView.GetEnumerator();
+            }
+
             public PaymentMethodDataTable() : base("PaymentMethod")
             {
                 var id = AddColumn("PaymentMethodId", typeof(Guid));

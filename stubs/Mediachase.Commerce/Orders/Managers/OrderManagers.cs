@@ -1,5 +1,6 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders.Managers): countries, payment/shipping methods, notes and order edits.
 using System;
+using System.Collections.Generic;
 using Mediachase.Commerce.Core;
 using Mediachase.Commerce.Orders.Dto;
 using Mediachase.Data.Provider;
@@ -171,25 +172,47 @@ namespace Mediachase.Commerce.Orders.Managers
 
     public static class OrderNotesManager
     {
+        /// <summary>Adds a note (now, by the customer, of the type) to the purchase order; the caller then saves the order.</summary>
         public static void AddNoteToPurchaseOrder(PurchaseOrder purchaseOrder, string noteDetails, OrderNoteTypes type, Guid customerId)
         {
-            throw new NotImplementedException();
+            if (purchaseOrder == null) throw new ArgumentNullException("purchaseOrder");
+            purchaseOrder.Notes.Add(new OrderNote { Created = DateTime.UtcNow, CustomerId = customerId, Type = type.ToString(), Detail = noteDetails });
         }
     }
 
     public static class OrderStatusManager
     {
+        /// <summary>Prices the order's shipments again, recalculates its taxes and sums its totals (prices and discounts stay).</summary>
         public static void RecalculatePurchaseOrder(PurchaseOrder purchaseOrder)
         {
-            throw new NotImplementedException();
+            if (purchaseOrder == null) throw new ArgumentNullException("purchaseOrder");
+            OrderCalculator.SumTotals(purchaseOrder);
+            OrderCalculator.PriceShipments(purchaseOrder, new List<string>());
+            OrderCalculator.CalculateTaxes(purchaseOrder);
+            OrderCalculator.SumTotals(purchaseOrder);
         }
     }
 
     public static class PurchaseOrderManager
     {
+        /// <summary>
+        /// Moves a quantity (at most what the source ships) of the line item from one shipment of its form to
+        /// another; moving within one shipment changes nothing.
+        /// </summary>
         public static void MoveLineItemToShipment(PurchaseOrder purchaseOrder, int lineItemId, Shipment fromShipment, Shipment toShipment, decimal quantity)
         {
-            throw new NotImplementedException();
+            if (fromShipment == null) throw new ArgumentNullException("fromShipment");
+            if (toShipment == null) throw new ArgumentNullException("toShipment");
+            if (fromShipment == toShipment || quantity <= 0) return;
+            var form = fromShipment.Parent ?? toShipment.Parent;
+            if (form == null || (purchaseOrder != null && form.Parent != purchaseOrder)) throw new ArgumentException("The shipments are not in the purchase order.");
+            var line = form.LineItems.FindItem(lineItemId);
+            if (line == null) throw new ArgumentException("No line item " + lineItemId + " in the order form.", "lineItemId");
+            int index = form.LineItems.IndexOf(line);
+            var moved = Math.Min(quantity, fromShipment.QuantityAt(index));
+            if (moved <= 0) return;
+            fromShipment.RemoveLineItemIndex(index, moved);
+            toShipment.AddLineItemIndex(index, moved);
         }
     }
 }

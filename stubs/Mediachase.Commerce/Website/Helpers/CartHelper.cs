@@ -4,6 +4,7 @@ using System.Linq;
 using Mediachase.Commerce.Catalog.Objects;
 using Mediachase.Commerce.Orders;
 using Mediachase.Commerce.Security;
+using Mediachase.MetaDataPlus;
 
 namespace Mediachase.Commerce.Website.Helpers
 {
@@ -27,10 +28,14 @@ namespace Mediachase.Commerce.Website.Helpers
             _customerId = customerId;
         }
 
-        /// <summary>The cart, loaded (or created) on first use.</summary>
+        /// <summary>The cart, loaded (or created) on first use, and again once a deleted cart has been removed from the store.</summary>
         public Cart Cart
         {
-            get { return _cart ?? (_cart = LoadCart()); }
+            get
+            {
+                if (_cart == null || (_cart.ObjectState == MetaObjectState.Deleted && _cart.OrderGroupId != 0 && !OrderStore.Contains(_cart))) _cart = LoadCart();
+                return _cart;
+            }
         }
 
         /// <summary>The first order form, created if the cart has none.</summary>
@@ -71,24 +76,70 @@ namespace Mediachase.Commerce.Website.Helpers
         }
 
         /// <summary>
-        /// Adds the entry (or adds to its line), priced for the quantity; a fixed quantity replaces the line's
-        /// quantity. The entry is removed from helperToRemove's cart when given (e.g. moving out of a wish list).
+        /// Adds the entry to the first form's line for it (or a new line in the first shipment), priced at the
+        /// entry's sale price for the line's quantity; a fixed quantity replaces the line's quantity. The entry's
+        /// line is removed from helperToRemove's cart when given (e.g. moving out of a wish list). Both carts are
+        /// saved.
         /// </summary>
         public LineItem AddEntry(Entry entry, decimal quantity, bool fixedQuantity, CartHelper helperToRemove)
         {
-            throw new NotImplementedException();
+            if (entry == null) throw new ArgumentNullException("entry");
+            var form = OrderForm;
+            var line = form.LineItems.FindItemByCatalogEntryId(entry.ID);
+            if (line == null)
+            {
+                line = new LineItem { CatalogEntryId = entry.ID, Quantity = quantity };
+                form.LineItems.Add(line);
+            }
+            else
+            {
+                line.Quantity = fixedQuantity ? quantity : line.Quantity + quantity;
+            }
+            line.OldQuantity = line.Quantity;
+            line.DisplayName = StoreHelper.GetEntryDisplayName(entry);
+            var price = StoreHelper.GetSalePrice(entry, line.Quantity);
+            if (price != null) line.ListPrice = price.Amount;
+            if (string.IsNullOrEmpty(Cart.BillingCurrency)) Cart.BillingCurrency = SiteContext.Current.CurrencyCode;
+            OrderCalculator.NormalizeShipments(Cart);
+            OrderCalculator.SumTotals(Cart);
+            Cart.ObjectState = MetaObjectState.Modified;
+            Cart.AcceptChanges();
+
+            if (helperToRemove != null && helperToRemove.Cart != Cart)
+            {
+                var other = helperToRemove.Cart;
+                var removed = false;
+                foreach (var otherForm in other.OrderForms)
+                {
+                    var otherLine = otherForm.LineItems.FindItemByCatalogEntryId(entry.ID);
+                    if (otherLine == null) continue;
+                    OrderCalculator.RemoveLine(otherForm, otherLine);
+                    removed = true;
+                }
+                if (removed)
+                {
+                    if (helperToRemove.IsEmpty) other.Delete();
+                    else OrderCalculator.SumTotals(other);
+                    other.AcceptChanges();
+                }
+            }
+            return line;
         }
 
-        /// <summary>Clears the checkout state of the cart (payments, shipment addresses and methods).</summary>
+        /// <summary>Clears the checkout state of the cart: payments, shipping choices (one shipment holding every line), shipping and tax totals.</summary>
         public void Reset()
         {
-            throw new NotImplementedException();
+            OrderCalculator.Reset(Cart);
         }
 
-        /// <summary>Checks the cart's line items against the catalog and inventory.</summary>
+        /// <summary>
+        /// Checks the cart's lines against the catalog and inventory: lines whose entry is gone, inactive or out
+        /// of stock are removed, quantities above what can be ordered are lowered.
+        /// </summary>
         public void Validate()
         {
-            throw new NotImplementedException();
+            OrderCalculator.ValidateLines(Cart, new System.Collections.Generic.List<string>());
+            OrderCalculator.SumTotals(Cart);
         }
 
         public object RunWorkflow(string name)

@@ -160,10 +160,18 @@ namespace Mediachase.Commerce.Website.Helpers
             }
         }
 
-        /// <summary>Loads the checkout control of the payment method with this system keyword into the parent.</summary>
+        /// <summary>
+        /// Loads (without adding it) the checkout control of the payment method with this system keyword:
+        /// ~/Templates/WineStore/Plugins/Payment/{systemKeyword}/PaymentMethod.ascx, through the parent's (or its
+        /// page's) template control.
+        /// </summary>
         public static Control LoadPaymentPlugin(Control parent, string systemKeyword)
         {
-            throw new NotImplementedException();
+            if (parent == null) throw new ArgumentNullException("parent");
+            if (string.IsNullOrEmpty(systemKeyword)) throw new ArgumentNullException("systemKeyword");
+            var template = parent as TemplateControl ?? parent.TemplateControl ?? parent.Page;
+            if (template == null) throw new InvalidOperationException("The payment plug-in needs a parent within a page or user control.");
+            return template.LoadControl("~/Templates/WineStore/Plugins/Payment/" + systemKeyword + "/PaymentMethod.ascx");
         }
     }
 
@@ -176,10 +184,13 @@ namespace Mediachase.Commerce.Website.Helpers
 
         public PromotionContext PromotionContext { get; set; }
 
-        /// <summary>Evaluates the promotions of the context's target group and fills PromotionContext.PromotionResult.</summary>
+        /// <summary>
+        /// Evaluates the promotions of the context's target group over its target entries and adds the ones that
+        /// apply to PromotionContext.PromotionResult (see PromotionEngine for the filter's meaning).
+        /// </summary>
         public void Eval(PromotionFilter filter)
         {
-            throw new NotImplementedException();
+            PromotionEngine.Evaluate(PromotionContext, filter);
         }
     }
 }

@@ -1,10 +1,16 @@
 // Stand-in for the commerce vendor library (EPiServer.Business.Commerce.Extensions): extension methods for pages, users, comments and entries.
 using System;
+using System.Globalization;
+using System.Web;
 using System.Web.Script.Serialization;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using EPiServer.Business.Commerce.DynamicEntities;
+using EPiServer.Common;
 using EPiServer.Common.Comments;
+using EPiServer.Common.Reporting;
 using EPiServer.Common.Security;
+using Mediachase.Commerce.Catalog;
 using Mediachase.Commerce.Catalog.Objects;
 using Comment = EPiServer.Business.Commerce.Services.Comment;
 
@@ -43,10 +49,45 @@ namespace EPiServer.Business.Commerce.Extensions
             return new JavaScriptSerializer().Serialize(value);
         }
 
-        /// <summary>The community comment as the serialisable comment of the store's services.</summary>
+        /// <summary>
+        /// The community comment as the serialisable comment of the store's services: HtmlBody is the body
+        /// HTML-encoded with line breaks as &lt;br /&gt;, AuthorName the author's user name, PageName the name of the
+        /// commented catalog entry (null when it is gone), IsReported whether anyone reported the comment.
+        /// </summary>
         public static Comment ToSerializable(this IComment comment)
         {
-            throw new NotImplementedException();
+            if (comment == null)
+            {
+                throw new ArgumentNullException("comment");
+            }
+            var product = comment.CommentedEntity == null ? null : comment.CommentedEntity.GetEntity() as ProductEntity;
+            var entry = product == null ? null : CatalogContext.Current.GetCatalogEntry(product.CatalogEntryId);
+            var body = comment.Body ?? string.Empty;
+            return new Comment
+            {
+                Id = comment.ID,
+                Header = comment.Header,
+                Body = comment.Body,
+                HtmlBody = HttpUtility.HtmlEncode(body).Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "<br />"),
+                Postdate = comment.Created,
+                PostdateString = comment.Created.ToString("d", CultureInfo.CurrentCulture),
+                AuthorId = comment.Author == null ? 0 : comment.Author.EntityID,
+                AuthorName = CommunityData.NameOf(comment.Author),
+                Status = comment.Status,
+                IsReported = comment.ID > 0 && ReportHandler.Instance.CountReports(comment) > 0,
+                PageName = entry == null ? null : entry.Name
+            };
+        }
+
+        /// <summary>
+        /// Profile of the user as a plain object, serialised to JSON for page scripts; an anonymous visitor (no
+        /// user) has an empty profile.
+        /// </summary>
+        public static object GetUserProfile(this IUser user)
+        {
+            return user == null
+                ? new { ID = 0, UserName = string.Empty, EMail = string.Empty }
+                : new { user.ID, user.UserName, user.EMail };
         }
 
         /// <summary>True when the user has the ASP.NET role "Administrators".</summary>
