@@ -15,5 +15,17 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("Popular searches", html);
             Assert.Contains("Pauillac", html);
         }
+
+        [Fact]
+        public void AGatedPageSendsAnAnonymousVisitorToTheLoginPage()
+        {
+            var browser = new SiteHost.Browser();
+            int status;
+            browser.Request("Templates/WineStore/Pages/MyProfile/MyPage.aspx?id=35", null, out status);
+
+            Assert.Equal(302, status);
+            Assert.Contains("Login.aspx", browser.Location);
+            Assert.Contains("ReturnUrl=", browser.Location);
+        }
     }
 }

@@ -38,6 +38,14 @@ namespace EPiServer.Business.WineStore.Tests
             Context.Request.Cookies.Set(new HttpCookie(name, value));
         }
 
+        /// <summary>Signs the member in for this request, as forms authentication does.</summary>
+        public void SignIn(string userName)
+        {
+            Context.User = new System.Security.Principal.GenericPrincipal(
+                new System.Web.Security.FormsIdentity(new System.Web.Security.FormsAuthenticationTicket(userName, false, 30)),
+                System.Web.Security.Roles.GetRolesForUser(userName));
+        }
+
         public void Dispose()
         {
             HttpContext.Current = null;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Web;
@@ -29,7 +31,31 @@ namespace EPiServer.Business.WineStore.Tests
         /// <summary>Requests a page of the site through ASP.NET; returns the status code and the response body.</summary>
         public static string Get(string pathAndQuery, out int status)
         {
-            return _remote.Value.Process(pathAndQuery, out status);
+            return new Browser().Request(pathAndQuery, null, out status);
+        }
+
+        /// <summary>A visitor: keeps the cookies the site sets (session, forms authentication) between requests.</summary>
+        public class Browser
+        {
+            private readonly Dictionary<string, string> _cookies = new Dictionary<string, string>();
+
+            public string Location { get; private set; }
+
+            /// <summary>GET, or a form POST when form values are given.</summary>
+            public string Request(string pathAndQuery, IDictionary<string, string> form, out int status)
+            {
+                var body = form == null ? null : string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
+                string[] setCookies;
+                string location;
+                var html = _remote.Value.Process(pathAndQuery, body, string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value)), out status, out setCookies, out location);
+                foreach (var cookie in setCookies)
+                {
+                    var pair = cookie.Split(';')[0].Split(new[] { '=' }, 2);
+                    if (pair.Length == 2) _cookies[pair[0].Trim()] = pair[1];
+                }
+                Location = location;
+                return html;
+            }
         }
 
         public class Remote : MarshalByRefObject
@@ -39,7 +65,9 @@ namespace EPiServer.Business.WineStore.Tests
                 Directory.CreateDirectory(dataDirectory);
                 AppDomain.CurrentDomain.SetData("DataDirectory", dataDirectory);
                 int status;
-                Process("Default.aspx", out status);
+                string[] cookies;
+                string location;
+                Process("Default.aspx", null, string.Empty, out status, out cookies, out location);
             }
 
             public void Run(string typeName, string methodName)
@@ -54,14 +82,16 @@ namespace EPiServer.Business.WineStore.Tests
                 }
             }
 
-            public string Process(string pathAndQuery, out int status)
+            public string Process(string pathAndQuery, string form, string cookies, out int status, out string[] setCookies, out string location)
             {
                 var parts = pathAndQuery.TrimStart('/').Split(new[] { '?' }, 2);
                 var output = new StringWriter(new StringBuilder());
-                var worker = new Request(parts[0], parts.Length > 1 ? parts[1] : string.Empty, output);
+                var worker = new Request(parts[0], parts.Length > 1 ? parts[1] : string.Empty, output, form, cookies);
                 HttpRuntime.ProcessRequest(worker);
                 worker.Ended.WaitOne(TimeSpan.FromMinutes(2));
                 status = worker.Status;
+                setCookies = worker.SetCookies.ToArray();
+                location = worker.Location;
                 return output.ToString();
             }
 
@@ -74,18 +104,86 @@ namespace EPiServer.Business.WineStore.Tests
         private class Request : SimpleWorkerRequest
         {
             public readonly System.Threading.ManualResetEvent Ended = new System.Threading.ManualResetEvent(false);
+            public readonly List<string> SetCookies = new List<string>();
+            private readonly byte[] _form;
+            private readonly string _cookies;
+            private readonly string _page;
 
-            public Request(string page, string query, TextWriter output)
+            public Request(string page, string query, TextWriter output, string form, string cookies)
                 : base(page, query, output)
             {
+                _page = page;
+                _form = form == null ? null : Encoding.UTF8.GetBytes(form);
+                _cookies = cookies;
+            }
+
+            public override string GetUriPath()
+            {
+                return "/" + _page;
+            }
+
+            public override string GetFilePath()
+            {
+                return "/" + _page;
+            }
+
+            public override string GetFilePathTranslated()
+            {
+                return Path.Combine(HttpRuntime.AppDomainAppPath, _page);
+            }
+
+            public override string GetPathInfo()
+            {
+                return string.Empty;
             }
 
             public int Status { get; private set; }
+
+            public string Location { get; private set; }
+
+            public override string GetHttpVerbName()
+            {
+                return _form == null ? "GET" : "POST";
+            }
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                switch (index)
+                {
+                    case HeaderCookie: return _cookies;
+                    case HeaderContentType: return _form == null ? null : "application/x-www-form-urlencoded";
+                    case HeaderContentLength: return _form == null ? null : _form.Length.ToString();
+                    default: return base.GetKnownRequestHeader(index);
+                }
+            }
+
+            public override byte[] GetPreloadedEntityBody()
+            {
+                return _form;
+            }
+
+            public override bool IsEntireEntityBodyIsPreloaded()
+            {
+                return true;
+            }
 
             public override void SendStatus(int statusCode, string statusDescription)
             {
                 Status = statusCode;
                 base.SendStatus(statusCode, statusDescription);
+            }
+
+            public override void SendKnownResponseHeader(int index, string value)
+            {
+                if (index == HeaderSetCookie) SetCookies.Add(value);
+                if (index == HeaderLocation) Location = value;
+                base.SendKnownResponseHeader(index, value);
+            }
+
+            public override void SendUnknownResponseHeader(string name, string value)
+            {
+                if (string.Equals(name, "Set-Cookie", StringComparison.OrdinalIgnoreCase)) SetCookies.Add(value);
+                base.SendUnknownResponseHeader(name, value);
             }
 
             public override void EndOfRequest()
