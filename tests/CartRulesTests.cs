@@ -1,7 +1,13 @@
 using System;
 using System.IO;
+using System.Linq;
 using EPiServer.Business.WineStore.Controllers;
+using EPiServer.Business.WineStore.Helpers;
+using EPiServer.Business.WineStore.Objects;
 using EPiServer.Business.WineStore.Services;
+using Mediachase.Commerce.Catalog;
+using Mediachase.Commerce.Orders;
+using Mediachase.Commerce.Website.Helpers;
 using Xunit;
 
 namespace EPiServer.Business.WineStore.Tests
@@ -46,6 +52,117 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.Throws<InvalidDataException>(() => controller.AddToCart("WINE-1", -1));
                 Assert.Throws<InvalidDataException>(() => controller.AddToWishList("WINE-1", 0));
             }
+        }
+
+        [Fact]
+        public void AddToCartPutsAProductInTheCartAndAddToWishListMovesItThere()
+        {
+            SiteHost.Run(AddToCartPutsAProductInTheCartAndAddToWishListMovesItThereInSite);
+        }
+
+        private static void AddToCartPutsAProductInTheCartAndAddToWishListMovesItThereInSite()
+        {
+            using (var request = new RequestContext())
+            {
+                Assert.True(Call(request, s => s.AddToCart("W-001", 2)).IsSuccess);
+                var line = new CartHelper(Cart.DefaultName).LineItems.Single();
+                Assert.Equal("W-001", line.CatalogEntryId);
+                Assert.Equal(2m, line.Quantity);
+                Assert.Equal(19.50m, line.ListPrice);
+
+                Assert.True(Call(request, s => s.AddToWishList("W-001", 1)).IsSuccess);
+                Assert.True(new CartHelper(Cart.DefaultName).IsEmpty);
+                Assert.Equal(2m, new CartHelper(CartHelper.WishListName).LineItems.Single(l => l.CatalogEntryId == "W-001").Quantity);
+            }
+        }
+
+        [Fact]
+        public void AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheToken()
+        {
+            SiteHost.Run(AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheTokenInSite);
+        }
+
+        private static void AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheTokenInSite()
+        {
+            using (var request = new RequestContext())
+            {
+                Call(request, s => s.AddToCart("W-006", 1));
+                Call(request, s => s.AddToCart("W-005", 1));
+                Call(request, s => s.AddToCart("NO-SUCH", 1));
+                Call(request, s => s.AddToCart("W-001", 2));
+                Call(request, s => s.AddToCart("W-001", 11));
+                Call(request, s => s.AddToCart("W-001", 10));
+                var line = new CartHelper(Cart.DefaultName).LineItems.Single();
+                Assert.Equal("W-001", line.CatalogEntryId);
+                Assert.Equal(12m, line.Quantity);
+
+                Call(request, s => s.AddToWishList("W-004", 1));
+                Call(request, s => s.AddToCart("W-004", 1));
+                Assert.True(new CartHelper(CartHelper.WishListName).IsEmpty);
+
+                var token = AntiForgeryHelper.Instance.CurrentTokenKey;
+                request.SetCookie("tokenKey", "forged");
+                Assert.Equal(token, new CartService().AddToCart("W-003", 1).TokenKey);
+                Assert.DoesNotContain(new CartHelper(Cart.DefaultName).LineItems, l => l.CatalogEntryId == "W-003");
+            }
+        }
+
+        [Fact]
+        public void MiniCartShowsTheValidatedItemCountAndDiscountedSubtotal()
+        {
+            SiteHost.Run(MiniCartShowsTheValidatedItemCountAndDiscountedSubtotalInSite);
+        }
+
+        private static void MiniCartShowsTheValidatedItemCountAndDiscountedSubtotalInSite()
+        {
+            using (new RequestContext())
+            {
+                var cart = new CartHelper(Cart.DefaultName);
+                cart.AddEntry(CatalogContext.Current.GetCatalogEntry("W-001"), 2);
+                cart.AddEntry(CatalogContext.Current.GetCatalogEntry("W-002"), 20);
+
+                var content = new MiniCartService().ObtainMiniCartContent();
+
+                // 8 of W-002 are in stock; 2 x 19.50 + 8 x 42.00 less 10% on Bordeaux wines.
+                Assert.Equal(10m, content.ItemCount);
+                Assert.Equal(337.50m, content.Subtotal);
+                Assert.Equal("£337.50", content.FormattedSubtotal);
+            }
+        }
+
+        [Fact]
+        public void WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmpty()
+        {
+            SiteHost.Run(WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmptyInSite);
+        }
+
+        private static void WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmptyInSite()
+        {
+            using (new RequestContext())
+            {
+                var wishList = new CartHelper(CartHelper.WishListName);
+                wishList.AddEntry(CatalogContext.Current.GetCatalogEntry("W-006"), 1);
+                wishList.AddEntry(CatalogContext.Current.GetCatalogEntry("W-004"), 1);
+                var service = new WishListService();
+
+                var item = Assert.Single(service.GetWishListProducts("en").Items);
+                Assert.Equal("W-004", item.Code);
+                Assert.Equal(string.Empty, item.DiscountPrice);
+                Assert.Null(item.SaveInformation);
+
+                var left = service.RemoveProduct(item.LineItemId, "en");
+                Assert.Empty(left.Items);
+                Assert.Equal("Your wish list is empty.", left.Message);
+                Assert.Equal("W-006", new CartHelper(CartHelper.WishListName).LineItems.Single().CatalogEntryId);
+            }
+        }
+
+        /// <summary>Calls a cart operation as WCF does (a service per call) with the session's anti-forgery token.</summary>
+        private static ResultMessage Call(RequestContext request, Func<CartService, ResultMessage> operation)
+        {
+            if (string.IsNullOrEmpty(AntiForgeryHelper.Instance.CurrentTokenKey)) AntiForgeryHelper.Instance.GenerateTokenKey();
+            request.SetCookie("tokenKey", AntiForgeryHelper.Instance.CurrentTokenKey);
+            return operation(new CartService());
         }
     }
 }

@@ -41,13 +41,21 @@ namespace EPiServer.Business.WineStore.Tests
 
             public string Location { get; private set; }
 
+            /// <summary>Sets a cookie as the site's scripts do from a service call's response (e.g. the checkout's address names).</summary>
+            public void SetCookie(string name, string value)
+            {
+                _cookies[name] = value;
+            }
+
             /// <summary>GET, or a form POST when form values are given.</summary>
             public string Request(string pathAndQuery, IDictionary<string, string> form, out int status)
             {
                 var body = form == null ? null : string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
                 string[] setCookies;
                 string location;
-                var html = _remote.Value.Process(pathAndQuery, body, string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value)), out status, out setCookies, out location);
+                // Inside the site's domain (a Run body; Start set DataDirectory there) ASP.NET is asked directly.
+                var host = AppDomain.CurrentDomain.GetData("DataDirectory") != null ? new Remote() : _remote.Value;
+                var html = host.Process(pathAndQuery, body, string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value)), out status, out setCookies, out location);
                 foreach (var cookie in setCookies)
                 {
                     var pair = cookie.Split(';')[0].Split(new[] { '=' }, 2);

@@ -478,3 +478,16 @@ CREATE TABLE PopularSearchPhrase (
     Hits INTEGER NOT NULL DEFAULT 0
 );
 INSERT INTO PopularSearchPhrase (Phrase, Hits) VALUES ('Bordeaux', 12), ('Chablis', 7), ('Sauvignon Blanc', 5), ('Chianti', 4), ('Gift', 2);
+
+-- Mail lists (EPiServer Mail, "Standard" recipient source) and their recipients; a list is made on first sign-up.
+CREATE TABLE MailRecipientContainer (
+    ID INTEGER PRIMARY KEY AUTOINCREMENT,
+    Name NVARCHAR(255) NOT NULL UNIQUE,
+    NumOfRecipients INTEGER NOT NULL DEFAULT 0
+);
+CREATE TABLE MailRecipient (
+    RecipientId uniqueidentifier NOT NULL PRIMARY KEY DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    Email NVARCHAR(255) NOT NULL,
+    IsUnsubscribed BIT NOT NULL DEFAULT 0,
+    RecipientContainerId INTEGER NOT NULL
+);

@@ -1,3 +1,7 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 
 namespace EPiServer.Business.WineStore.Controllers
@@ -51,6 +55,13 @@ namespace EPiServer.Business.WineStore.Controllers
             {
                 EnableSsl = EnableSecureSocketLayer,
             };
+            // Mono's SmtpClient does not read the pickup folder of the mail settings, and no runtime takes a relative one.
+            var settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            if (settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            {
+                smtpClient.DeliveryMethod = settings.DeliveryMethod;
+                smtpClient.PickupDirectoryLocation = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings.SpecifiedPickupDirectory.PickupDirectoryLocation)).FullName;
+            }
 
             // The message is disposed after sending; the SMTP client is not.
             using (MailMessage message = new MailMessage(from, to, subject, body) { IsBodyHtml = IsBodyHtml })

@@ -18,8 +18,8 @@ using Mediachase.Search;
 namespace EPiServer.Business.WineStore.Controllers
 {
     /// <summary>
-    /// Runs catalog searches by node or by keyword; every failure or empty case returns null rather
-    /// than an empty Entries.
+    /// Runs catalog searches by node or by keyword; every failure or empty case returns an empty
+    /// Entries.
     /// </summary>
     public class SearchProductController
     {
@@ -28,10 +28,7 @@ namespace EPiServer.Business.WineStore.Controllers
         private ICatalogSystem _catalogContext;
         private ISearchFilterHelper _searchFilterHelper;
         private NameValueCollection _queryString;
-        /// <summary>
-        /// The "empty" result is null, so callers must null-check instead of calling IsEmpty.
-        /// </summary>
-        private static readonly Entries _emptyEntries = null;
+        private static readonly Entries _emptyEntries = new Entries();
 
         public SearchProductController()
             : this(CatalogContext.Current, new DefaultSearchFilterHelper(), HttpContext.Current.Request.QueryString)

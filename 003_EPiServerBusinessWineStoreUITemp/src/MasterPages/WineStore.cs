@@ -50,6 +50,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.MasterPages
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            Response.Cookies.Set(new System.Web.HttpCookie("tokenKey", CurrentTokenKey));
 
             var pageBase = this.Page as EPiServer.PageBase;
             if (pageBase != null && PageTitle != null)

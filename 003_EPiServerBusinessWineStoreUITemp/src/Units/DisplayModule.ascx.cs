@@ -118,12 +118,11 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
             list.Reverse();
             for (var i = 0; i < list.Count; i++)
             {
+                if (i < 3) attributeEntry = new AttributeEntry { Description = string.Empty };
                 if (i == 0)
                 {
                     attributeEntry.Title = WineCountry;
                     attributeEntry.Value = list[i];
-                    // The same AttributeEntry object is added each time and changed after that, so
-                    // all added items share its last title and value.
                     collection.Add(attributeEntry);
                 }
                 else if (i == 1)

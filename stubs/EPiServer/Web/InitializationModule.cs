@@ -13,6 +13,7 @@ namespace EPiServer.Web
     {
         private static readonly object _lock = new object();
         private static bool _initialized;
+        private System.Web.Profile.ProfileModule _profileModule;
 
         public void Init(System.Web.HttpApplication application)
         {
@@ -29,10 +30,28 @@ namespace EPiServer.Web
                         System.Web.Compilation.BuildManager.GetReferencedAssemblies().Cast<System.Reflection.Assembly>());
                 }
             };
+            // Mono runs each module's Init before the application's module list is filled, so the modules after this one
+            // would find no ProfileModule there to hook MigrateAnonymous: this one runs it (web.config removes the
+            // inherited one) and lists it. Mono's ProfileModule migrates only an anonymous-ID cookie with a future expiry,
+            // which no browser sends, and Mono gives signed-in visitors new anonymous IDs; as on .NET, a signed-in
+            // visitor's anonymous cookie is migrated (ProfileModule then expires it) and no new one is issued.
+            _profileModule = new System.Web.Profile.ProfileModule();
+            _profileModule.Init(application);
+            typeof(System.Web.HttpModuleCollection).GetMethod("AddModule", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(application.Modules, new object[] { "Profile", _profileModule });
+            application.PostAuthenticateRequest += (sender, e) =>
+            {
+                var app = (System.Web.HttpApplication)sender;
+                if (!System.Web.Security.AnonymousIdentificationModule.Enabled || !app.Request.IsAuthenticated) return;
+                var name = ((System.Web.Configuration.AnonymousIdentificationSection)System.Web.Configuration.WebConfigurationManager.GetSection("system.web/anonymousIdentification")).CookieName;
+                if (app.Response.Cookies.AllKeys.Contains(name)) app.Response.Cookies.Remove(name);
+                else if (app.Request.Cookies[name] != null && !string.IsNullOrEmpty(app.Request.AnonymousID)) app.Request.Cookies[name].Expires = System.DateTime.Now.AddMinutes(1);
+            };
         }
 
         public void Dispose()
         {
+            if (_profileModule != null) _profileModule.Dispose();
         }
 
         public void Initialize(InitializationEngine context)

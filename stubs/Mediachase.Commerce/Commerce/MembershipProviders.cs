@@ -1,4 +1,4 @@
-// Stand-in for the commerce host library (Mediachase.Commerce.Security): the ASP.NET membership and role providers, kept in the commerce database.
+// Stand-in for the commerce host library (Mediachase.Commerce.Security): the ASP.NET membership, role and profile providers, kept in the commerce database.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -526,6 +526,42 @@ namespace Mediachase.Commerce.Security
         }
     }
 
+    /// <summary>Profile provider over the CustomerProfile table (a member's State, read by SecurityContext); an anonymous
+    /// visitor has no stored profile. Only deleting is supported. Configuration: applicationName.</summary>
+    public class CommerceProfileProvider : System.Web.Profile.ProfileProvider
+    {
+        public override void Initialize(string name, NameValueCollection config)
+        {
+            if (config == null) throw new ArgumentNullException("config");
+            base.Initialize(string.IsNullOrEmpty(name) ? "CommerceProfileProvider" : name, config);
+            ApplicationName = AccountStore.Take(config, "applicationName", HostingEnvironment.ApplicationVirtualPath ?? "/");
+            AccountStore.CheckNoneLeft(config, Name);
+        }
+
+        public override string ApplicationName { get; set; }
+
+        /// <summary>Removes the stored profiles of these members; the number removed.</summary>
+        public override int DeleteProfiles(string[] usernames)
+        {
+            return usernames.Select(n => Membership.GetUser(n)).Where(u => u != null)
+                .Sum(u => AccountStore.Execute("DELETE FROM CustomerProfile WHERE UserKey = @UserKey", AccountStore.Parameter("UserKey", u.ProviderUserKey)));
+        }
+
+        public override int DeleteProfiles(System.Web.Profile.ProfileInfoCollection profiles)
+        {
+            return DeleteProfiles(profiles.Cast<System.Web.Profile.ProfileInfo>().Select(p => p.UserName).ToArray());
+        }
+
+        public override System.Configuration.SettingsPropertyValueCollection GetPropertyValues(System.Configuration.SettingsContext context, System.Configuration.SettingsPropertyCollection collection) => throw new NotSupportedException();
+        public override void SetPropertyValues(System.Configuration.SettingsContext context, System.Configuration.SettingsPropertyValueCollection collection) => throw new NotSupportedException();
+        public override int DeleteInactiveProfiles(System.Web.Profile.ProfileAuthenticationOption option, DateTime since) => throw new NotSupportedException();
+        public override int GetNumberOfInactiveProfiles(System.Web.Profile.ProfileAuthenticationOption option, DateTime since) => throw new NotSupportedException();
+        public override System.Web.Profile.ProfileInfoCollection GetAllProfiles(System.Web.Profile.ProfileAuthenticationOption option, int pageIndex, int pageSize, out int totalRecords) => throw new NotSupportedException();
+        public override System.Web.Profile.ProfileInfoCollection GetAllInactiveProfiles(System.Web.Profile.ProfileAuthenticationOption option, DateTime since, int pageIndex, int pageSize, out int totalRecords) => throw new NotSupportedException();
+        public override System.Web.Profile.ProfileInfoCollection FindProfilesByUserName(System.Web.Profile.ProfileAuthenticationOption option, string name, int pageIndex, int pageSize, out int totalRecords) => throw new NotSupportedException();
+        public override System.Web.Profile.ProfileInfoCollection FindInactiveProfilesByUserName(System.Web.Profile.ProfileAuthenticationOption option, string name, DateTime since, int pageIndex, int pageSize, out int totalRecords) => throw new NotSupportedException();
+    }
+
     /// <summary>SQL on the commerce database (CoreConfiguration's AppDatabase) for the providers and the security context.</summary>
     internal static class AccountStore
     {
@@ -539,9 +575,9 @@ namespace Mediachase.Commerce.Security
             return DataService.LoadTable(Command(sql, parameters));
         }
 
-        public static void Execute(string sql, params DataParameter[] parameters)
+        public static int Execute(string sql, params DataParameter[] parameters)
         {
-            DataService.ExecuteNonExec(Command(sql, parameters));
+            return DataService.ExecuteNonExec(Command(sql, parameters));
         }
 
         /// <summary>Reads and removes a provider attribute.</summary>

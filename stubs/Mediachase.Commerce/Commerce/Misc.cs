@@ -48,10 +48,28 @@ namespace Mediachase.Commerce.Engine.Template
 {
     public static class TemplateService
     {
-        /// <summary>Renders the named template (e.g. an e-mail body) with the given values.</summary>
+        /// <summary>
+        /// Renders the named template (e.g. an e-mail body): the text of App_Data/MailTemplates/{name}.html, where each
+        /// {{Key.Property...}} or {{Key.Property:format}} is that context value's property, formatted in the culture (empty
+        /// when null). An unknown key or property throws FormatException.
+        /// </summary>
         public static string Process(string templateName, CultureInfo culture, Dictionary<string, object> context)
         {
-            throw new NotImplementedException();
+            var text = System.IO.File.ReadAllText(HostState.MapPath("App_Data/MailTemplates/" + templateName + ".html"));
+            return System.Text.RegularExpressions.Regex.Replace(text, @"\{\{([\w.]+)(?::([^}]*))?\}\}", match =>
+            {
+                var path = match.Groups[1].Value.Split('.');
+                object value;
+                if (context == null || !context.TryGetValue(path[0], out value)) throw new FormatException("No value '" + path[0] + "' for the template " + templateName + ".");
+                for (int i = 1; i < path.Length && value != null; i++)
+                {
+                    var property = value.GetType().GetProperty(path[i]);
+                    if (property == null) throw new FormatException("No property '" + match.Groups[1].Value + "' for the template " + templateName + ".");
+                    value = property.GetValue(value, null);
+                }
+                var formattable = value as IFormattable;
+                return formattable != null && match.Groups[2].Success ? formattable.ToString(match.Groups[2].Value, culture) : Convert.ToString(value, culture);
+            });
         }
     }
 }

@@ -29,14 +29,17 @@ namespace Mediachase.Commerce.Security
             get { return string.IsNullOrEmpty(CurrentUserName) ? null : Membership.GetUser(CurrentUserName); }
         }
 
-        /// <summary>The member's key; an anonymous visitor gets one key for the session.</summary>
+        /// <summary>The member's key; an anonymous visitor's is the ASP.NET anonymous ID (one key for the session without it).</summary>
         public Guid CurrentUserId
         {
             get
             {
                 var user = CurrentUser;
                 if (user != null) return (Guid)user.ProviderUserKey;
-                var anonymousId = HostState.Get<Guid>("SecurityContext.AnonymousId");
+                Guid anonymousId;
+                var context = System.Web.HttpContext.Current;
+                if (context != null && Guid.TryParse(context.Request.AnonymousID, out anonymousId)) return anonymousId;
+                anonymousId = HostState.Get<Guid>("SecurityContext.AnonymousId");
                 if (anonymousId == Guid.Empty)
                 {
                     anonymousId = Guid.NewGuid();

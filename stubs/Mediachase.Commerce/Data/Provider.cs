@@ -70,13 +70,18 @@ namespace Mediachase.Data.Provider
             { "ecf_ApplicationByName", "SELECT ApplicationId, Name, IsActive FROM Application WHERE Name = @Name" },
             { "cms_TemplatesLoadById", "SELECT TemplateId, Name, FriendlyName, Path, ApplicationId, TemplateType, LanguageCode FROM main_Templates " +
                                        "WHERE ApplicationId = @ApplicationId AND (@TemplateId = 0 OR TemplateId = @TemplateId) ORDER BY TemplateId" },
+            // Mail lists (EPiServer.Common.Data.DatabaseHandler binds its positional arguments as @p0, @p1, ...).
+            { "spEPiServerMailAddRecipient", "INSERT INTO MailRecipient (Email, IsUnsubscribed, RecipientContainerId) VALUES (@p0, @p1, @p2); " +
+                                             "SELECT RecipientId FROM MailRecipient WHERE rowid = last_insert_rowid()" },
+            { "spEPiServerMailUpdateRecipientContainer", "UPDATE MailRecipientContainer SET Name = @p1, NumOfRecipients = @p2 WHERE ID = @p0" },
         };
 
         private static readonly HashSet<string> _ready = new HashSet<string>(StringComparer.Ordinal);
 
-        public static void ExecuteNonExec(DataCommand command)
+        /// <summary>Rows affected.</summary>
+        public static int ExecuteNonExec(DataCommand command)
         {
-            Run(command, c => c.ExecuteNonQuery());
+            return Run(command, c => c.ExecuteNonQuery());
         }
 
         /// <summary>Fills command.DataSet (or a new DataSet) with one table per result set.</summary>

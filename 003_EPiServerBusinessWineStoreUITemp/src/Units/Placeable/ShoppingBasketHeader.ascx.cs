@@ -49,7 +49,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
             link.Visible = hasItems && !string.IsNullOrEmpty(buttonId);
             link.Text = text;
             link.ToolTip = text;
-            link.NavigateUrl = "#";
+            link.Attributes["href"] = "#";
             link.Attributes["onclick"] = string.Format(CultureInfo.InvariantCulture, ClickScript, buttonId);
         }
     }

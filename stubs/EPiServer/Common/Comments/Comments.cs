@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using System.Threading;
 using EPiServer.Business.Commerce.DynamicEntities;
 using EPiServer.Common.Queries;
 using EPiServer.Common.Reporting;
@@ -150,7 +149,6 @@ namespace EPiServer.Common.Comments
             "t.TaggerName AS \"Tags.Tagger.Name\" FROM CommunityEntityTag t";
 
         private static readonly CommentHandler _instance = new CommentHandler();
-        private static long _dataVersion;
 
         protected CommentHandler()
         {
@@ -218,7 +216,6 @@ namespace EPiServer.Common.Comments
                 }
                 scope.Complete();
             }
-            Interlocked.Increment(ref _dataVersion);
             var entityBase = comment as EntityBase;
             if (entityBase != null)
             {
@@ -244,7 +241,6 @@ namespace EPiServer.Common.Comments
                 CommunityData.Parameter("Body", comment.Body),
                 CommunityData.Parameter("Status", (int)comment.Status),
                 CommunityData.Parameter("CommentId", comment.ID));
-            Interlocked.Increment(ref _dataVersion);
             var stored = GetComment(comment.ID);
             OnCommentUpdated(stored);
             return stored;
@@ -269,7 +265,6 @@ namespace EPiServer.Common.Comments
                 return;
             }
             CommunityData.Execute("DELETE FROM CommunityComment WHERE CommentId = @CommentId", CommunityData.Parameter("CommentId", comment.ID));
-            Interlocked.Increment(ref _dataVersion);
             OnCommentRemoved(stored);
         }
 
@@ -346,12 +341,11 @@ namespace EPiServer.Common.Comments
             {
                 throw new ArgumentNullException("query");
             }
-            var version = Interlocked.Read(ref _dataVersion);
-            var ids = QueryHandler.Instance.GetCachedResult(query, version);
+            var ids = QueryHandler.Instance.GetCachedResult(query);
             if (ids == null)
             {
                 ids = Evaluate(query);
-                QueryHandler.Instance.SetCachedResult(query, version, ids);
+                QueryHandler.Instance.SetCachedResult(query, ids);
             }
             var pageIds = ids.Skip((int)Math.Min(skip, int.MaxValue)).Take(take).ToArray();
             var collection = new CommentCollection();

@@ -288,13 +288,13 @@ namespace EPiServer.Common.Queries
     }
 
     /// <summary>
-    /// Cache of query results: the ordered ids a query selected, kept until removed here or until the data they were
-    /// read from changes (each store passes its data version).
+    /// Cache of query results: the ordered ids a query selected, kept until removed here (a change of the data does not
+    /// drop it: callers remove the queries a change concerns).
     /// </summary>
     public class QueryHandler
     {
         private static readonly QueryHandler _instance = new QueryHandler();
-        private readonly Dictionary<string, KeyValuePair<long, int[]>> _results = new Dictionary<string, KeyValuePair<long, int[]>>();
+        private readonly Dictionary<string, int[]> _results = new Dictionary<string, int[]>();
 
         protected QueryHandler()
         {
@@ -320,20 +320,20 @@ namespace EPiServer.Common.Queries
             }
         }
 
-        internal int[] GetCachedResult(CriterionBase query, long dataVersion)
+        internal int[] GetCachedResult(CriterionBase query)
         {
-            KeyValuePair<long, int[]> entry;
+            int[] ids;
             lock (_results)
             {
-                return _results.TryGetValue(query.CacheKey, out entry) && entry.Key == dataVersion ? entry.Value : null;
+                return _results.TryGetValue(query.CacheKey, out ids) ? ids : null;
             }
         }
 
-        internal void SetCachedResult(CriterionBase query, long dataVersion, int[] ids)
+        internal void SetCachedResult(CriterionBase query, int[] ids)
         {
             lock (_results)
             {
-                _results[query.CacheKey] = new KeyValuePair<long, int[]>(dataVersion, ids);
+                _results[query.CacheKey] = ids;
             }
         }
     }

@@ -12,6 +12,7 @@ namespace EPiServer.Mail.Core
     /// <summary>A recipient source whose lists can be changed.</summary>
     public interface IRecipientStore
     {
+        RecipientCollection GetRecipients(RecipientContainer container);
     }
 
     /// <summary>Extra named values of a recipient.</summary>
@@ -65,12 +66,12 @@ namespace EPiServer.Mail.Core
 
         public int NumOfRecipients { get; internal set; }
 
-        internal IRecipientStore Store { get; private set; }
+        internal IRecipientStore Store { get; set; }
 
-        /// <summary>Members of the list.</summary>
+        /// <summary>Members of the list, unsubscribed ones included (null without a store).</summary>
         public RecipientCollection GetRecipients()
         {
-            throw new NotImplementedException();
+            return Store == null ? null : Store.GetRecipients(this);
         }
     }
 
@@ -79,7 +80,7 @@ namespace EPiServer.Mail.Core
         /// <summary>The recipient source registered under that name.</summary>
         public static IRecipientSource GetRecipientSource(string name)
         {
-            throw new NotImplementedException();
+            return string.Equals(name, "Standard", StringComparison.OrdinalIgnoreCase) ? new EPiServer.Mail.Sources.Internal.Source() : null;
         }
     }
 }

@@ -325,9 +325,17 @@ namespace Mediachase.Commerce.Catalog
             return string.Join("-", keys ?? new string[0]);
         }
 
+        /// <summary>The value, or null once its time is out. Expiry is checked here rather than by the runtime cache's
+        /// own timer, which on Mono can fail on its timer thread and stop the process.</summary>
         public static object Get(string key)
         {
-            return HttpRuntime.Cache.Get(Prefix + key);
+            var entry = HttpRuntime.Cache.Get(Prefix + key) as Tuple<object, DateTime>;
+            if (entry == null || entry.Item2 > DateTime.UtcNow)
+            {
+                return entry == null ? null : entry.Item1;
+            }
+            Remove(key);
+            return null;
         }
 
         public static void Insert(string key, object value, TimeSpan timeout)
@@ -337,7 +345,7 @@ namespace Mediachase.Commerce.Catalog
                 Remove(key);
                 return;
             }
-            HttpRuntime.Cache.Insert(Prefix + key, value, null, DateTime.UtcNow.Add(timeout), Cache.NoSlidingExpiration);
+            HttpRuntime.Cache.Insert(Prefix + key, Tuple.Create(value, DateTime.UtcNow.Add(timeout)));
         }
 
         public static void Remove(string key)

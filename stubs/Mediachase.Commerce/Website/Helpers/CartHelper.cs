@@ -156,7 +156,7 @@ namespace Mediachase.Commerce.Website.Helpers
         private Cart LoadCart()
         {
             var customerId = _customerId ?? SecurityContext.Current.CurrentUserId;
-            return OrderStore.Find<Cart>(c => c.Name == _name && c.CustomerId == customerId).FirstOrDefault() ?? new Cart(_name, customerId);
+            return OrderStore.Find<Cart>(c => c.Name == _name && c.CustomerId == customerId).FirstOrDefault() ?? new Cart(_name, customerId) { BillingCurrency = SiteContext.Current.CurrencyCode };
         }
     }
 }

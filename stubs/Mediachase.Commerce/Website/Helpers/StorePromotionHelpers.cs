@@ -63,8 +63,8 @@ namespace Mediachase.Commerce.Website.Helpers
         }
 
         /// <summary>
-        /// The entry's price after discounts. There are no catalog promotions here, so it is the best
-        /// sale price that applies to the visitor for the entry's minimum quantity, or null.
+        /// The entry's price after discounts: its sale price (GetSalePrice) for the entry's minimum quantity, less
+        /// the running catalog promotions (no coupons) on one unit; null for an entry without a price.
         /// </summary>
         public static Price GetDiscountPrice(Entry entry)
         {
@@ -73,7 +73,19 @@ namespace Mediachase.Commerce.Website.Helpers
                 return null;
             }
             var quantity = entry.ItemAttributes == null || entry.ItemAttributes.MinQuantity <= 0 ? 1m : entry.ItemAttributes.MinQuantity;
-            return BestSalePrice(entry, quantity);
+            var price = GetSalePrice(entry, quantity);
+            if (price == null)
+            {
+                return null;
+            }
+            var promotionEntry = new PromotionEntry(null, null, entry.ID, price.Amount) { Quantity = 1 };
+            new PromotionEntryPopulate().Populate(ref promotionEntry, entry);
+            var set = new PromotionEntriesSet();
+            set.Entries.Add(promotionEntry);
+            var context = new PromotionContext { TargetGroup = PromotionGroup.GetPromotionGroup(PromotionGroup.PromotionGroupKey.Catalog).Key, SourceEntriesSet = set, TargetEntriesSet = set };
+            PromotionEngine.Evaluate(context, new PromotionFilter());
+            var discount = context.PromotionResult.PromotionRecords.Sum(r => r.Amount);
+            return discount <= 0 ? price : CatalogObjects.Price(price.Amount - discount, price.CurrencyCode, price.CurrencyCode);
         }
 
         private static string DisplayName(ItemAttributes attributes, string name)

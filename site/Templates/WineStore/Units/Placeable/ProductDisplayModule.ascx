@@ -3,7 +3,7 @@
 <%@ Register TagPrefix="WineStore" Namespace="EPiServer.Business.WineStore.UI.Templates.WineStore.Units" Assembly="EPiServer.Business.WineStore.UI" %>
 <h1><%# Entry == null ? string.Empty : Entry.Name %></h1>
 <WineStore:AssetImage ID="PrimaryImage" runat="server" Entry='<%# Entry %>' />
-Rating: <%# Entry == null ? string.Empty : Round05RatedValue %> (<%# Entry == null ? 0 : GetNumberOfVote() %> votes)
+<span class="rating<%# Entry == null ? string.Empty : Round05RatedValue %>">Rating: <%# Entry == null ? string.Empty : GetPercentageOfRating() %></span> (<%# Entry == null ? 0 : GetNumberOfVote() %> votes)
 <asp:ListView ID="ProductAttributes" runat="server">
     <LayoutTemplate><dl><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></dl></LayoutTemplate>
     <ItemTemplate><dt><%# Eval("Title") %></dt><dd><%# Eval("Value") %></dd></ItemTemplate>

@@ -5,6 +5,6 @@
 <asp:ListView ID="recentViewList" runat="server">
     <LayoutTemplate><ul><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></ul></LayoutTemplate>
     <ItemTemplate>
-        <li><a href="<%# StoreHelper.GetEntryUrl((Entry)Container.DataItem) %>"><%# StoreHelper.GetEntryDisplayName((Entry)Container.DataItem) %></a></li>
+        <li><a href="<%# ResolveUrl(StoreHelper.GetEntryUrl((Entry)Container.DataItem)) %>"><%# StoreHelper.GetEntryDisplayName((Entry)Container.DataItem) %></a></li>
     </ItemTemplate>
 </asp:ListView>

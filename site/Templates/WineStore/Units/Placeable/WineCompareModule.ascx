@@ -21,9 +21,9 @@
             <asp:Repeater ID="RepeaterProductSummary" runat="server">
                 <ItemTemplate>
                     <td>
-                        <a href="<%# StoreHelper.GetEntryUrl((Entry)Container.DataItem) %>"><%# StoreHelper.GetEntryDisplayName((Entry)Container.DataItem) %></a>
+                        <a href="<%# EPiServer.UriSupport.ResolveUrlBySettings(StoreHelper.GetEntryUrl((Entry)Container.DataItem)) %>"><%# StoreHelper.GetEntryDisplayName((Entry)Container.DataItem) %></a>
                         Rating: <%# GetRate(((Entry)Container.DataItem).ID) %>
-                        <asp:LinkButton runat="server" Text="Remove" OnCommand="removeButton_Command" CommandArgument='<%# ((Entry)Container.DataItem).ID + ";" + CurrentMetaClassName %>' />
+                        <asp:LinkButton runat="server" Text="Remove" OnCommand="removeButton_Command" CommandArgument='<%# ((Entry)Container.DataItem).CatalogEntryId + ";" + CurrentMetaClassName %>' />
                     </td>
                 </ItemTemplate>
             </asp:Repeater>
@@ -50,7 +50,7 @@
         </tr>
         <asp:Repeater ID="RepeaterProductDetail" runat="server">
             <ItemTemplate>
-                <tr>
+                <tr class="<%# GetRowClassName(Container.DataItem, Container.ItemIndex) %>">
                     <th><%# Eval("Title") %></th>
                     <asp:Repeater runat="server" DataSource='<%# Eval("Attributes") %>'>
                         <ItemTemplate><td><%# Container.DataItem %></td></ItemTemplate>

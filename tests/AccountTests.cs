@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Security;
+using EPiServer.Business.WineStore.Controllers;
+using EPiServer.Core;
+using Mediachase.Commerce.Catalog;
+using Mediachase.Commerce.Customers;
+using Mediachase.Commerce.Orders;
+using Mediachase.Commerce.Website.Helpers;
+using Xunit;
+
+namespace EPiServer.Business.WineStore.Tests
+{
+    /// <summary>A visitor of the site's pages from inside the site's domain: keeps the cookies the site sets, posts forms back.</summary>
+    internal sealed class Visitor
+    {
+        private readonly SiteHost.Remote _site = new SiteHost.Remote();
+        public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
+        public int Status;
+        public string Location;
+        public string Html = string.Empty;
+
+        public Visitor(string userName = null)
+        {
+            if (userName != null) Cookies[FormsAuthentication.FormsCookieName] = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(userName, false, 30));
+        }
+
+        public bool SignedIn
+        {
+            get { return Cookies.ContainsKey(FormsAuthentication.FormsCookieName); }
+        }
+
+        public string Get(string path)
+        {
+            return Send(path, null);
+        }
+
+        /// <summary>Gets the page, then posts its form back (see PostBack).</summary>
+        public string Post(string path, params string[] fields)
+        {
+            Get(path);
+            return PostBack(path, fields);
+        }
+
+        /// <summary>Posts the last page's form back: its hidden and text fields, changed by these name/value pairs (null: left out).</summary>
+        public string PostBack(string path, params string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"(hidden|text)\"[^>]*>"))
+            {
+                var name = Regex.Match(input.Value, "name=\"([^\"]*)\"");
+                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"");
+                if (name.Success) form[HttpUtility.HtmlDecode(name.Groups[1].Value)] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : string.Empty;
+            }
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                if (fields[i + 1] == null) form.Remove(fields[i]);
+                else form[fields[i]] = fields[i + 1];
+            }
+            return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        private string Send(string path, string body)
+        {
+            string[] setCookies;
+            Html = _site.Process(path, body, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location);
+            foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
+            {
+                if (pair[1].Length == 0) Cookies.Remove(pair[0].Trim());
+                else Cookies[pair[0].Trim()] = pair[1];
+            }
+            return Html;
+        }
+    }
+
+    public class AccountTests
+    {
+        /// <summary>The site's address as the pages see it, hosted in-process.</summary>
+        private const string SiteUrl = "http://127.0.0.1/";
+        internal const string LoginPage = "Templates/WineStore/Pages/Login.aspx?id=28";
+        internal const string MyPage = "Templates/WineStore/Pages/MyProfile/MyPage.aspx?id=35";
+        private const string CreateAccountPage = "Templates/WineStore/Pages/CreateAccount.aspx?id=29";
+        private const string Wizard = "ctl00$MainContentArea$CreateUserForm$";
+
+        /// <summary>A new member (password Secret123) with roles and a contact, as an account is created.</summary>
+        internal static string NewMember(string firstName)
+        {
+            using (new RequestContext())
+            {
+                var name = firstName.ToLowerInvariant() + "." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+                var user = Membership.CreateUser(name, "Secret123", name);
+                new Helpers.RoleHelper().AssignRolesToUser(user);
+                var contact = CustomerContact.CreateInstance(user);
+                contact.FirstName = firstName;
+                contact.LastName = "Tester";
+                contact.FullName = firstName + " Tester";
+                contact.Email = name;
+                contact.SaveChanges();
+                return name;
+            }
+        }
+
+        internal static CustomerContact ContactOf(string userName)
+        {
+            return CustomerContext.Current.GetContactForUser(Membership.GetUser(userName));
+        }
+
+        /// <summary>The mails in the SMTP pickup folder.</summary>
+        private static IEnumerable<string> PickedUpMails()
+        {
+            var smtp = (System.Net.Configuration.SmtpSection)System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            var folder = System.IO.Path.Combine(HttpRuntime.AppDomainAppPath, smtp.SpecifiedPickupDirectory.PickupDirectoryLocation);
+            return System.IO.Directory.GetFiles(folder, "*.eml").Select(System.IO.File.ReadAllText);
+        }
+
+        private static string Translate(string key)
+        {
+            return LanguageManager.Instance.Translate(key);
+        }
+
+        private static string LogIn(Visitor visitor, string path, string userName, string password)
+        {
+            return visitor.Post(path, "ctl00$MainContentArea$txtUserName", userName, "ctl00$MainContentArea$txtPassword", password, "ctl00$MainContentArea$LoginButton", "Log in");
+        }
+
+        [Fact]
+        public void AMemberSignsInAndReturnsToTheSamePageAsked()
+        {
+            SiteHost.Run(AMemberSignsInAndReturnsToTheSamePageAskedInSite);
+        }
+
+        private static void AMemberSignsInAndReturnsToTheSamePageAskedInSite()
+        {
+            var visitor = new Visitor();
+            LogIn(visitor, LoginPage + "&ReturnUrl=" + HttpUtility.UrlEncode(SiteUrl + MyPage), "anna@example.com", "Anna123");
+            Assert.Equal(302, visitor.Status);
+            Assert.Equal(SiteUrl + MyPage, visitor.Location);
+            Assert.Contains("Anna Schmidt", visitor.Get(MyPage));
+        }
+
+        [Fact]
+        public void LoginSendsAForeignReturnUrlToTheStartPageAndGivesWrongOrLockedAccountsTheirMessage()
+        {
+            SiteHost.Run(LoginSendsAForeignReturnUrlToTheStartPageAndGivesWrongOrLockedAccountsTheirMessageInSite);
+        }
+
+        private static void LoginSendsAForeignReturnUrlToTheStartPageAndGivesWrongOrLockedAccountsTheirMessageInSite()
+        {
+            var name = NewMember("Lou");
+            var visitor = new Visitor();
+            LogIn(visitor, LoginPage + "&ReturnUrl=" + HttpUtility.UrlEncode("http://evil.example/"), name, "Secret123");
+            Assert.Equal(302, visitor.Status);
+            Assert.DoesNotContain("evil", visitor.Location);
+            Assert.Contains("id=3", visitor.Location);
+
+            visitor = new Visitor();
+            Assert.Contains(Translate("/WineStore/login/usernameorpasswordincorrect"), LogIn(visitor, LoginPage, name, "Wrong123"));
+            Assert.False(visitor.SignedIn);
+            Assert.Contains(Translate("/WineStore/login/usernameorpasswordincorrect"), LogIn(visitor, LoginPage, "nobody@example.com", "Wrong123"));
+            while (!Membership.GetUser(name).IsLockedOut) Membership.ValidateUser(name, "Wrong123");
+            Assert.Contains(Translate("/WineStore/login/accountlocked"), LogIn(visitor, LoginPage, name, "Secret123"));
+            Assert.False(visitor.SignedIn);
+        }
+
+        [Fact]
+        public void ACompanyAdminIsSentFromMyPageToTheCompanyPageAndAMemberFromTheCompanyPageToMyPage()
+        {
+            SiteHost.Run(ACompanyAdminIsSentFromMyPageToTheCompanyPageAndAMemberFromTheCompanyPageToMyPageInSite);
+        }
+
+        private static void ACompanyAdminIsSentFromMyPageToTheCompanyPageAndAMemberFromTheCompanyPageToMyPageInSite()
+        {
+            var admin = new Visitor("admin@bacchus.example");
+            admin.Get(MyPage);
+            Assert.Equal(302, admin.Status);
+            Assert.Contains("CompanyPage.aspx?id=42", admin.Location);
+            admin.Get("Templates/WineStore/Pages/CompanyProfile/CompanyPage.aspx?id=42");
+            Assert.Equal(200, admin.Status);
+
+            var member = new Visitor("member@bacchus.example");
+            member.Get("Templates/WineStore/Pages/CompanyProfile/CompanyPage.aspx?id=42");
+            Assert.Equal(302, member.Status);
+            Assert.Contains("MyPage.aspx?id=35", member.Location);
+        }
+
+        private static string CreateAccount(Visitor visitor, string title, string userName, string email, string password)
+        {
+            return visitor.Post(CreateAccountPage, "titleComboBox", title, Wizard + "ctl02$FirstName", "Nina", Wizard + "ctl02$LastName", "Newman",
+                Wizard + "ctl02$UserName", userName, Wizard + "ctl02$Email", email, Wizard + "ctl02$Password", password,
+                Wizard + "ctl02$newletterCheckBox", "on", Wizard + "ctl02$TermAndConditionCheckBox", "on",
+                Wizard + "CustomNavigationTemplateContainerID0$StepNextButtonButton", "Create");
+        }
+
+        [Fact]
+        public void ANewVisitorCreatesAnAccountWithRolesContactAndNewsletterAndIsSignedIn()
+        {
+            SiteHost.Run(ANewVisitorCreatesAnAccountWithRolesContactAndNewsletterAndIsSignedInInSite);
+        }
+
+        private static void ANewVisitorCreatesAnAccountWithRolesContactAndNewsletterAndIsSignedInInSite()
+        {
+            var email = "nina." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var visitor = new Visitor();
+            CreateAccount(visitor, "Mrs", email, email, "Nina1234");
+            Assert.True(visitor.SignedIn);
+            Assert.Contains("Registered", Roles.GetRolesForUser(email));
+            var contact = ContactOf(email);
+            Assert.Equal("Mrs", contact["Title"]);
+            Assert.Equal("Newman", contact.LastName);
+            Assert.Equal(email, contact.Email);
+            Assert.True(new RegisterMailController().IsSubscribed(email, "Newsletter"));
+            visitor.Get(MyPage);
+            Assert.Equal(200, visitor.Status);
+        }
+
+        [Fact]
+        public void CreateAccountRefusesATakenEmailOrUserNameAndAShortPassword()
+        {
+            SiteHost.Run(CreateAccountRefusesATakenEmailOrUserNameAndAShortPasswordInSite);
+        }
+
+        private static void CreateAccountRefusesATakenEmailOrUserNameAndAShortPasswordInSite()
+        {
+            var email = "nina." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            Assert.Contains("This e-mail address is taken.", CreateAccount(new Visitor(), "Mr", email, "anna@example.com", "Nina1234"));
+            Assert.Contains("This user name is taken.", CreateAccount(new Visitor(), "Mr", "anna@example.com", email, "Nina1234"));
+            var visitor = new Visitor();
+            Assert.Contains(string.Format(Translate("/WineStore/register/invalidpasswordformat"), 6, 64), CreateAccount(visitor, "Mr", email, email, "Nin1"));
+            Assert.Null(Membership.GetUser(email));
+            Assert.False(visitor.SignedIn);
+        }
+
+        private static string Connect(Visitor visitor, string connectData)
+        {
+            return visitor.Post(LoginPage, "ctl00$MainContentArea$connectWithFacebook$hidConnectData", connectData);
+        }
+
+        [Fact]
+        public void FacebookConnectDataCreatesTheMemberWithContactMailsAWelcomeAndSignsIn()
+        {
+            SiteHost.Run(FacebookConnectDataCreatesTheMemberWithContactMailsAWelcomeAndSignsInInSite);
+        }
+
+        private static void FacebookConnectDataCreatesTheMemberWithContactMailsAWelcomeAndSignsInInSite()
+        {
+            var email = "fiona." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var visitor = new Visitor();
+            Connect(visitor, "{\"email\":\"" + email + "\",\"firstName\":\"Fiona\",\"lastName\":\"Book\"}");
+            Assert.Equal(302, visitor.Status);
+            Assert.True(visitor.SignedIn);
+            var user = Membership.FindUsersByEmail(email).Cast<MembershipUser>().Single();
+            Assert.Contains("Registered", Roles.GetRolesForUser(user.UserName));
+            Assert.Equal("Fiona Book", ContactOf(user.UserName).FullName);
+            Assert.Contains(PickedUpMails(), m => m.Contains(email));
+        }
+
+        [Fact]
+        public void FacebookConnectSignsInAnExistingMemberByEmailAndRefusesDataWithoutNames()
+        {
+            SiteHost.Run(FacebookConnectSignsInAnExistingMemberByEmailAndRefusesDataWithoutNamesInSite);
+        }
+
+        private static void FacebookConnectSignsInAnExistingMemberByEmailAndRefusesDataWithoutNamesInSite()
+        {
+            var name = NewMember("Fred");
+            var visitor = new Visitor();
+            Connect(visitor, "{\"email\":\"" + name + "\",\"firstName\":\"Other\",\"lastName\":\"Name\"}");
+            Assert.True(visitor.SignedIn);
+            Assert.Single(Membership.FindUsersByEmail(name).Cast<MembershipUser>());
+            Assert.Equal("Fred", ContactOf(name).FirstName);
+            Assert.Contains("Fred Tester", visitor.Get(MyPage));
+
+            var email = "nameless." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            visitor = new Visitor();
+            Assert.Contains(Translate("/WineStore/login/connectwithfacebookmessage"), Connect(visitor, "{\"email\":\"" + email + "\",\"firstName\":\"Nora\"}"));
+            Assert.False(visitor.SignedIn);
+            Assert.Empty(Membership.FindUsersByEmail(email));
+        }
+
+        [Fact]
+        public void SigningInMovesTheAnonymousCartAndWishListToTheMember()
+        {
+            SiteHost.Run(SigningInMovesTheAnonymousCartAndWishListToTheMemberInSite);
+        }
+
+        private static void SigningInMovesTheAnonymousCartAndWishListToTheMemberInSite()
+        {
+            var name = NewMember("Max");
+            var visitor = new Visitor();
+            visitor.Get("Default.aspx?id=3");
+            var anonymousId = new Guid(Encoding.Unicode.GetString(Convert.FromBase64String(visitor.Cookies[".ASPXANONYMOUS"])));
+            new CartHelper(Cart.DefaultName, anonymousId).AddEntry(CatalogContext.Current.GetCatalogEntry("W-001"), 2);
+            new CartHelper(CartHelper.WishListName, anonymousId).AddEntry(CatalogContext.Current.GetCatalogEntry("W-003"), 1);
+
+            LogIn(visitor, LoginPage, name, "Secret123");
+            visitor.Get(MyPage);
+            Assert.DoesNotContain(".ASPXANONYMOUS", visitor.Cookies.Keys);
+            var userKey = (Guid)Membership.GetUser(name).ProviderUserKey;
+            Assert.Equal(new[] { "W-001 2" }, new CartHelper(Cart.DefaultName, userKey).LineItems.Select(l => l.CatalogEntryId + " " + l.Quantity));
+            Assert.Equal(new[] { "W-003 1" }, new CartHelper(CartHelper.WishListName, userKey).LineItems.Select(l => l.CatalogEntryId + " " + l.Quantity));
+            Assert.True(new CartHelper(Cart.DefaultName, anonymousId).IsEmpty);
+            visitor.Get(MyPage);
+            Assert.DoesNotContain(".ASPXANONYMOUS", visitor.Cookies.Keys);
+        }
+
+        [Fact]
+        public void ALockedOrUnapprovedMemberIsSignedOutOnTheNextRequest()
+        {
+            SiteHost.Run(ALockedOrUnapprovedMemberIsSignedOutOnTheNextRequestInSite);
+        }
+
+        private static void ALockedOrUnapprovedMemberIsSignedOutOnTheNextRequestInSite()
+        {
+            var locked = NewMember("Lars");
+            var visitor = new Visitor(locked);
+            visitor.Get(MyPage);
+            Assert.Equal(200, visitor.Status);
+            while (!Membership.GetUser(locked).IsLockedOut) Membership.ValidateUser(locked, "Wrong123");
+            visitor.Get(MyPage);
+            Assert.Equal(302, visitor.Status);
+            Assert.Equal("/" + MyPage, visitor.Location);
+            Assert.False(visitor.SignedIn);
+
+            var unapproved = NewMember("Una");
+            var user = Membership.GetUser(unapproved);
+            user.IsApproved = false;
+            Membership.UpdateUser(user);
+            visitor = new Visitor(unapproved);
+            visitor.Get(MyPage);
+            Assert.False(visitor.SignedIn);
+        }
+
+        [Fact]
+        public void ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLater()
+        {
+            SiteHost.Run(ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLaterInSite);
+        }
+
+        private static void ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLaterInSite()
+        {
+            var visitor = new Visitor();
+            Assert.Contains("selected=\"selected\" value=\"GBP\"", visitor.Get("Default.aspx?id=3"));
+            visitor.Post("Default.aspx?id=3", "__EVENTTARGET", "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect",
+                "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect", "USD");
+            Assert.Contains("selected=\"selected\" value=\"USD\"", visitor.Get("Default.aspx?id=3"));
+        }
+    }
+}

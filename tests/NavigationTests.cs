@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Security;
+using EPiServer.Business.WineStore.Controllers;
+using EPiServer.Business.WineStore.Services;
+using EPiServer.Common;
+using EPiServer.Common.Comments;
+using EPiServer.Core;
+using Mediachase.Commerce.Catalog.Managers;
+using Xunit;
+
+namespace EPiServer.Business.WineStore.Tests
+{
+    public class NavigationTests
+    {
+        [Fact]
+        public void TheHomePageRollsItsCarouselSlidesInTheVisitorsLanguage()
+        {
+            SiteHost.Run(HomeCarousel);
+        }
+
+        private static void HomeCarousel()
+        {
+            var html = new PageVisit().Get("Default.aspx?id=3&epslanguage=sv");
+
+            var slides = Regex.Matches(html, "\"tabname\": \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value);
+            Assert.Equal(new[] { "R&#246;da viner", "Vita viner", "Provningar" }, slides);
+            Assert.Contains("\"link\": \"/Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv\"", html);
+        }
+
+        [Fact]
+        public void NewestReviewsShowAPendingReviewOnlyToItsAuthor()
+        {
+            SiteHost.Run(NewestReviews);
+        }
+
+        private static void NewestReviews()
+        {
+            Func<int, IList<Objects.ProductRecentReview>> newest = max => new RecentReviewsController().GetRecentReviews(
+                max, CommentHandler.Instance, new SearchProductService(), new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Nodes));
+            using (new RequestContext())
+            {
+                var reviews = newest(3);
+                Assert.Equal(new[] { "A fine introduction to Bordeaux", "Worth the wait", "Good value claret" }, reviews.Select(r => r.Header));
+                Assert.Equal(new[] { "B-001", "W-002", "W-001" }, reviews.Select(r => r.Product.Code));
+                Assert.Empty(newest(0));
+                Assert.Throws<ArgumentNullException>(() => new RecentReviewsController().GetRecentReviews(1, null, null, null));
+            }
+            using (var request = new RequestContext())
+            {
+                request.SignIn("anna@example.com");
+                Assert.Contains(newest(3), r => r.Status == EntityStatus.Pending && r.Header == "Still a little closed");
+            }
+            using (var request = new RequestContext())
+            {
+                request.SignIn("member@bacchus.example");
+                Assert.DoesNotContain(newest(3), r => r.Status == EntityStatus.Pending);
+            }
+        }
+
+        [Fact]
+        public void ContentPagesShowTheirTextInTheMenuAndFootersOfThePageTree()
+        {
+            SiteHost.Run(ContentPages);
+        }
+
+        private static void ContentPages()
+        {
+            var visit = new PageVisit();
+            var html = visit.Get("Templates/WineStore/Pages/Standard.aspx?id=13");
+
+            Assert.Equal(200, visit.Status);
+            Assert.Contains("<h1>For companies</h1>", html);
+            Assert.Contains("Open a company account", html);
+            Assert.Matches("class=\" enoActive\">\\s*<a [^>]*>About us<", html);
+            Assert.Contains(">Terms and conditions</a>", html);
+            Assert.Contains("Copyright 2012 Wine Store", html);
+            Assert.Matches("<h2>For companies</h2>\\s*Company accounts[^<]*<a href=\"/Templates/WineStore/Pages/Standard.aspx\\?id=13\">", visit.Get("Default.aspx?id=3"));
+            foreach (var page in new[] { "Events.aspx?id=9", "ForumList.aspx?id=10", "ForumDetail.aspx?id=11" })
+            {
+                visit.Get("Templates/WineStore/Pages/" + page);
+                Assert.Equal(200, visit.Status);
+            }
+        }
+
+        [Fact]
+        public void TheMenuMarksOnlyTheCurrentSectionAndLeavesOutHiddenPages()
+        {
+            SiteHost.Run(MenuAndBreadcrumbs);
+        }
+
+        private static void MenuAndBreadcrumbs()
+        {
+            var listing = new PageVisit().Get("Templates/WineStore/Pages/Listing.aspx?id=6");
+            var active = Regex.Matches(listing, "enoActive\">\\s*<a [^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value);
+            Assert.Equal(new[] { "Wines" }, active);
+            Assert.Matches("Wine Store</a>\\s*/\\s*<a [^>]*>Wines</a>\\s*/\\s*Red wines", listing);
+            Assert.DoesNotContain(">Search result<", listing);
+            Assert.DoesNotContain(">Footer<", listing);
+
+            var home = new PageVisit().Get("Default.aspx?id=3");
+            Assert.Matches("enoActive\">\\s*<a [^>]*>Wine Store<", home);
+        }
+
+        [Fact]
+        public void HeaderCommandsOfferLoginToVisitorsAndShowAMembersShortenedName()
+        {
+            SiteHost.Run(HeaderCommands);
+        }
+
+        private static void HeaderCommands()
+        {
+            var anonymous = new PageVisit().Get("Templates/WineStore/Pages/Standard.aspx?id=12");
+            Assert.Contains("Login.aspx?id=28&ReturnUrl=", anonymous);
+
+            var member = new PageVisit("anna@example.com").Get("Templates/WineStore/Pages/Standard.aspx?id=12");
+            Assert.Contains("Anna Schmi", member);
+            Assert.DoesNotContain("Anna Schmidt", member);
+            Assert.DoesNotContain("Login.aspx?id=28&ReturnUrl=", member);
+        }
+
+        [Fact]
+        public void TheLanguagePickerReopensThePageInTheChosenLanguage()
+        {
+            SiteHost.Run(LanguageSwitch);
+        }
+
+        private static void LanguageSwitch()
+        {
+            var visit = new PageVisit();
+            visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6");
+            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", LanguageList, LanguageList, "sv");
+
+            Assert.Equal(302, visit.Status);
+            Assert.EndsWith("/Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv", visit.Location);
+            Assert.Matches("Vinbutiken</a> / <a [^>]*>Wines</a> / R&#246;da viner", visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv"));
+        }
+
+        [Fact]
+        public void TheLanguagePickerOffersOnlyThePagesBranchesAndKeepsTheQuery()
+        {
+            SiteHost.Run(LanguageRules);
+        }
+
+        private static void LanguageRules()
+        {
+            var whiteWines = new PageVisit().Get("Templates/WineStore/Pages/Listing.aspx?id=7");
+            Assert.Equal(new[] { "en" }, Regex.Matches(Regex.Match(whiteWines, "languageList\"[\\s\\S]*?</select>").Value, "value=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+
+            using (new RequestContext("http://localhost/Templates/WineStore/Pages/Listing.aspx?id=6"))
+            {
+                var controller = new LanguagePickerController();
+                var query = new NameValueCollection { { "id", "6" }, { "epslanguage", "en" }, { "colour", "Red" } };
+                var link = controller.GetAbsoluteLink(new PageReference(6), query, "sv", "/Templates/WineStore/Pages/Listing.aspx?id=6");
+                Assert.Contains("colour=Red", link);
+                Assert.Contains("epslanguage=sv", link);
+                Assert.DoesNotContain("epslanguage=en", link);
+                Assert.Throws<ArgumentNullException>(() => controller.GetAbsoluteLink(new PageReference(6), query, "", "/"));
+                Assert.Empty(controller.GetAllLanguageCodes(PageReference.EmptyReference));
+            }
+        }
+
+        [Fact]
+        public void TheCurrencyPickerShowsTheSessionsPricesInTheChosenCurrency()
+        {
+            SiteHost.Run(CurrencySwitch);
+        }
+
+        private static void CurrencySwitch()
+        {
+            var visit = new PageVisit();
+            visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6");
+            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", CurrencySelect, CurrencySelect, "USD");
+            Assert.Equal(302, visit.Status);
+
+            var listing = visit.Get(visit.Location);
+            Assert.Contains("<option selected=\"selected\" value=\"USD\">", listing);
+            Assert.Contains("$20 - $40</a> (2)", listing);
+            Assert.DoesNotContain("£", listing);
+
+            visit.Cookies["CompareProducts"] = HttpUtility.UrlEncode("Wine=1");
+            Assert.Contains("<td>$30.48</td>", visit.Get("Templates/WineStore/Pages/ProductCompare.aspx?id=30"));
+        }
+
+        private const string LanguageList = "ctl00$HeaderArea$headerCommands$languagePicker$languageList";
+        private const string CurrencySelect = "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect";
+    }
+
+    /// <summary>A visitor inside the site's domain: requests pages through ASP.NET with its cookies, and posts a page's form back.</summary>
+    internal sealed class PageVisit
+    {
+        private readonly SiteHost.Remote _site = new SiteHost.Remote();
+        public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
+        public int Status;
+        public string Location;
+        public string Html = string.Empty;
+
+        public PageVisit(string userName = null)
+        {
+            if (userName != null) Cookies[FormsAuthentication.FormsCookieName] = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(userName, false, 30));
+        }
+
+        public string Get(string path)
+        {
+            return Send(path, null);
+        }
+
+        /// <summary>Posts the last page's hidden fields back as an event of the control target, with the fields given as name, value, ...</summary>
+        public string PostBack(string path, string target, params string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+            {
+                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"");
+                form[Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value] = HttpUtility.HtmlDecode(value.Groups[1].Value);
+            }
+            form["__EVENTTARGET"] = target;
+            for (var i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+            return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        private string Send(string path, string form)
+        {
+            string[] setCookies;
+            Html = _site.Process(path, form, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location);
+            foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2)) Cookies[pair[0].Trim()] = pair[1];
+            return Html;
+        }
+    }
+}
