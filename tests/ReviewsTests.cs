@@ -70,6 +70,34 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void AMemberReviewsAndRatesAProduct_ARatingAgainReplacesIt_AnAnonymousRatingIsRefused()
+        {
+            SiteHost.Run(ReviewAndRate);
+        }
+
+        private static void ReviewAndRate()
+        {
+            var page = new ProductHelper().GetProductGuid("W-005").ToString();
+            using (var member = Visitor(Member))
+            {
+                var id = Post(member, 5, "W-005", "Zesty", "Lime and cut grass.");
+                var rated = new ProductRating().SetRatingValue(page, 5, 4);
+                Assert.Equal(1, rated.NumberOfVotes);
+                Assert.Equal(4, rated.AverageValue);
+                Assert.Equal("40", new RecentReviewsService().GetRecentReviews("W-005", true).Items.Single(r => r.Id == id).RatingValue);
+                Assert.Equal(2, new ProductRating().SetRatingValue(page, 5, 2).AverageValue);
+                Assert.Equal("20", new RatingHelper().GetRoundedRating("W-005"));
+                Assert.Throws<ArgumentOutOfRangeException>(() => new ProductRating().SetRatingValue(page, 5, 6));
+                Assert.True(Renew(member, new RecentReviewsService().DeleteReview(id)).IsSuccess);
+            }
+            using (Visitor(null))
+            {
+                Assert.Throws<UnauthorizedAccessException>(() => new ProductRating().SetRatingValue(page, 5, 5));
+                Assert.Equal(1, new ProductRating().GetRatingValue(page, 5).NumberOfVotes);
+            }
+        }
+
+        [Fact]
         public void AProductListsOneExpertReviewFirstAndTwoUserReviews_OrAllOfThem()
         {
             SiteHost.Run(ReviewList);

@@ -57,6 +57,26 @@ namespace EPiServer.Common.Rating
             return table.Rows.Count == 0 ? null : new StoredRating(Convert.ToInt32(table.Rows[0][0], CultureInfo.InvariantCulture));
         }
 
+        /// <summary>Stores the author's rating (1 to 5) of the entity, replacing the author's earlier one.</summary>
+        public virtual void Rate(IRatableEntity entity, IAuthor author, int ratingValue)
+        {
+            if (entity == null || author == null)
+            {
+                throw new ArgumentNullException(entity == null ? "entity" : "author");
+            }
+            if (ratingValue < 1 || ratingValue > 5)
+            {
+                throw new ArgumentOutOfRangeException("ratingValue", "A rating is 1 to 5.");
+            }
+            CommunityData.Execute(
+                "INSERT OR REPLACE INTO CommunityRating (EntityId, AuthorName, AuthorEmail, RatingValue, Created) VALUES (@EntityId, @AuthorName, @AuthorEmail, @RatingValue, @Created)",
+                CommunityData.Parameter("EntityId", EntityIdOf(entity)),
+                CommunityData.Parameter("AuthorName", CommunityData.NameOf(author) ?? author.Email),
+                CommunityData.Parameter("AuthorEmail", author.Email ?? string.Empty),
+                CommunityData.Parameter("RatingValue", ratingValue),
+                CommunityData.Parameter("Created", DateTime.Now));
+        }
+
         /// <summary>Average rating and number of ratings of the entity (0 and 0 when it has none).</summary>
         internal void GetSummary(IRatableEntity entity, out double average, out int count)
         {

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.ServiceModel;
+using System.ServiceModel.Web;
 using EPiServer.Business.Commerce.DynamicEntities;
 using EPiServer.Business.Commerce.Extensions;
 using EPiServer.Common;
@@ -94,19 +96,18 @@ namespace EPiServer.Business.Commerce.Services
         public int NumberOfVotes { get; set; }
     }
 
+    /// <summary>The rating service of products (~/Services/ProductRating.svc), for the signed-in community user.</summary>
+    [ServiceContract]
     public class ProductRating
     {
         /// <summary>Average rating and number of votes of a catalog entry (page guid as text, catalog entry id);
         /// 0 and 0 for an entry nobody rated. ArgumentException when pageId is not a guid.</summary>
+        [OperationContract]
+        [WebGet(ResponseFormat = WebMessageFormat.Json)]
         public virtual RatingMessage GetRatingValue(string pageId, int catalogEntryId)
         {
-            Guid pageGuid;
-            if (!Guid.TryParse(pageId, out pageGuid))
-            {
-                throw new ArgumentException("Not a page guid: '" + pageId + "'.", "pageId");
-            }
             var message = new RatingMessage();
-            var entity = ProductEntityHandler.GetProductEntity(pageGuid, catalogEntryId);
+            var entity = ProductEntityHandler.GetProductEntity(PageGuid(pageId), catalogEntryId);
             if (entity != null)
             {
                 double average;
@@ -116,6 +117,37 @@ namespace EPiServer.Business.Commerce.Services
                 message.NumberOfVotes = count;
             }
             return message;
+        }
+
+        /// <summary>Records the current user's rating (1 to 5) of the catalog entry, replacing the user's earlier one, and
+        /// returns the entry's new rating. UnauthorizedAccessException for an anonymous visitor, ArgumentException for
+        /// a page guid or entry that gives no product.</summary>
+        [OperationContract]
+        [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.WrappedRequest, ResponseFormat = WebMessageFormat.Json)]
+        public virtual RatingMessage SetRatingValue(string pageId, int catalogEntryId, int ratingValue)
+        {
+            var user = DefaultSecurity.CurrentUser;
+            if (user == null)
+            {
+                throw new UnauthorizedAccessException("Only a signed-in user may rate a product.");
+            }
+            var entity = ProductEntityHandler.GetProductEntity(PageGuid(pageId), catalogEntryId);
+            if (entity == null)
+            {
+                throw new ArgumentException("No product for entry " + catalogEntryId.ToString(CultureInfo.InvariantCulture) + ".", "catalogEntryId");
+            }
+            RatingHandler.Instance.Rate(entity, new UserAuthor(user), ratingValue);
+            return GetRatingValue(pageId, catalogEntryId);
+        }
+
+        private static Guid PageGuid(string pageId)
+        {
+            Guid pageGuid;
+            if (!Guid.TryParse(pageId, out pageGuid))
+            {
+                throw new ArgumentException("Not a page guid: '" + pageId + "'.", "pageId");
+            }
+            return pageGuid;
         }
     }
 }
