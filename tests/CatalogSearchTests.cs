@@ -46,7 +46,7 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void Facets()
         {
-            var visit = new PageVisit();
+            var visit = new Visitor();
             Assert.Contains(">Red</a> (3)", visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6"));
             var filtered = visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6&grape=Merlot");
             Assert.Matches("Grape: Merlot <a href=\"[^\"]*Listing.aspx\\?id=6\">Remove</a>", filtered);
@@ -157,9 +157,9 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void QuickSearch()
         {
-            var visit = new PageVisit();
+            var visit = new Visitor();
             visit.Get("Default.aspx?id=3");
-            visit.PostBack("Default.aspx?id=3", "", SearchText, "Rioja", SearchButton, "Search");
+            visit.PostBack("Default.aspx?id=3", "__EVENTTARGET", "", SearchText, "Rioja", SearchButton, "Search");
 
             Assert.Equal(302, visit.Status);
             Assert.Equal("/Templates/WineStore/Pages/SearchResult.aspx?id=23&search=Rioja", visit.Location);
@@ -177,14 +177,14 @@ namespace EPiServer.Business.WineStore.Tests
         private static void QuickSearchRules()
         {
             Func<string, int> hits = phrase => new QuickSearchController().GetPopularSearchPhrases().Where(t => t.Name == phrase).Select(t => t.TagItemsCount).SingleOrDefault();
-            var visit = new PageVisit();
+            var visit = new Visitor();
             foreach (var phrase in new[] { "   ", "search for WINE" })
             {
                 visit.Get("Default.aspx?id=3");
-                visit.PostBack("Default.aspx?id=3", "", SearchText, phrase, SearchButton, "Search");
+                visit.PostBack("Default.aspx?id=3", "__EVENTTARGET", "", SearchText, phrase, SearchButton, "Search");
                 Assert.Equal(200, visit.Status);
             }
-            visit.PostBack("Default.aspx?id=3", PopularSearches, PopularSearches, "Popular searches");
+            visit.PostBack("Default.aspx?id=3", "__EVENTTARGET", PopularSearches, PopularSearches, "Popular searches");
             Assert.Equal(200, visit.Status);
             Assert.DoesNotContain(new QuickSearchController().GetPopularSearchPhrases(), t => t.Name.Trim().Length == 0 || t.Name.Equals("Popular searches", StringComparison.OrdinalIgnoreCase) || t.Name.Equals("Search for wine", StringComparison.OrdinalIgnoreCase));
 
@@ -255,7 +255,7 @@ namespace EPiServer.Business.WineStore.Tests
                 new CompareProductService().AddToCompareList("W-002");
                 cookie = request.Context.Response.Cookies["CompareProducts"].Value;
             }
-            var visit = new PageVisit();
+            var visit = new Visitor();
             visit.Cookies["CompareProducts"] = cookie;
             var html = visit.Get("Templates/WineStore/Pages/ProductCompare.aspx?id=30");
 
@@ -264,13 +264,13 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Matches("<tr class=\"[^\"]*\">\\s*<th>Vintage</th>\\s*<td>2015</td><td>2012</td>", html);
             Assert.DoesNotMatch("enoCompareSameProperty\">\\s*<th>Vintage", html);
 
-            visit.PostBack("Templates/WineStore/Pages/ProductCompare.aspx?id=30", "ctl00$MainContentArea$wineCompare$RepeaterProductSummary$ctl01$ctl00");
+            visit.PostBack("Templates/WineStore/Pages/ProductCompare.aspx?id=30", "__EVENTTARGET", "ctl00$MainContentArea$wineCompare$RepeaterProductSummary$ctl01$ctl00");
             Assert.Equal(302, visit.Status);
             html = visit.Get("Templates/WineStore/Pages/ProductCompare.aspx?id=30");
             Assert.Contains(">Château Lamarque Haut-Médoc 2015</a>", html);
             Assert.DoesNotContain(">Pauillac Réserve 2012</a>", html);
 
-            visit.PostBack("Templates/WineStore/Pages/ProductCompare.aspx?id=30", "ctl00$MainContentArea$wineCompare$ClearCompareButton");
+            visit.PostBack("Templates/WineStore/Pages/ProductCompare.aspx?id=30", "__EVENTTARGET", "ctl00$MainContentArea$wineCompare$ClearCompareButton");
             Assert.Contains("No products to compare.", visit.Get("Templates/WineStore/Pages/ProductCompare.aspx?id=30"));
         }
 

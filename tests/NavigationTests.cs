@@ -25,7 +25,7 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void HomeCarousel()
         {
-            var html = new PageVisit().Get("Default.aspx?id=3&epslanguage=sv");
+            var html = new Visitor().Get("Default.aspx?id=3&epslanguage=sv");
 
             var slides = Regex.Matches(html, "\"tabname\": \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "R&#246;da viner", "Vita viner", "Provningar" }, slides);
@@ -70,7 +70,7 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void ContentPages()
         {
-            var visit = new PageVisit();
+            var visit = new Visitor();
             var html = visit.Get("Templates/WineStore/Pages/Standard.aspx?id=13");
 
             Assert.Equal(200, visit.Status);
@@ -95,14 +95,14 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void MenuAndBreadcrumbs()
         {
-            var listing = new PageVisit().Get("Templates/WineStore/Pages/Listing.aspx?id=6");
+            var listing = new Visitor().Get("Templates/WineStore/Pages/Listing.aspx?id=6");
             var active = Regex.Matches(listing, "enoActive\">\\s*<a [^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "Wines" }, active);
             Assert.Matches("Wine Store</a>\\s*/\\s*<a [^>]*>Wines</a>\\s*/\\s*Red wines", listing);
             Assert.DoesNotContain(">Search result<", listing);
             Assert.DoesNotContain(">Footer<", listing);
 
-            var home = new PageVisit().Get("Default.aspx?id=3");
+            var home = new Visitor().Get("Default.aspx?id=3");
             Assert.Matches("enoActive\">\\s*<a [^>]*>Wine Store<", home);
         }
 
@@ -114,10 +114,10 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void HeaderCommands()
         {
-            var anonymous = new PageVisit().Get("Templates/WineStore/Pages/Standard.aspx?id=12");
+            var anonymous = new Visitor().Get("Templates/WineStore/Pages/Standard.aspx?id=12");
             Assert.Contains("Login.aspx?id=28&ReturnUrl=", anonymous);
 
-            var member = new PageVisit("anna@example.com").Get("Templates/WineStore/Pages/Standard.aspx?id=12");
+            var member = new Visitor("anna@example.com").Get("Templates/WineStore/Pages/Standard.aspx?id=12");
             Assert.Contains("Anna Schmi", member);
             Assert.DoesNotContain("Anna Schmidt", member);
             Assert.DoesNotContain("Login.aspx?id=28&ReturnUrl=", member);
@@ -131,9 +131,9 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void LanguageSwitch()
         {
-            var visit = new PageVisit();
+            var visit = new Visitor();
             visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6");
-            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", LanguageList, LanguageList, "sv");
+            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", "__EVENTTARGET", LanguageList, LanguageList, "sv");
 
             Assert.Equal(302, visit.Status);
             Assert.EndsWith("/Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv", visit.Location);
@@ -148,7 +148,7 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void LanguageRules()
         {
-            var whiteWines = new PageVisit().Get("Templates/WineStore/Pages/Listing.aspx?id=7");
+            var whiteWines = new Visitor().Get("Templates/WineStore/Pages/Listing.aspx?id=7");
             Assert.Equal(new[] { "en" }, Regex.Matches(Regex.Match(whiteWines, "languageList\"[\\s\\S]*?</select>").Value, "value=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
 
             using (new RequestContext("http://localhost/Templates/WineStore/Pages/Listing.aspx?id=6"))
@@ -172,9 +172,9 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void CurrencySwitch()
         {
-            var visit = new PageVisit();
+            var visit = new Visitor();
             visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6");
-            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", CurrencySelect, CurrencySelect, "USD");
+            visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", "__EVENTTARGET", CurrencySelect, CurrencySelect, "USD");
             Assert.Equal(302, visit.Status);
 
             var listing = visit.Get(visit.Location);
@@ -188,47 +188,5 @@ namespace EPiServer.Business.WineStore.Tests
 
         private const string LanguageList = "ctl00$HeaderArea$headerCommands$languagePicker$languageList";
         private const string CurrencySelect = "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect";
-    }
-
-    /// <summary>A visitor inside the site's domain: requests pages through ASP.NET with its cookies, and posts a page's form back.</summary>
-    internal sealed class PageVisit
-    {
-        private readonly SiteHost.Remote _site = new SiteHost.Remote();
-        public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
-        public int Status;
-        public string Location;
-        public string Html = string.Empty;
-
-        public PageVisit(string userName = null)
-        {
-            if (userName != null) Cookies[FormsAuthentication.FormsCookieName] = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(userName, false, 30));
-        }
-
-        public string Get(string path)
-        {
-            return Send(path, null);
-        }
-
-        /// <summary>Posts the last page's hidden fields back as an event of the control target, with the fields given as name, value, ...</summary>
-        public string PostBack(string path, string target, params string[] fields)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
-            {
-                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"");
-                form[Regex.Match(input.Value, "name=\"([^\"]*)\"").Groups[1].Value] = HttpUtility.HtmlDecode(value.Groups[1].Value);
-            }
-            form["__EVENTTARGET"] = target;
-            for (var i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-            return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
-        }
-
-        private string Send(string path, string form)
-        {
-            string[] setCookies;
-            Html = _site.Process(path, form, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location);
-            foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2)) Cookies[pair[0].Trim()] = pair[1];
-            return Html;
-        }
     }
 }
