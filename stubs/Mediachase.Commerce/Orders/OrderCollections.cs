@@ -1,4 +1,5 @@
 // Stand-in for the commerce host library (Mediachase.Commerce.Orders): the typed child collections of order objects.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -68,53 +69,52 @@ namespace Mediachase.Commerce.Orders
         }
     }
 
-    public class OrderFormCollection : OrderObjectCollection<OrderForm>
+    /// <summary>A collection of the child objects of one order object: items added get it as their parent.</summary>
+    public abstract class OrderChildCollection<T, TParent> : OrderObjectCollection<T> where T : class where TParent : class
     {
-        private readonly OrderGroup _parent;
+        private readonly TParent _parent;
+        private readonly Func<T, TParent> _getParent;
+        private readonly Action<T, TParent> _setParent;
 
+        protected OrderChildCollection(TParent parent, Func<T, TParent> getParent, Action<T, TParent> setParent)
+        {
+            _parent = parent;
+            _getParent = getParent;
+            _setParent = setParent;
+        }
+
+        protected override void Attach(T item)
+        {
+            if (item != null) _setParent(item, _parent);
+        }
+
+        protected override void Detach(T item)
+        {
+            if (item != null && _getParent(item) == _parent) _setParent(item, null);
+        }
+    }
+
+    public class OrderFormCollection : OrderChildCollection<OrderForm, OrderGroup>
+    {
         public OrderFormCollection(OrderGroup parent)
+            : base(parent, item => item.Parent, (item, value) => item.Parent = value)
         {
-            _parent = parent;
-        }
-
-        protected override void Attach(OrderForm item)
-        {
-            if (item != null) item.Parent = _parent;
-        }
-
-        protected override void Detach(OrderForm item)
-        {
-            if (item != null && item.Parent == _parent) item.Parent = null;
         }
     }
 
-    public class OrderAddressCollection : OrderObjectCollection<OrderAddress>
+    public class OrderAddressCollection : OrderChildCollection<OrderAddress, OrderGroup>
     {
-        private readonly OrderGroup _parent;
-
         public OrderAddressCollection(OrderGroup parent)
+            : base(parent, item => item.Parent, (item, value) => item.Parent = value)
         {
-            _parent = parent;
-        }
-
-        protected override void Attach(OrderAddress item)
-        {
-            if (item != null) item.Parent = _parent;
-        }
-
-        protected override void Detach(OrderAddress item)
-        {
-            if (item != null && item.Parent == _parent) item.Parent = null;
         }
     }
 
-    public class LineItemCollection : OrderObjectCollection<LineItem>
+    public class LineItemCollection : OrderChildCollection<LineItem, OrderForm>
     {
-        private readonly OrderForm _parent;
-
         public LineItemCollection(OrderForm parent)
+            : base(parent, item => item.Parent, (item, value) => item.Parent = value)
         {
-            _parent = parent;
         }
 
         /// <summary>The line item with this id, or null.</summary>
@@ -140,7 +140,7 @@ namespace Mediachase.Commerce.Orders
         protected override void Attach(LineItem item)
         {
             if (item == null) return;
-            item.Parent = _parent;
+            base.Attach(item);
             // A line item not yet stored gets the next free id within its form.
             if (item.LineItemId == 0)
             {
@@ -152,20 +152,13 @@ namespace Mediachase.Commerce.Orders
                 item.LineItemId = max + 1;
             }
         }
-
-        protected override void Detach(LineItem item)
-        {
-            if (item != null && item.Parent == _parent) item.Parent = null;
-        }
     }
 
-    public class ShipmentCollection : OrderObjectCollection<Shipment>
+    public class ShipmentCollection : OrderChildCollection<Shipment, OrderForm>
     {
-        private readonly OrderForm _parent;
-
         public ShipmentCollection(OrderForm parent)
+            : base(parent, item => item.Parent, (item, value) => item.Parent = value)
         {
-            _parent = parent;
         }
 
         /// <summary>Creates a shipment, adds it to this collection and returns it.</summary>
@@ -175,35 +168,13 @@ namespace Mediachase.Commerce.Orders
             Add(shipment);
             return shipment;
         }
-
-        protected override void Attach(Shipment item)
-        {
-            if (item != null) item.Parent = _parent;
-        }
-
-        protected override void Detach(Shipment item)
-        {
-            if (item != null && item.Parent == _parent) item.Parent = null;
-        }
     }
 
-    public class PaymentCollection : OrderObjectCollection<Payment>
+    public class PaymentCollection : OrderChildCollection<Payment, OrderForm>
     {
-        private readonly OrderForm _parent;
-
         public PaymentCollection(OrderForm parent)
+            : base(parent, item => item.Parent, (item, value) => item.Parent = value)
         {
-            _parent = parent;
-        }
-
-        protected override void Attach(Payment item)
-        {
-            if (item != null) item.Parent = _parent;
-        }
-
-        protected override void Detach(Payment item)
-        {
-            if (item != null && item.Parent == _parent) item.Parent = null;
         }
     }
 
