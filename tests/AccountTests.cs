@@ -218,6 +218,28 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void AnAccountCreatedOnAThreadLeftInAnOpenTransactionIsKept()
+        {
+            SiteHost.Run(AnAccountCreatedOnAThreadLeftInAnOpenTransactionIsKeptInSite);
+        }
+
+        /// <summary>A service call served over HTTP may leave its worker thread in a System.Transactions transaction that is never committed.</summary>
+        private static void AnAccountCreatedOnAThreadLeftInAnOpenTransactionIsKeptInSite()
+        {
+            var email = "nina." + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            System.Transactions.Transaction.Current = new System.Transactions.CommittableTransaction();
+            try
+            {
+                CreateAccount(new Visitor(), "Mrs", email, email, "Nina1234");
+            }
+            finally
+            {
+                System.Transactions.Transaction.Current = null;
+            }
+            Assert.NotNull(Membership.GetUser(email));
+        }
+
+        [Fact]
         public void CreateAccountRefusesATakenEmailOrUserNameAndAShortPassword()
         {
             SiteHost.Run(CreateAccountRefusesATakenEmailOrUserNameAndAShortPasswordInSite);

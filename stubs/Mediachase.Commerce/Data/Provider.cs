@@ -210,6 +210,8 @@ namespace Mediachase.Data.Provider
             }
             file = Path.GetFullPath(file);
             builder["Data Source"] = file;
+            // Work joins this stand-in's own TransactionScope only, never a System.Transactions transaction left on the thread.
+            builder["Enlist"] = "False";
             string resolved = builder.ConnectionString;
             lock (_ready)
             {
