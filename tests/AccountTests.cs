@@ -64,10 +64,16 @@ namespace EPiServer.Business.WineStore.Tests
             return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
         }
 
-        private string Send(string path, string body)
+        /// <summary>Posts a JSON body to a service operation over HTTP, as the site's scripts do.</summary>
+        public string Call(string path, string json)
+        {
+            return Send(path, json, "application/json");
+        }
+
+        private string Send(string path, string body, string contentType = "application/x-www-form-urlencoded")
         {
             string[] setCookies;
-            Html = _site.Process(path, body, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location);
+            Html = _site.Process(path, body, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location, contentType);
             foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
             {
                 if (pair[1].Length == 0) Cookies.Remove(pair[0].Trim());

@@ -38,6 +38,22 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void AVisitorsScriptAddsToTheCartOverHttpAndTheMiniCartShowsIt()
+        {
+            SiteHost.Run(AVisitorsScriptAddsToTheCartOverHttpAndTheMiniCartShowsItInSite);
+        }
+
+        private static void AVisitorsScriptAddsToTheCartOverHttpAndTheMiniCartShowsItInSite()
+        {
+            var visitor = new Visitor();
+            visitor.Get("Default.aspx");
+            Assert.Contains("\"IsSuccess\":true", visitor.Call("Services/CartService.svc/AddToCart", "{ \"productCode\" : \"W-001\" , \"quantity\" : 2 }"));
+            Assert.Equal(200, visitor.Status);
+            Assert.Contains("\"ItemCount\":2", visitor.Get("Services/MiniCartService.svc/ObtainMiniCartContent"));
+            Assert.Contains("\"ItemCount\":0", new Visitor().Get("Services/MiniCartService.svc/ObtainMiniCartContent"));
+        }
+
+        [Fact]
         public void UpdateBasketSetsQuantitiesAndAppliesOrRefusesAPromotionCode()
         {
             SiteHost.Run(UpdateBasketSetsQuantitiesAndAppliesOrRefusesAPromotionCodeInSite);

@@ -90,11 +90,12 @@ namespace EPiServer.Business.WineStore.Tests
                 }
             }
 
-            public string Process(string pathAndQuery, string form, string cookies, out int status, out string[] setCookies, out string location)
+            /// <summary>A GET, or a POST of the body (form fields, or JSON when contentType says so).</summary>
+            public string Process(string pathAndQuery, string form, string cookies, out int status, out string[] setCookies, out string location, string contentType = "application/x-www-form-urlencoded")
             {
                 var parts = pathAndQuery.TrimStart('/').Split(new[] { '?' }, 2);
                 var output = new StringWriter(new StringBuilder());
-                var worker = new Request(parts[0], parts.Length > 1 ? parts[1] : string.Empty, output, form, cookies);
+                var worker = new Request(parts[0], parts.Length > 1 ? parts[1] : string.Empty, output, form, cookies, contentType);
                 HttpRuntime.ProcessRequest(worker);
                 worker.Ended.WaitOne(TimeSpan.FromMinutes(2));
                 status = worker.Status;
@@ -115,19 +116,25 @@ namespace EPiServer.Business.WineStore.Tests
             public readonly List<string> SetCookies = new List<string>();
             private readonly byte[] _form;
             private readonly string _cookies;
+            private readonly string _contentType;
             private readonly string _page;
+            private readonly string _pathInfo;
 
-            public Request(string page, string query, TextWriter output, string form, string cookies)
+            public Request(string page, string query, TextWriter output, string form, string cookies, string contentType)
                 : base(page, query, output)
             {
-                _page = page;
+                // A service's operation follows its .svc file as path info.
+                int service = page.IndexOf(".svc/", StringComparison.OrdinalIgnoreCase);
+                _page = service < 0 ? page : page.Substring(0, service + 4);
+                _pathInfo = service < 0 ? string.Empty : page.Substring(service + 4);
                 _form = form == null ? null : Encoding.UTF8.GetBytes(form);
                 _cookies = cookies;
+                _contentType = contentType;
             }
 
             public override string GetUriPath()
             {
-                return "/" + _page;
+                return "/" + _page + _pathInfo;
             }
 
             public override string GetFilePath()
@@ -142,7 +149,7 @@ namespace EPiServer.Business.WineStore.Tests
 
             public override string GetPathInfo()
             {
-                return string.Empty;
+                return _pathInfo;
             }
 
             public int Status { get; private set; }
@@ -159,7 +166,7 @@ namespace EPiServer.Business.WineStore.Tests
                 switch (index)
                 {
                     case HeaderCookie: return _cookies;
-                    case HeaderContentType: return _form == null ? null : "application/x-www-form-urlencoded";
+                    case HeaderContentType: return _form == null ? null : _contentType;
                     case HeaderContentLength: return _form == null ? null : _form.Length.ToString();
                     default: return base.GetKnownRequestHeader(index);
                 }
