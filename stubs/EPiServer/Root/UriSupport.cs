@@ -78,11 +78,11 @@ namespace EPiServer
             return baseUrl.TrimEnd('/') + "/" + relativeUrl.TrimStart('/');
         }
 
-        /// <summary>Sets query value name=value on the URL.</summary>
+        /// <summary>Sets query value name=value on the URL; the value comes URL-encoded and is not encoded again.</summary>
         public static string AddQueryString(string url, string name, string value)
         {
             var builder = new UrlBuilder(url ?? string.Empty);
-            builder.QueryCollection[name] = value;
+            builder.QueryCollection[name] = HttpUtility.UrlDecode(value);
             return builder.ToString();
         }
     }
