@@ -629,7 +629,7 @@ namespace EPiServer.Business.WineStore.Controllers
             CommentController controller = new CommentController(commentHandler);
 
             //Execute query
-            Collection<IComment> commentList = controller.GetLatestReviews(comQuery, maxNumberOfItem, 0);
+            Collection<IComment> commentList = controller.GetLatestReviews(comQuery, maxNumberOfItem, CatalogNodeId);
 
             //Mapping to object
             return commentList.Select(item => new ProductRecentReview(item.ToSerializable(), GetProduct(item, productService, responseGroup))).ToList();
