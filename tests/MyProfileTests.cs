@@ -62,12 +62,12 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void MySettingsSavesTitleNamesPasswordAndTheMailListsTicked()
+        public void MySettingsSavesTitleNamesPasswordAndTheMailListsTickedAgain()
         {
-            SiteHost.Run(MySettingsSavesTitleNamesPasswordAndTheMailListsTickedInSite);
+            SiteHost.Run(MySettingsSavesTitleNamesPasswordAndTheMailListsTickedAgainInSite);
         }
 
-        private static void MySettingsSavesTitleNamesPasswordAndTheMailListsTickedInSite()
+        private static void MySettingsSavesTitleNamesPasswordAndTheMailListsTickedAgainInSite()
         {
             var name = AccountTests.NewMember("Paula");
             var visitor = new Visitor(name);
@@ -82,6 +82,8 @@ namespace EPiServer.Business.WineStore.Tests
 
             SaveSettings(visitor, "Paul", name, null, false);
             Assert.False(new RegisterMailController().IsSubscribed(name, "ThirdPartyEmail"));
+            SaveSettings(visitor, "Paul", name, null, true);
+            Assert.True(new RegisterMailController().IsSubscribed(name, "ThirdPartyEmail"));
         }
 
         [Fact]

@@ -68,7 +68,7 @@ namespace EPiServer.Mail.Core
 
         internal IRecipientStore Store { get; set; }
 
-        /// <summary>Members of the list, unsubscribed ones included (null without a store).</summary>
+        /// <summary>Subscribed members of the list (null without a store).</summary>
         public RecipientCollection GetRecipients()
         {
             return Store == null ? null : Store.GetRecipients(this);

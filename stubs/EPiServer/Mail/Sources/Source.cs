@@ -35,10 +35,11 @@ namespace EPiServer.Mail.Sources.Internal
             return container;
         }
 
+        /// <summary>The list's subscribed recipients (an unsubscribed one added again gets a new, subscribed row).</summary>
         public RecipientCollection GetRecipients(RecipientContainer container)
         {
             var recipients = new RecipientCollection();
-            recipients.AddRange(Load("SELECT RecipientId, Email, IsUnsubscribed FROM MailRecipient WHERE RecipientContainerId = @p0 ORDER BY rowid", container.ID).Rows
+            recipients.AddRange(Load("SELECT RecipientId, Email, IsUnsubscribed FROM MailRecipient WHERE RecipientContainerId = @p0 AND IsUnsubscribed = 0 ORDER BY rowid", container.ID).Rows
                 .Cast<DataRow>().Select(r => new Recipient(new Guid(r[0].ToString()), (string)r[1], Convert.ToBoolean(r[2]), container.ID, new AttributeCollection())));
             return recipients;
         }
