@@ -216,6 +216,7 @@ namespace EPiServer.Common.Comments
                 }
                 scope.Complete();
             }
+            QueryHandler.Instance.Clear();
             var entityBase = comment as EntityBase;
             if (entityBase != null)
             {
@@ -241,6 +242,7 @@ namespace EPiServer.Common.Comments
                 CommunityData.Parameter("Body", comment.Body),
                 CommunityData.Parameter("Status", (int)comment.Status),
                 CommunityData.Parameter("CommentId", comment.ID));
+            QueryHandler.Instance.Clear();
             var stored = GetComment(comment.ID);
             OnCommentUpdated(stored);
             return stored;
@@ -265,6 +267,7 @@ namespace EPiServer.Common.Comments
                 return;
             }
             CommunityData.Execute("DELETE FROM CommunityComment WHERE CommentId = @CommentId", CommunityData.Parameter("CommentId", comment.ID));
+            QueryHandler.Instance.Clear();
             OnCommentRemoved(stored);
         }
 

@@ -288,8 +288,8 @@ namespace EPiServer.Common.Queries
     }
 
     /// <summary>
-    /// Cache of query results: the ordered ids a query selected, kept until removed here (a change of the data does not
-    /// drop it: callers remove the queries a change concerns).
+    /// Cache of query results: the ordered ids a query selected, kept until removed here or until a comment is added,
+    /// changed or removed (which drops them all).
     /// </summary>
     public class QueryHandler
     {
@@ -317,6 +317,14 @@ namespace EPiServer.Common.Queries
             lock (_results)
             {
                 _results.Remove(key);
+            }
+        }
+
+        internal void Clear()
+        {
+            lock (_results)
+            {
+                _results.Clear();
             }
         }
 
