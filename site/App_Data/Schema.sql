@@ -378,7 +378,8 @@ INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (1, '9a15e2
 INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (2, '30521701-0367-466a-e7e1-6531a0ad406e');
 INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (3, 'd8a5ac80-c09a-1369-1ec1-964c10de3693');
 INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (7, '767923e2-6710-d5ec-cfa0-f9d330ffdd41');
--- Entry 99 ("W-099") is no longer in the catalog; its review is what the RemoveCommentJob removes.
+-- Entry 99 ("W-099") is no longer in the catalog; its review (by oliver@example.com, who has no login) is what the
+-- RemoveCommentJob removes.
 INSERT INTO CommunityProductEntity (CatalogEntryId, PageGuid) VALUES (99, '39a671f1-4ab7-37fe-3581-c696df2b6324');
 
 -- Community comments (CommentHandler): reviews of product entities. Status: 1 approved, 2 pending approval.
@@ -456,7 +457,7 @@ INSERT INTO CommunityComment (UniqueId, EntityId, Header, Body, AuthorName, Auth
      'anna@example.com', 'anna@example.com', 1, '2026-10-22 19:00:00'),
     ('5b0e8f0a-3c55-4a57-9d43-0a9b1c2d3e09', 99, 'Gone too soon',
      'This was our house wine for years. Sad to see it sold out.',
-     'member@bacchus.example', 'member@bacchus.example', 1, '2025-06-15 11:00:00');
+     'oliver@example.com', 'oliver@example.com', 1, '2025-06-15 11:00:00');
 INSERT INTO CommunityEntityTag (CommentId, TagName, TaggerName, TaggerEmail)
     SELECT CommentId, CASE EntityId WHEN 3 THEN 'catalognodeid_10' WHEN 99 THEN 'catalognodeid_0' ELSE 'catalognodeid_7' END,
            AuthorName, AuthorEmail FROM CommunityComment;
