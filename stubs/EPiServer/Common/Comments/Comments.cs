@@ -242,7 +242,6 @@ namespace EPiServer.Common.Comments
                 CommunityData.Parameter("Body", comment.Body),
                 CommunityData.Parameter("Status", (int)comment.Status),
                 CommunityData.Parameter("CommentId", comment.ID));
-            QueryHandler.Instance.Clear();
             var stored = GetComment(comment.ID);
             OnCommentUpdated(stored);
             return stored;
@@ -267,7 +266,6 @@ namespace EPiServer.Common.Comments
                 return;
             }
             CommunityData.Execute("DELETE FROM CommunityComment WHERE CommentId = @CommentId", CommunityData.Parameter("CommentId", comment.ID));
-            QueryHandler.Instance.Clear();
             OnCommentRemoved(stored);
         }
 

@@ -288,8 +288,9 @@ namespace EPiServer.Common.Queries
     }
 
     /// <summary>
-    /// Cache of query results: the ordered ids a query selected, kept until removed here or until a comment is added,
-    /// changed or removed (which drops them all).
+    /// Cache of query results: the ordered ids a query selected, kept until removed here or until a comment is added (a
+    /// new comment may belong to any query, so all are dropped). A change or removal does not drop them: callers remove
+    /// the queries it concerns.
     /// </summary>
     public class QueryHandler
     {
