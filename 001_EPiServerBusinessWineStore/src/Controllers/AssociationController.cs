@@ -31,15 +31,15 @@ namespace EPiServer.Business.WineStore.Controllers
 
         #region Constructors
 
-        /// <summary>
-        /// The catalogue lookup and URL resolver are passed in as delegates so they can be replaced
-        /// without a live catalogue.
-        /// </summary>
         protected AssociationController()
             : this(Mediachase.Commerce.Catalog.CatalogContext.Current.GetCatalogEntry, new DefaultStoreHelper(), new DefaultLanguageManager(), new Helpers.RatingHelper(), UriSupport.ResolveUrlBySettings)
         {
         }
 
+        /// <summary>
+        /// The catalogue lookup and URL resolver are passed in as delegates so they can be replaced
+        /// without a live catalogue.
+        /// </summary>
         protected AssociationController(System.Func<string, CatalogEntryResponseGroup, Entry> getCatalogEntry, IStoreHelper storeHelper, ILanguageManager languageManager, Helpers.RatingHelper ratingHelper, System.Func<string, string> resolveUrlBySettings)
         {
             _getCatalogEntry = getCatalogEntry;

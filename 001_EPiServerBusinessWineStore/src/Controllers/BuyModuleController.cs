@@ -31,6 +31,12 @@ namespace EPiServer.Business.WineStore.Controllers
         private readonly CartHelper _cartHelper;
         private readonly ProductHelper _productHelper;
 
+        public BuyModuleController()
+            : this(CatalogContext.Current.GetCatalogEntry, new PromotionHelper(), StoreHelper.GetDiscountPrice,
+                new Services.CompareProductService().IsInCompareList, new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new ProductHelper())
+        {
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="BuyModuleController"/> class.
         /// </summary>
@@ -40,12 +46,6 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <param name="isInCompareList">The function that checks an entry existed in compare list or not.</param>
         /// <param name="cartHelper">The <see cref="CartHelper"/> object.</param>
         /// <param name="productHelper">the <see cref="ProductHelper"/> object</param>
-        public BuyModuleController()
-            : this(CatalogContext.Current.GetCatalogEntry, new PromotionHelper(), StoreHelper.GetDiscountPrice,
-                new Services.CompareProductService().IsInCompareList, new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new ProductHelper())
-        {
-        }
-
         public BuyModuleController(Func<string, CatalogEntryResponseGroup, Entry> getCatalogContext,
             PromotionHelper promotionHelper, Func<Entry, Price> getDiscountPrice, Func<string, ResultMessage> isInCompareList, CartHelper cartHelper, ProductHelper productHelper)
         {

@@ -22,6 +22,12 @@ namespace EPiServer.Business.WineStore.Controllers
         private CatalogEntryResponseGroup _responseGroup;
         private Func<string, CatalogEntryResponseGroup, Entry> _getCatalogEntry;
 
+        public CartController()
+            : this(new CartHelper(Cart.DefaultName), new CartHelper(CartHelper.WishListName), new ProductHelper(),
+                new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.CatalogEntryFull), CatalogContext.Current.GetCatalogEntry)
+        {
+        }
+
         /// <summary>
         /// Initializes a new instance of the <see cref="CartController"/> class.
         /// </summary>
@@ -30,12 +36,6 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <param name="productHelper">The product helper.</param>
         /// <param name="responseGroup">The response group.</param>
         /// <param name="getCatalogEntry">The method to get catalog entry.</param>
-        public CartController()
-            : this(new CartHelper(Cart.DefaultName), new CartHelper(CartHelper.WishListName), new ProductHelper(),
-                new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.CatalogEntryFull), CatalogContext.Current.GetCatalogEntry)
-        {
-        }
-
         public CartController(CartHelper cartHelper, CartHelper cartHelperToRemove, ProductHelper productHelper,
                                 CatalogEntryResponseGroup responseGroup, Func<string, CatalogEntryResponseGroup, Entry> getCatalogEntry)
         {

@@ -49,8 +49,8 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <param name="body">Body of the email.</param>
         public void SendMail(string from, string to, string subject, string body)
         {
-            // Host, port and credentials are not set here, so they come from the application's
-            // mail settings.
+            // Host, port and credentials come from the application's mail settings; a pickup folder
+            // there is set here.
             var smtpClient = new SmtpClient
             {
                 EnableSsl = EnableSecureSocketLayer,

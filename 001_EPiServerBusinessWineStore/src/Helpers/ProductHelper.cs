@@ -48,8 +48,8 @@ namespace EPiServer.Business.WineStore.Helpers
     private Func<PageData, string> _getProductParentPageLink;
 
     /// <summary>
-    /// Set only by the second constructor; the other constructors leave it null, so
-    /// GetProductGuid(string) works only on an instance built that way.
+    /// Set by the parameterless constructor and the one taking the GUID delegates; the others
+    /// leave it null, so GetProductGuid(string) works only on an instance built one of those ways.
     /// </summary>
     private Func<CatalogEntryDto.CatalogEntryRow, Guid> _getProductGuid;
     private Func<string, CatalogEntryDto> _getCatalogEntryDataObject;

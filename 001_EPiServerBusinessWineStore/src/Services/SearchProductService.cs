@@ -57,16 +57,16 @@ namespace EPiServer.Business.WineStore.Services
         private ProductHelper _productHelper;
         private string _languageCode;
 
-        /// <summary>
-        /// Full constructor. Every helper that ToProductOverview uses must be supplied here,
-        /// because it reads them all without null checks.
-        /// </summary>
         public SearchProductService()
             : this(new SearchProductController(), CatalogContext.Current, new DefaultLanguageManager(), new PrivateUriSupport(), new DefaultStoreHelper(),
                 new CompareProductService().IsInCompareList, new PromotionHelper(), new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new RatingHelper(), new ProductHelper())
         {
         }
 
+        /// <summary>
+        /// Full constructor. Every helper that ToProductOverview uses must be supplied here,
+        /// because it reads them all without null checks.
+        /// </summary>
         public SearchProductService(SearchProductController searchProductHandler, ICatalogSystem catalogContext, ILanguageManager languageManager,
             IUriSupport uriSupport, IStoreHelper storeHelper, Func<string, ResultMessage> isInCompareList,
             PromotionHelper promotionHelper, CartHelper cartHelper, RatingHelper ratingHelper, ProductHelper productHelper)

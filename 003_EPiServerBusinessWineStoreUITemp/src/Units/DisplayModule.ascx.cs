@@ -118,7 +118,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
             list.Reverse();
             for (var i = 0; i < list.Count; i++)
             {
-                if (i < 3) attributeEntry = new AttributeEntry { Description = string.Empty };
+                if (i < 3)
+                {
+                    attributeEntry = new AttributeEntry { Description = string.Empty };
+                }
                 if (i == 0)
                 {
                     attributeEntry.Title = WineCountry;
