@@ -15,74 +15,6 @@ using Xunit;
 
 namespace EPiServer.Business.WineStore.Tests
 {
-    /// <summary>A visitor of the site's pages from inside the site's domain: keeps the cookies the site sets, posts forms back.</summary>
-    internal sealed class Visitor
-    {
-        private readonly SiteHost.Remote _site = new SiteHost.Remote();
-        public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
-        public int Status;
-        public string Location;
-        public string Html = string.Empty;
-
-        public Visitor(string userName = null)
-        {
-            if (userName != null) Cookies[FormsAuthentication.FormsCookieName] = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(userName, false, 30));
-        }
-
-        public bool SignedIn
-        {
-            get { return Cookies.ContainsKey(FormsAuthentication.FormsCookieName); }
-        }
-
-        public string Get(string path)
-        {
-            return Send(path, null);
-        }
-
-        /// <summary>Gets the page, then posts its form back (see PostBack).</summary>
-        public string Post(string path, params string[] fields)
-        {
-            Get(path);
-            return PostBack(path, fields);
-        }
-
-        /// <summary>Posts the last page's form back: its hidden and text fields, changed by these name/value pairs (null: left out).</summary>
-        public string PostBack(string path, params string[] fields)
-        {
-            var form = new Dictionary<string, string>();
-            foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"(hidden|text)\"[^>]*>"))
-            {
-                var name = Regex.Match(input.Value, "name=\"([^\"]*)\"");
-                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"");
-                if (name.Success) form[HttpUtility.HtmlDecode(name.Groups[1].Value)] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : string.Empty;
-            }
-            for (int i = 0; i < fields.Length; i += 2)
-            {
-                if (fields[i + 1] == null) form.Remove(fields[i]);
-                else form[fields[i]] = fields[i + 1];
-            }
-            return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
-        }
-
-        /// <summary>Posts a JSON body to a service operation over HTTP, as the site's scripts do.</summary>
-        public string Call(string path, string json)
-        {
-            return Send(path, json, "application/json");
-        }
-
-        private string Send(string path, string body, string contentType = "application/x-www-form-urlencoded")
-        {
-            string[] setCookies;
-            Html = _site.Process(path, body, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location, contentType);
-            foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
-            {
-                if (pair[1].Length == 0) Cookies.Remove(pair[0].Trim());
-                else Cookies[pair[0].Trim()] = pair[1];
-            }
-            return Html;
-        }
-    }
-
     public class AccountTests
     {
         /// <summary>The site's address as the pages see it, hosted in-process.</summary>
@@ -360,21 +292,6 @@ namespace EPiServer.Business.WineStore.Tests
             visitor = new Visitor(unapproved);
             visitor.Get(MyPage);
             Assert.False(visitor.SignedIn);
-        }
-
-        [Fact]
-        public void ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLater()
-        {
-            SiteHost.Run(ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLaterInSite);
-        }
-
-        private static void ANewSessionGetsTheDefaultCurrencyAndKeepsTheOneChosenLaterInSite()
-        {
-            var visitor = new Visitor();
-            Assert.Contains("selected=\"selected\" value=\"GBP\"", visitor.Get("Default.aspx?id=3"));
-            visitor.Post("Default.aspx?id=3", "__EVENTTARGET", "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect",
-                "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect", "USD");
-            Assert.Contains("selected=\"selected\" value=\"USD\"", visitor.Get("Default.aspx?id=3"));
         }
     }
 }

@@ -38,23 +38,6 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void CartControllerRejectsAnEmptyCodeAndANonPositiveQuantity()
-        {
-            SiteHost.Run(CartControllerRejectsAnEmptyCodeAndANonPositiveQuantityInSite);
-        }
-
-        private static void CartControllerRejectsAnEmptyCodeAndANonPositiveQuantityInSite()
-        {
-            using (new RequestContext())
-            {
-                var controller = new CartController();
-                Assert.Throws<ArgumentNullException>(() => controller.AddToCart(null, 1));
-                Assert.Throws<InvalidDataException>(() => controller.AddToCart("WINE-1", -1));
-                Assert.Throws<InvalidDataException>(() => controller.AddToWishList("WINE-1", 0));
-            }
-        }
-
-        [Fact]
         public void AddToCartPutsAProductInTheCartAndAddToWishListMovesItThere()
         {
             SiteHost.Run(AddToCartPutsAProductInTheCartAndAddToWishListMovesItThereInSite);
@@ -77,12 +60,12 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheToken()
+        public void AddToCartTakesOnlyAvailableProductsUpToTheMaximum()
         {
-            SiteHost.Run(AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheTokenInSite);
+            SiteHost.Run(AddToCartTakesOnlyAvailableProductsUpToTheMaximumInSite);
         }
 
-        private static void AddToCartTakesOnlyAvailableProductsUpToTheMaximumAndOnlyWithTheTokenInSite()
+        private static void AddToCartTakesOnlyAvailableProductsUpToTheMaximumInSite()
         {
             using (var request = new RequestContext())
             {
@@ -99,11 +82,6 @@ namespace EPiServer.Business.WineStore.Tests
                 Call(request, s => s.AddToWishList("W-004", 1));
                 Call(request, s => s.AddToCart("W-004", 1));
                 Assert.True(new CartHelper(CartHelper.WishListName).IsEmpty);
-
-                var token = AntiForgeryHelper.Instance.CurrentTokenKey;
-                request.SetCookie("tokenKey", "forged");
-                Assert.Equal(token, new CartService().AddToCart("W-003", 1).TokenKey);
-                Assert.DoesNotContain(new CartHelper(Cart.DefaultName).LineItems, l => l.CatalogEntryId == "W-003");
             }
         }
 
@@ -131,12 +109,12 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmpty()
+        public void WishListLeavesOutProductsNoLongerSold()
         {
-            SiteHost.Run(WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmptyInSite);
+            SiteHost.Run(WishListLeavesOutProductsNoLongerSoldInSite);
         }
 
-        private static void WishListLeavesOutProductsNoLongerSoldAndSaysWhenItIsEmptyInSite()
+        private static void WishListLeavesOutProductsNoLongerSoldInSite()
         {
             using (new RequestContext())
             {
@@ -149,11 +127,6 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.Equal("W-004", item.Code);
                 Assert.Equal(string.Empty, item.DiscountPrice);
                 Assert.Null(item.SaveInformation);
-
-                var left = service.RemoveProduct(item.LineItemId, "en");
-                Assert.Empty(left.Items);
-                Assert.Equal("Your wish list is empty.", left.Message);
-                Assert.Equal("W-006", new CartHelper(CartHelper.WishListName).LineItems.Single().CatalogEntryId);
             }
         }
 

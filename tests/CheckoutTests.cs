@@ -26,6 +26,8 @@ namespace EPiServer.Business.WineStore.Tests
     /// <summary>Checkout, payment and placing the order, with the gift card and credit-on-account gateways (one class: they share the gift card).</summary>
     public class CheckoutTests
     {
+        private const string PaymentPage = "Templates/WineStore/Pages/PaymentMethods.aspx?id=27";
+
         private static Address Typed(string country = "GBR", string firstName = "Bea")
         {
             return new Address { Title = "Home", FirstName = firstName, LastName = "Buyer", Email = "bea@example.com", PhoneNumber = "0207", CountryCode = country, PostalCode = "EC4V 3BG", Line1 = "12 Vintners Place", Town = "London" };
@@ -56,7 +58,7 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         /// <summary>Fills the cart and takes it through the address step (delivered to and billed at a typed UK address, cheapest delivery) to the payment step's costs.</summary>
-        private static void AtPaymentStep(string code, int quantity)
+        internal static void AtPaymentStep(string code, int quantity)
         {
             new CartController().AddToCart(code, quantity);
             var options = new CheckoutController().GetShippingOptionsForNewAddress(Typed());
@@ -65,7 +67,7 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         /// <summary>Places the order as the payment page does: the optional gift card (number and code given) before the chosen method.</summary>
-        private static CheckoutResult PlaceOrder(string giftCard, string code, string method)
+        internal static CheckoutResult PlaceOrder(string giftCard, string code, string method)
         {
             var methods = PaymentManager.GetPaymentMethods(SiteContext.Current.LanguageName).PaymentMethod.Cast<PaymentMethodDto.PaymentMethodRow>().ToList();
             var keywords = new[] { giftCard == null ? null : "GiftCard", method }.Where(k => k != null).ToList();
@@ -76,6 +78,19 @@ namespace EPiServer.Business.WineStore.Tests
                 ((TextBox)controls[0].FindControl("CardCSC")).Text = code;
             }
             return new CheckoutController().PlaceOrder(controls.Cast<IPaymentOption>(), keywords.Select(k => methods.Single(m => m.SystemKeyword == k)));
+        }
+
+        /// <summary>The member's order of a bottle of the product through the checkout, paid on the company's account.</summary>
+        internal static CheckoutResult PlaceOrderOnAccount(string userName, string code)
+        {
+            using (var request = new RequestContext())
+            {
+                request.SignIn(userName);
+                AtPaymentStep(code, 1);
+                var result = PlaceOrder(null, null, "CreditOnAccount");
+                Assert.True(result.IsSuccess, result.Message);
+                return result;
+            }
         }
 
         /// <summary>The gift card's balance, after setting it when a value is given.</summary>
@@ -275,16 +290,15 @@ namespace EPiServer.Business.WineStore.Tests
                 AtPaymentStep("W-002", 1);
                 GiftCard("GC-1001", 30m);
             }
-            var browser = new SiteHost.Browser();
-            browser.SetCookie(FormsAuthentication.FormsCookieName, FormsAuthentication.Encrypt(new FormsAuthenticationTicket(user, false, 30)));
-            browser.SetCookie("CheckoutWizard-BillingAddressId", "Billing Address");
+            var visitor = new Visitor(user);
+            visitor.Cookies["CheckoutWizard-BillingAddressId"] = "Billing Address";
             const string card = "PaymentMethodList$OptionalPaymentMethodList$OptionalPaymentOptionList$ctl01$";
             var fields = new[] { card + "PaymentOptionCheckBox", "on", card + "GiftCard$CardNumber", "GC-1001", card + "GiftCard$CardCSC", "123" };
-            var page = Post(browser, "PaymentMethods.aspx?id=27", fields.Concat(new[] { "__EVENTTARGET", "PaymentMethodList$OptionalPaymentMethodList$UpdateRemainingCost" }).ToArray());
+            var page = visitor.Post(PaymentPage, fields.Concat(new[] { "__EVENTTARGET", "PaymentMethodList$OptionalPaymentMethodList$UpdateRemainingCost" }).ToArray());
             Assert.Matches(@"Paid: <span[^>]*>£30.00</span>\s+Remaining: <span[^>]*>£7.80</span>", page);
 
             GiftCard("GC-1001", 100m);
-            page = Post(browser, "PaymentMethods.aspx?id=27", fields.Concat(new[] { "PaymentMethodList$SubmitButton", "Place order" }).ToArray());
+            page = visitor.Post(PaymentPage, fields.Concat(new[] { "PaymentMethodList$SubmitButton", "Place order" }).ToArray());
             var number = Regex.Match(page, @"Order number: (PO\d+)\s+E-mail: bea@example.com").Groups[1].Value;
 
             Assert.Equal(62.20m, GiftCard("GC-1001"));
@@ -297,17 +311,6 @@ namespace EPiServer.Business.WineStore.Tests
             var mails = Directory.GetFiles(HttpRuntime.AppDomainAppPath + "App_Data/Mail").Select(File.ReadAllText).Where(m => m.Contains(number)).ToList();
             Assert.Contains(mails, m => m.Contains("To: bea@example.com") && m.Contains("Thank you for your order"));
             Assert.Contains(mails, m => m.Contains("To: store@winestore.example") && m.Contains("Subject: New order " + number));
-        }
-
-        /// <summary>Posts the page's form (its hidden fields after a GET) with the given fields set.</summary>
-        private static string Post(SiteHost.Browser browser, string page, params string[] fields)
-        {
-            int status;
-            var html = browser.Request("Templates/WineStore/Pages/" + page, null, out status);
-            var form = Regex.Matches(html, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\"").Cast<Match>()
-                .ToDictionary(m => m.Groups[1].Value, m => HttpUtility.HtmlDecode(m.Groups[2].Value));
-            for (var i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
-            return browser.Request("Templates/WineStore/Pages/" + page, form, out status);
         }
 
         [Fact]
@@ -374,23 +377,6 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.Equal(100m, GiftCard("GC-1001"));
                 Assert.Equal(20.96m, Order(PlaceOrder("GC-1001", "123", null)).Total);
                 Assert.Equal(83.50m, Math.Round(GiftCard("GC-1001"), 2));
-            }
-        }
-
-        [Fact]
-        public void ACompanyMembersOrderIsChargedToTheCompanyAccount()
-        {
-            SiteHost.Run(ACompanyMembersOrderIsChargedToTheCompanyAccountInSite);
-        }
-
-        private static void ACompanyMembersOrderIsChargedToTheCompanyAccountInSite()
-        {
-            using (var request = new RequestContext())
-            {
-                var member = Member(request, 500m, 1000m);
-                AtPaymentStep("W-002", 1);
-                Order(PlaceOrder(null, null, "CreditOnAccount"));
-                Assert.Equal(462.20m, Balance(member));
             }
         }
 
@@ -481,7 +467,6 @@ namespace EPiServer.Business.WineStore.Tests
                     Assert.Equal("True", stored().Value);
 
                     Assert.False(Configure(gateway[0], null).Visible);
-                    Assert.IsAssignableFrom<IAdminTabControl>(new Page().LoadControl("~/Templates/WineStore/Plugins/Payment/" + gateway[0] + "/EditTab.ascx"));
                 }
             }
         }

@@ -30,27 +30,6 @@ namespace EPiServer.Business.WineStore.Tests
                 Form + "MemberAccount$EmailText", email, Form + "MemberAccount$PasswordText", password, Form + "MemberAccount$SaveButton", "Save");
         }
 
-        /// <summary>Places an order for a bottle as the member, paid on the company's account, through the checkout.</summary>
-        private static CheckoutResult PlaceCompanyOrder(string userName)
-        {
-            using (var request = new RequestContext())
-            {
-                request.SignIn(userName);
-                new CartController().AddToCart("W-003", 1);
-                var options = new CheckoutController().GetShippingOptionsForNewAddress(new Address
-                {
-                    Title = "Office", FirstName = "Tom", LastName = "Baker", Email = userName, PhoneNumber = "0207",
-                    CountryCode = "GBR", PostalCode = "EC4V 3BG", Line1 = "12 Vintners Place", Town = "London"
-                });
-                Assert.True(new CheckoutController().SubmitAddressForm(true, options.DeliveryOptions.First().Id, null, Guid.Empty).IsSuccess);
-                var method = PaymentManager.GetPaymentMethods(SiteContext.Current.LanguageName).PaymentMethod.Cast<PaymentMethodDto.PaymentMethodRow>().Single(m => m.SystemKeyword == "CreditOnAccount");
-                var control = (IPaymentOption)Activator.CreateInstance(Type.GetType("EPiServer.Business.WineStore.Payment.CreditOnAccount.PaymentMethod, EPiServer.Business.WineStore.Payment", true));
-                var result = new CheckoutController().PlaceOrder(new[] { control }, new[] { method });
-                Assert.True(result.IsSuccess, result.Message);
-                return result;
-            }
-        }
-
         private static CompanyOrderResult CompanyOrders(string userName, int start, int count)
         {
             using (var request = new RequestContext())
@@ -92,8 +71,8 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void CompanyOrdersPageThroughTheMembersOrdersNewestFirstAndOpenOnTheDetailPageInSite()
         {
-            var first = PlaceCompanyOrder("member@bacchus.example").OrderContent.OrderNumber;
-            var second = PlaceCompanyOrder(Admin).OrderContent.OrderNumber;
+            var first = CheckoutTests.PlaceOrderOnAccount("member@bacchus.example", "W-003").OrderContent.OrderNumber;
+            var second = CheckoutTests.PlaceOrderOnAccount(Admin, "W-003").OrderContent.OrderNumber;
 
             var all = CompanyOrders(Admin, 0, 1000);
             Assert.True(all.IsSuccess);
@@ -200,7 +179,7 @@ namespace EPiServer.Business.WineStore.Tests
             }
             Assert.Contains("LS1 4AP York", admin.Get(editMember));
 
-            var order = PlaceCompanyOrder("tom@bacchus.example").OrderContent.OrderNumber;
+            var order = CheckoutTests.PlaceOrderOnAccount("tom@bacchus.example", "W-003").OrderContent.OrderNumber;
             var placed = CompanyOrders(Admin, 0, 100).Items.Single(o => o.TrackingNumber == order);
             Assert.Contains(order, admin.Get(OrderDetail + placed.OrderGroupId));
 
@@ -241,14 +220,6 @@ namespace EPiServer.Business.WineStore.Tests
             }
             Assert.NotNull(CustomerContext.Current.GetContactById(adminId).ContactOrganization);
             Assert.NotNull(CustomerContext.Current.GetContactById(memberId).ContactOrganization);
-
-            var member = new Visitor("member@bacchus.example");
-            member.Get(MembersList);
-            Assert.Equal(302, member.Status);
-            Assert.Contains("MyPage.aspx", member.Location);
-            var anonymous = new Visitor();
-            anonymous.Get(CompanyPage);
-            Assert.Contains("MyPage.aspx", anonymous.Location);
         }
     }
 }

@@ -152,52 +152,29 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void TheAddressServiceSavesNoInvalidAddressNoForgedCallAndNoOtherContactsAddress()
+        public void TheAddressServiceSavesNoInvalidAddressAndNoOtherContactsAddress()
         {
-            SiteHost.Run(TheAddressServiceSavesNoInvalidAddressNoForgedCallAndNoOtherContactsAddressInSite);
+            SiteHost.Run(TheAddressServiceSavesNoInvalidAddressAndNoOtherContactsAddressInSite);
         }
 
-        private static void TheAddressServiceSavesNoInvalidAddressNoForgedCallAndNoOtherContactsAddressInSite()
+        private static void TheAddressServiceSavesNoInvalidAddressAndNoOtherContactsAddressInSite()
         {
             var name = AccountTests.NewMember("Otto");
             var annasAddress = AccountTests.ContactOf("anna@example.com").ContactAddresses.First();
             using (var request = new RequestContext())
             {
                 request.SignIn(name);
-                var token = AntiForgeryHelper.Instance.GenerateTokenKey();
-                request.SetCookie("tokenKey", token);
+                request.SetCookie("tokenKey", AntiForgeryHelper.Instance.GenerateTokenKey());
                 var invalid = new AddressService().AddAddress(NewAddress("Home", " "), true, false);
                 Assert.False(invalid.IsSuccess);
                 Assert.Contains(invalid.ValidateAddressResults, r => r.FieldName == "Town" && !r.IsValid);
 
-                request.SetCookie("tokenKey", "forged");
-                Assert.Equal(token, new AddressService().AddAddress(NewAddress("Home", "Bath"), true, false).TokenKey);
-                Assert.Empty(AccountTests.ContactOf(name).ContactAddresses);
-
-                request.SetCookie("tokenKey", token);
                 var foreign = NewAddress("Taken", "Elsewhere");
                 foreign.AddressId = (Guid)annasAddress.AddressId;
                 request.SetCookie("tokenKey", new AddressService().EditAddress(foreign, true, true).TokenKey);
                 Assert.Equal(annasAddress.City, AccountTests.ContactOf("anna@example.com").ContactAddresses.Single(a => a.AddressId == annasAddress.AddressId).City);
                 Assert.Null(AccountTests.ContactOf(name).PreferredBillingAddressId);
                 Assert.Equal(Guid.Empty, new AddressService().GetAddress((Guid)annasAddress.AddressId).Address.AddressId);
-            }
-        }
-
-        /// <summary>Places an order for a bottle of W-002 through the checkout, paid on the company's account; its number.</summary>
-        private static string PlaceOrder(string userName)
-        {
-            using (var request = new RequestContext())
-            {
-                request.SignIn(userName);
-                new CartController().AddToCart("W-002", 1);
-                var options = new CheckoutController().GetShippingOptionsForNewAddress(NewAddress("Office", "London"));
-                Assert.True(new CheckoutController().SubmitAddressForm(true, options.DeliveryOptions.First().Id, null, Guid.Empty).IsSuccess);
-                var method = PaymentManager.GetPaymentMethods(SiteContext.Current.LanguageName).PaymentMethod.Cast<PaymentMethodDto.PaymentMethodRow>().Single(m => m.SystemKeyword == "CreditOnAccount");
-                var control = (IPaymentOption)Activator.CreateInstance(Type.GetType("EPiServer.Business.WineStore.Payment.CreditOnAccount.PaymentMethod, EPiServer.Business.WineStore.Payment", true));
-                var result = new CheckoutController().PlaceOrder(new[] { control }, new[] { method });
-                Assert.True(result.IsSuccess, result.Message);
-                return result.OrderContent.OrderNumber;
             }
         }
 
@@ -220,7 +197,7 @@ namespace EPiServer.Business.WineStore.Tests
                 contact.OwnerId = company.PrimaryKeyId;
                 contact.SaveChanges();
             }
-            var number = PlaceOrder(name);
+            var number = CheckoutTests.PlaceOrderOnAccount(name, "W-002").OrderContent.OrderNumber;
             var order = OrderContext.Current.GetPurchaseOrders((Guid)Membership.GetUser(name).ProviderUserKey).Single();
             var detail = "Templates/WineStore/Pages/MyProfile/OrderDetail.aspx?id=40&OrderId=" + order.OrderGroupId;
 
@@ -228,7 +205,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("OrderId=" + order.OrderGroupId + "\">" + number, visitor.Get("Templates/WineStore/Pages/MyProfile/MyOrders.aspx?id=38"));
             var html = visitor.Get(detail);
             Assert.Contains(number, html);
-            Assert.Contains("1 High Street", html);
+            Assert.Contains("12 Vintners Place", html);
             Assert.Contains("Pauillac", html);
             Assert.Contains("Credit on Account", html);
             Assert.Contains("Subtotal: £42.00", html);

@@ -17,10 +17,10 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void TheWineDetailPageShowsTheWineWithItsDetailsRegionRelatedProductsAndSeoMeta()
         {
-            int status;
-            var html = SiteHost.Get(DetailPage + "W-001", out status);
+            var visitor = new Visitor();
+            var html = visitor.Get(DetailPage + "W-001");
 
-            Assert.Equal(200, status);
+            Assert.Equal(200, visitor.Status);
             Assert.Contains("<h1>Chateau Lamarque Haut-Medoc 2015</h1>", html);
             Assert.Contains("<dt>Wine Country</dt><dd>France</dd><dt>Region</dt><dd>Bordeaux</dd>", html);
             Assert.Contains("<meta name=\"description\" content=\"Left-bank Bordeaux red, 2015 vintage.\"", html);
@@ -32,21 +32,21 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void TheDetailPageUsesTheEntrysTemplateShowsAnInactiveEntryAsUnavailableAndFailsOnAnUnknownCode()
         {
-            int status;
-            var bundle = SiteHost.Get(DetailPage + "B-001", out status);
-            Assert.Equal(200, status);
+            var visitor = new Visitor();
+            var bundle = visitor.Get(DetailPage + "B-001");
+            Assert.Equal(200, visitor.Status);
             Assert.Contains("_ctl00_DisplayModule_ProductAttributes", bundle);
             Assert.Contains("Features", bundle);
             Assert.Contains("<dt>Bottles</dt><dd>2</dd>", bundle);
 
-            var inactive = SiteHost.Get(DetailPage + "W-006", out status);
-            Assert.Equal(200, status);
+            var inactive = visitor.Get(DetailPage + "W-006");
+            Assert.Equal(200, visitor.Status);
             Assert.Contains("This product is not available at the moment.", inactive);
             Assert.DoesNotContain("buyModule", inactive);
             Assert.Contains("<meta name=\"keywords\" content=\"View details, W-006\"", inactive);
 
-            SiteHost.Get(DetailPage + "W-999", out status);
-            Assert.Equal(500, status);
+            visitor.Get(DetailPage + "W-999");
+            Assert.Equal(500, visitor.Status);
         }
 
         [Fact]
@@ -121,12 +121,11 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void ViewedProductsAreListedOnTheNextProductPageWithoutTheCurrentOne()
         {
-            var browser = new SiteHost.Browser();
-            int status;
-            browser.Request("Templates/WineStore/Pages/WineDetail.aspx?id=2__CatalogPageProvider&ec=W-002", null, out status);
-            browser.Request("Templates/WineStore/Pages/WineDetail.aspx?id=1__CatalogPageProvider&ec=W-001", null, out status);
-            var html = browser.Request("Templates/WineStore/Pages/WineDetail.aspx?id=3__CatalogPageProvider&ec=W-003", null, out status);
-            Assert.Equal(200, status);
+            var visitor = new Visitor();
+            visitor.Get("Templates/WineStore/Pages/WineDetail.aspx?id=2__CatalogPageProvider&ec=W-002");
+            visitor.Get("Templates/WineStore/Pages/WineDetail.aspx?id=1__CatalogPageProvider&ec=W-001");
+            var html = visitor.Get("Templates/WineStore/Pages/WineDetail.aspx?id=3__CatalogPageProvider&ec=W-003");
+            Assert.Equal(200, visitor.Status);
 
             var recent = html.Substring(html.IndexOf("Recently viewed", StringComparison.Ordinal));
             Assert.Contains("href=\"/Templates/WineStore/Pages/WineDetail.aspx?id=1__CatalogPageProvider&ec=W-001\">Château Lamarque Haut-Médoc 2015</a>", recent);

@@ -4,11 +4,82 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.Security;
 
 namespace EPiServer.Business.WineStore.Tests
 {
+    /// <summary>A visitor of the site's pages: keeps the cookies the site sets, posts forms back. A signed-in one is made
+    /// inside the site's domain (its forms ticket is the site's).</summary>
+    internal sealed class Visitor
+    {
+        private readonly SiteHost.Remote _site = SiteHost.Host;
+        public readonly Dictionary<string, string> Cookies = new Dictionary<string, string>();
+        public int Status;
+        public string Location;
+        public string Html = string.Empty;
+
+        public Visitor(string userName = null)
+        {
+            if (userName != null) Cookies[FormsAuthentication.FormsCookieName] = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(userName, false, 30));
+        }
+
+        public bool SignedIn
+        {
+            get { return Cookies.ContainsKey(FormsAuthentication.FormsCookieName); }
+        }
+
+        public string Get(string path)
+        {
+            return Send(path, null);
+        }
+
+        /// <summary>Gets the page, then posts its form back (see PostBack).</summary>
+        public string Post(string path, params string[] fields)
+        {
+            Get(path);
+            return PostBack(path, fields);
+        }
+
+        /// <summary>Posts the last page's form back: its hidden and text fields, changed by these name/value pairs (null: left out).</summary>
+        public string PostBack(string path, params string[] fields)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match input in Regex.Matches(Html, "<input[^>]*type=\"(hidden|text)\"[^>]*>"))
+            {
+                var name = Regex.Match(input.Value, "name=\"([^\"]*)\"");
+                var value = Regex.Match(input.Value, "value=\"([^\"]*)\"");
+                if (name.Success) form[HttpUtility.HtmlDecode(name.Groups[1].Value)] = value.Success ? HttpUtility.HtmlDecode(value.Groups[1].Value) : string.Empty;
+            }
+            for (int i = 0; i < fields.Length; i += 2)
+            {
+                if (fields[i + 1] == null) form.Remove(fields[i]);
+                else form[fields[i]] = fields[i + 1];
+            }
+            return Send(path, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        /// <summary>Posts a JSON body to a service operation over HTTP, as the site's scripts do.</summary>
+        public string Call(string path, string json)
+        {
+            return Send(path, json, "application/json");
+        }
+
+        private string Send(string path, string body, string contentType = "application/x-www-form-urlencoded")
+        {
+            string[] setCookies;
+            Html = _site.Process(path, body, string.Join("; ", Cookies.Select(c => c.Key + "=" + c.Value)), out Status, out setCookies, out Location, contentType);
+            foreach (var pair in setCookies.Select(c => c.Split(';')[0].Split(new[] { '=' }, 2)).Where(p => p.Length == 2))
+            {
+                if (pair[1].Length == 0) Cookies.Remove(pair[0].Trim());
+                else Cookies[pair[0].Trim()] = pair[1];
+            }
+            return Html;
+        }
+    }
+
     /// <summary>
     /// The site/ web application hosted in-process by ASP.NET (its own application domain, its web.config and
     /// bin), as the web server hosts it. Test bodies run inside it; the first request starts the host.
@@ -28,42 +99,10 @@ namespace EPiServer.Business.WineStore.Tests
             _remote.Value.Run(body.Method.DeclaringType.AssemblyQualifiedName, body.Method.Name);
         }
 
-        /// <summary>Requests a page of the site through ASP.NET; returns the status code and the response body.</summary>
-        public static string Get(string pathAndQuery, out int status)
+        /// <summary>The site's ASP.NET: asked directly inside the site's domain (a Run body; Start set DataDirectory there).</summary>
+        internal static Remote Host
         {
-            return new Browser().Request(pathAndQuery, null, out status);
-        }
-
-        /// <summary>A visitor: keeps the cookies the site sets (session, forms authentication) between requests.</summary>
-        public class Browser
-        {
-            private readonly Dictionary<string, string> _cookies = new Dictionary<string, string>();
-
-            public string Location { get; private set; }
-
-            /// <summary>Sets a cookie as the site's scripts do from a service call's response (e.g. the checkout's address names).</summary>
-            public void SetCookie(string name, string value)
-            {
-                _cookies[name] = value;
-            }
-
-            /// <summary>GET, or a form POST when form values are given.</summary>
-            public string Request(string pathAndQuery, IDictionary<string, string> form, out int status)
-            {
-                var body = form == null ? null : string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
-                string[] setCookies;
-                string location;
-                // Inside the site's domain (a Run body; Start set DataDirectory there) ASP.NET is asked directly.
-                var host = AppDomain.CurrentDomain.GetData("DataDirectory") != null ? new Remote() : _remote.Value;
-                var html = host.Process(pathAndQuery, body, string.Join("; ", _cookies.Select(c => c.Key + "=" + c.Value)), out status, out setCookies, out location);
-                foreach (var cookie in setCookies)
-                {
-                    var pair = cookie.Split(';')[0].Split(new[] { '=' }, 2);
-                    if (pair.Length == 2) _cookies[pair[0].Trim()] = pair[1];
-                }
-                Location = location;
-                return html;
-            }
+            get { return AppDomain.CurrentDomain.GetData("DataDirectory") != null ? new Remote() : _remote.Value; }
         }
 
         public class Remote : MarshalByRefObject
