@@ -225,28 +225,6 @@ namespace EPiServer.Common.Comments
             return GetComment(id);
         }
 
-        /// <summary>Stores the header, body and status of a stored comment; raises CommentUpdated. Returns the stored comment.</summary>
-        public virtual IComment UpdateComment(IComment comment)
-        {
-            if (comment == null)
-            {
-                throw new ArgumentNullException("comment");
-            }
-            if (GetComment(comment.ID) == null)
-            {
-                throw new ArgumentException("No stored comment has the id " + comment.ID.ToString(CultureInfo.InvariantCulture) + ".", "comment");
-            }
-            CommunityData.Execute(
-                "UPDATE CommunityComment SET Header = @Header, Body = @Body, Status = @Status WHERE CommentId = @CommentId",
-                CommunityData.Parameter("Header", comment.Header),
-                CommunityData.Parameter("Body", comment.Body),
-                CommunityData.Parameter("Status", (int)comment.Status),
-                CommunityData.Parameter("CommentId", comment.ID));
-            var stored = GetComment(comment.ID);
-            OnCommentUpdated(stored);
-            return stored;
-        }
-
         /// <summary>The comment with this id, or null.</summary>
         public virtual IComment GetComment(int id)
         {
@@ -298,14 +276,6 @@ namespace EPiServer.Common.Comments
             }
         }
 
-        protected virtual void OnCommentUpdated(IComment comment)
-        {
-            var handler = CommentUpdated;
-            if (handler != null)
-            {
-                handler(GetType().FullName, new EPiServerCommonEventArgs(comment));
-            }
-        }
 
         /// <summary>Comments matching a filter over the comment columns (see the class remarks), newest first.</summary>
         internal CommentCollection Find(string filter)

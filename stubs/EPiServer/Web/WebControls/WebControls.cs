@@ -42,26 +42,26 @@ namespace EPiServer.Web.WebControls
             var pages = DataSource != null
                 ? ((IEnumerable)DataSource).OfType<PageData>().ToList()
                 : DataFactory.Instance.GetChildren(PageLink).Where(p => p.VisibleInMenu).ToList();
-            AddContainer(HeaderTemplate, null, -1);
+            AddContainer(HeaderTemplate, null);
             for (var index = 0; index < pages.Count; index++)
             {
                 if (index > 0)
                 {
-                    AddContainer(SeparatorTemplate, null, -1);
+                    AddContainer(SeparatorTemplate, null);
                 }
-                AddContainer(ItemTemplate, pages[index], index);
+                AddContainer(ItemTemplate, pages[index]);
             }
-            AddContainer(FooterTemplate, null, -1);
+            AddContainer(FooterTemplate, null);
             ChildControlsCreated = true;
         }
 
-        private void AddContainer(ITemplate template, PageData page, int index)
+        private void AddContainer(ITemplate template, PageData page)
         {
             if (template == null)
             {
                 return;
             }
-            var container = new PageTemplateContainer(page, index);
+            var container = new PageTemplateContainer(page);
             template.InstantiateIn(container);
             Controls.Add(container);
             container.DataBind();
@@ -74,27 +74,14 @@ namespace EPiServer.Web.WebControls
     }
 
     /// <summary>Binding container of a PageList template: the page of the item (null in header, separator and footer).</summary>
-    public class PageTemplateContainer : Control, INamingContainer, IDataItemContainer
+    public class PageTemplateContainer : Control, INamingContainer
     {
-        public PageTemplateContainer(PageData page, int index)
+        public PageTemplateContainer(PageData page)
         {
             CurrentPage = page;
-            DataItemIndex = index;
         }
 
         public PageData CurrentPage { get; private set; }
-
-        public object DataItem
-        {
-            get { return CurrentPage; }
-        }
-
-        public int DataItemIndex { get; private set; }
-
-        public int DisplayIndex
-        {
-            get { return DataItemIndex; }
-        }
     }
 
     /// <summary>Full-text search over CMS pages below PageLink.</summary>
