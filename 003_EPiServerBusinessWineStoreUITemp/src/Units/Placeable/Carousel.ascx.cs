@@ -18,15 +18,6 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
         public Collection<CarouselImage> CarouselImages { get; set; }
 
         /// <summary>
-        /// Gets or sets the seconds between images (1 to 1000; 3 by default).
-        /// </summary>
-        public int ImageRollingInterval
-        {
-            get { return _carouselController.ImageRollingInterval; }
-            set { _carouselController.ImageRollingInterval = value; }
-        }
-
-        /// <summary>
         /// Without images the container is hidden and no script is written.
         /// </summary>
         protected override void OnPreRender(EventArgs e)

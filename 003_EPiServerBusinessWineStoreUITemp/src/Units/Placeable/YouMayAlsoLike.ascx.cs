@@ -27,7 +27,6 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
 
         private const string AddToBasketCommand = "AddToBasket";
         private const string MaxItemsProperty = "YouMayAlsoLike_MaxItems";
-        private const int DefaultMaxItems = 4;
 
         protected override void OnInit(EventArgs e)
         {
@@ -88,7 +87,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
         }
 
         /// <summary>
-        /// The start page's "YouMayAlsoLike_MaxItems" (1 to 100), as on the product page; otherwise 4.
+        /// The start page's "YouMayAlsoLike_MaxItems", as on the product page; -1 when unset.
         /// </summary>
         private int MaxItems
         {
@@ -97,14 +96,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
                 var property = StartPageData.Property[MaxItemsProperty];
                 if (property != null && !property.IsNull && property.PropertyValueType == typeof(int))
                 {
-                    int value = (int)property.Value;
-                    if (value > 0 && value <= 100)
-                    {
-                        return value;
-                    }
+                    return (int)property.Value;
                 }
 
-                return DefaultMaxItems;
+                return -1;
             }
         }
     }

@@ -8,7 +8,7 @@
             <span class="rating<%# Eval("Rating") %>"></span>
             <%# Eval("ListPrice") %> <%# Eval("DiscountPrice") %> <%# Eval("SaveInformation") %>
             <%# string.Join(", ", (IEnumerable<string>)Eval("Promotions") ?? new string[0]) %>
-            <asp:LinkButton runat="server" Text="Remove" CommandName="Remove" CommandArgument='<%# Eval("LineItemId") %>' />
+            <asp:LinkButton runat="server" Text="Remove" CommandName="<%# RemoveCommandName %>" CommandArgument='<%# Eval("LineItemId") %>' />
         </div>
     </ItemTemplate>
 </asp:Repeater>
