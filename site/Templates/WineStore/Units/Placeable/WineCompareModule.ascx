@@ -41,9 +41,11 @@
         <tr>
             <asp:Repeater ID="RepeaterProductQuantity" runat="server">
                 <ItemTemplate>
-                    <td>
+                    <td data-code="<%# ((Entry)Container.DataItem).ID %>" data-cart-service-url="<%# CartServiceUrl %>">
                         <asp:DropDownList ID="ProductQuantity" runat="server" />
                         <asp:HyperLink ID="AddToBasket" runat="server" Text="Add to basket" />
+                        <a href="#" class="addtowishlist"><%# Translate("/WineStore/ProductList/AddToWishList") %></a>
+                        <a href="<%# MyWishListPageUrl %>" class="wishlistlink" style="display: none"><%# Translate("/WineStore/ProductList/InWishList") %></a>
                     </td>
                 </ItemTemplate>
             </asp:Repeater>
