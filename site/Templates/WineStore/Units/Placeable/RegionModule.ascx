@@ -3,3 +3,10 @@
 <h2><%= RegionName %></h2>
 <Mediachase:MetaImage ID="PrimaryImage" runat="server" ImageUrl='<%# RegionImages == null || RegionImages.Image.Length == 0 ? string.Empty : RegionImages.Image[0].Url %>' />
 <%= RegionDescription %>
+<div class="regionComments" data-service-url="<%= ServiceUrl %>" data-node-id="<%= CatalogNodeId %>">
+    <h3><%: Translate("/WineStore/Home/RecentReviews/FeedTitle") %></h3>
+    <ul></ul>
+</div>
+<script id="regionCommentTemplate" type="text/x-jquery-tmpl">
+    <li><a href="${ProductPageLink}">${PageName}</a> <strong>${Header}</strong> {{html HtmlBody}} <span>${AuthorName}, ${PostdateString}</span></li>
+</script>
