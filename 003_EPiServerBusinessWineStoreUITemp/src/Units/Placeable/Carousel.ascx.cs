@@ -1,12 +1,13 @@
 using System;
 using System.Collections.ObjectModel;
+using EPiServer.Business.Commerce.Extensions;
 using EPiServer.Business.WineStore.Controllers;
 using CarouselImage = EPiServer.Business.WineStore.Controllers.Carousel;
 
 namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
 {
     /// <summary>
-    /// Rolling promotion images; the images go to the carousel script as data.
+    /// Rolling promotion images; the images go to the carousel script (jquery.carousel.js) as data.
     /// </summary>
     public partial class Carousel : ControlBase
     {
@@ -25,6 +26,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
             CarouselContainer.Visible = CarouselImages != null && CarouselImages.Count > 0;
             if (CarouselContainer.Visible)
             {
+                Page.RegisterClientScriptFile("jquery.carousel.js", UriSupport.ResolveUrlBySettings("~/Templates/WineStore/Scripts/jquery.carousel.js"));
                 Page.ClientScript.RegisterStartupScript(typeof(Carousel), ClientID, _carouselController.GetCarouselScripts(CarouselImages, CarouselContainer.ClientID), true);
             }
 
