@@ -2,6 +2,7 @@
 <%@ Import Namespace="Mediachase.Commerce.Catalog.Objects" %>
 <%@ Import Namespace="Mediachase.Commerce.Website.Helpers" %>
 <%@ Import Namespace="EPiServer.Business.WineStore.Extensions" %>
+<script type="text/javascript" src="<%= ResolveUrl("~/Templates/WineStore/Scripts/jquery.compare.js") %>"></script>
 <asp:Panel ID="EmptyPanel" runat="server">No products to compare.</asp:Panel>
 <asp:Panel ID="CompareProductsPanel" runat="server">
     <asp:Repeater ID="CompareGroupsRepeater" runat="server">
