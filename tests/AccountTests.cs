@@ -161,7 +161,7 @@ namespace EPiServer.Business.WineStore.Tests
             LogIn(visitor, LoginPage + "&ReturnUrl=" + HttpUtility.UrlEncode("http://evil.example/"), name, "Secret123");
             Assert.Equal(302, visitor.Status);
             Assert.DoesNotContain("evil", visitor.Location);
-            Assert.Contains("id=3", visitor.Location);
+            Assert.EndsWith("/3/", visitor.Location);
 
             visitor = new Visitor();
             Assert.Contains(Translate("/WineStore/login/usernameorpasswordincorrect"), LogIn(visitor, LoginPage, name, "Wrong123"));
@@ -183,14 +183,14 @@ namespace EPiServer.Business.WineStore.Tests
             var admin = new Visitor("admin@bacchus.example");
             admin.Get(MyPage);
             Assert.Equal(302, admin.Status);
-            Assert.Contains("CompanyPage.aspx?id=42", admin.Location);
+            Assert.EndsWith("/42/", admin.Location);
             admin.Get("Templates/WineStore/Pages/CompanyProfile/CompanyPage.aspx?id=42");
             Assert.Equal(200, admin.Status);
 
             var member = new Visitor("member@bacchus.example");
             member.Get("Templates/WineStore/Pages/CompanyProfile/CompanyPage.aspx?id=42");
             Assert.Equal(302, member.Status);
-            Assert.Contains("MyPage.aspx?id=35", member.Location);
+            Assert.EndsWith("/35/", member.Location);
         }
 
         private static string CreateAccount(Visitor visitor, string title, string userName, string email, string password)

@@ -162,7 +162,7 @@ namespace EPiServer.Business.WineStore.Tests
             visit.PostBack("Default.aspx?id=3", "__EVENTTARGET", "", SearchText, "Rioja Château", SearchButton, "Search");
 
             Assert.Equal(302, visit.Status);
-            Assert.Equal("/Templates/WineStore/Pages/SearchResult.aspx?id=23&search=Rioja+Ch%c3%a2teau", visit.Location);
+            Assert.Equal("/23/?search=Rioja+Ch%c3%a2teau", visit.Location);
             visit.Get(visit.Location);
             Assert.Equal(200, visit.Status);
             Assert.Contains("<option value=\"Rioja Château\">Rioja Ch&#226;teau</option>", visit.Get("Default.aspx?id=3"));

@@ -105,7 +105,13 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Equal(numbers, CompanyOrders("member@bacchus.example", 0, 1000).Items.Select(o => o.TrackingNumber));
             Assert.Empty(CompanyOrders(Admin, all.TotalCount, 5).Items);
 
-            var detail = new Visitor(Admin).Get(OrderDetail + all.Items.Single(o => o.TrackingNumber == first).OrderGroupId);
+            string link;
+            using (new RequestContext())
+            {
+                // The order's link in the company's order list: the detail page's link with "?OrderId=" and the order's id.
+                link = PageHelper.GetPageLinkValueFromStartPage("CompanyOrderDetail") + "?OrderId=" + all.Items.Single(o => o.TrackingNumber == first).OrderGroupId;
+            }
+            var detail = new Visitor(Admin).Get(link.Substring(1));
             Assert.Contains(first, detail);
             Assert.DoesNotContain("The order could not be found.", detail);
 
@@ -168,7 +174,7 @@ namespace EPiServer.Business.WineStore.Tests
             var admin = new Visitor(Admin);
             CreateMemberForm(admin, "tom@bacchus.example", "Secret123");
             Assert.Equal(302, admin.Status);
-            var editMember = admin.Location.Substring(admin.Location.IndexOf(Pages, StringComparison.Ordinal));
+            var editMember = admin.Location.Substring(1);
             var contactId = new Guid(HttpUtility.ParseQueryString(editMember.Split('?')[1])["contactid"]);
             Assert.Contains("value=\"tom@bacchus.example\"", admin.Get(editMember));
             admin.PostBack(editMember, Form + "MemberAccount$FirstNameText", "Thomas", Form + "MemberAccount$LastNameText", "Baker",
@@ -227,7 +233,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("The password must be between 6 and 64 characters long.", CreateMemberForm(admin, "new@bacchus.example", "Sec"));
             admin.Get(Pages + "CompanyProfile/EditMember.aspx?id=45&contactid=3cafd255-9be8-4883-8b37-dba23eb2b8f6");
             Assert.Equal(302, admin.Status);
-            Assert.EndsWith(CompanyPage, admin.Location);
+            Assert.EndsWith("/42/", admin.Location);
 
             var adminId = new Guid("4d7057c5-f7ee-426e-97ff-0f79fc9485e9");
             var memberId = new Guid("cf6b0d1a-9daf-41d9-aa1c-3d9bcb0be358");
@@ -245,10 +251,10 @@ namespace EPiServer.Business.WineStore.Tests
             var member = new Visitor("member@bacchus.example");
             member.Get(MembersList);
             Assert.Equal(302, member.Status);
-            Assert.Contains("MyPage.aspx", member.Location);
+            Assert.EndsWith("/35/", member.Location);
             var anonymous = new Visitor();
             anonymous.Get(CompanyPage);
-            Assert.Contains("MyPage.aspx", anonymous.Location);
+            Assert.EndsWith("/35/", anonymous.Location);
         }
     }
 }

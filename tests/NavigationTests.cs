@@ -29,7 +29,7 @@ namespace EPiServer.Business.WineStore.Tests
 
             var slides = Regex.Matches(html, "\"tabname\": \"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value);
             Assert.Equal(new[] { "R&#246;da viner", "Vita viner", "Provningar" }, slides);
-            Assert.Contains("\"link\": \"/Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv\"", html);
+            Assert.Contains("\"link\": \"/sv/6/\"", html);
         }
 
         [Fact]
@@ -136,7 +136,7 @@ namespace EPiServer.Business.WineStore.Tests
             visit.PostBack("Templates/WineStore/Pages/Listing.aspx?id=6", "__EVENTTARGET", LanguageList, LanguageList, "sv");
 
             Assert.Equal(302, visit.Status);
-            Assert.EndsWith("/Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv", visit.Location);
+            Assert.EndsWith("/sv/6/", visit.Location);
             Assert.Matches("Vinbutiken</a> / <a [^>]*>Wines</a> / R&#246;da viner", visit.Get("Templates/WineStore/Pages/Listing.aspx?id=6&epslanguage=sv"));
         }
 
@@ -157,7 +157,7 @@ namespace EPiServer.Business.WineStore.Tests
                 var query = new NameValueCollection { { "id", "6" }, { "epslanguage", "en" }, { "colour", "Red" } };
                 var link = controller.GetAbsoluteLink(new PageReference(6), query, "sv", "/Templates/WineStore/Pages/Listing.aspx?id=6");
                 Assert.Contains("colour=Red", link);
-                Assert.Contains("epslanguage=sv", link);
+                Assert.Contains("/sv/6/", link);
                 Assert.DoesNotContain("epslanguage=en", link);
                 Assert.Throws<ArgumentNullException>(() => controller.GetAbsoluteLink(new PageReference(6), query, "", "/"));
                 Assert.Empty(controller.GetAllLanguageCodes(PageReference.EmptyReference));

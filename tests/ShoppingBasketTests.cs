@@ -33,7 +33,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("<td>Subtotal</td><td>£55.50</td>", html);
             Assert.Contains("<td>Discount</td><td>£3.90</td>", html);
             Assert.Contains("<td>Total</td><td>£51.60</td>", html);
-            Assert.Contains("/Templates/WineStore/Pages/Checkout.aspx?id=25", html);
+            Assert.Contains("href=\"/25/\"", html);
             Assert.Contains("ec=W-002\">Pauillac", html);
         }
 

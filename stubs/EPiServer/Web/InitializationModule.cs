@@ -30,6 +30,8 @@ namespace EPiServer.Web
                         System.Web.Compilation.BuildManager.GetReferencedAssemblies().Cast<System.Reflection.Assembly>());
                 }
             };
+            // Friendly page URLs (see UrlRewriteProvider) are served by their pages' templates.
+            application.BeginRequest += (sender, e) => Global.UrlRewriteProvider.ConvertToInternal(((System.Web.HttpApplication)sender).Context);
             // Mono runs each module's Init before the application's module list is filled, so the modules after this one
             // would find no ProfileModule there to hook MigrateAnonymous: this one runs it (web.config removes the
             // inherited one) and lists it. Mono's ProfileModule migrates only an anonymous-ID cookie with a future expiry,
