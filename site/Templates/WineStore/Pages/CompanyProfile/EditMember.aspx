@@ -5,10 +5,12 @@
 <%@ Register TagPrefix="WineStore" TagName="MyAddressList" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/MyAddressList.ascx" %>
 <%@ Register TagPrefix="WineStore" TagName="UserAddressForm" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/UserAddressForm.ascx" %>
 <asp:Content ContentPlaceHolderID="MainContentArea" runat="server">
+<div class="addressBook" data-service-url="<%= ServiceUrl %>" data-contact-id="<%= ContactPrimaryKeyId %>" data-reload="<%: PostbackEventToReloadMyAddressList %>">
     <WineStore:MemberAccount ID="MemberAccount" runat="server" />
     <WineStore:AddNewAddressButton ID="AddNewAddressButtonControl" runat="server" />
     <WineStore:DefaultAddress ID="DefaultBillingAddressControl" runat="server" />
     <WineStore:DefaultAddress ID="DefaultShippingAddressControl" runat="server" />
     <WineStore:MyAddressList ID="MyAddressList" runat="server" />
     <WineStore:UserAddressForm ID="UserAddressForm" runat="server" />
+</div>
 </asp:Content>

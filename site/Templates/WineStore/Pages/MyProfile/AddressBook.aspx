@@ -4,6 +4,7 @@
 <%@ Register TagPrefix="WineStore" TagName="MyAddressList" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/MyAddressList.ascx" %>
 <%@ Register TagPrefix="WineStore" TagName="UserAddressForm" Src="~/Templates/WineStore/Units/Placeable/MyProfile/AddressBook/UserAddressForm.ascx" %>
 <asp:Content ContentPlaceHolderID="MainContentArea" runat="server">
+<div class="addressBook" data-service-url="<%= ServiceUrl %>" data-reload="<%: PostbackEventToReloadMyAddressList %>">
     <WineStore:AddNewAddressButton ID="AddNewAddressButtonControl" runat="server" />
     <WineStore:DefaultAddress ID="DefaultBillingAddressControl" runat="server" />
     <WineStore:DefaultAddress ID="DefaultShippingAddressControl" runat="server" />
@@ -11,4 +12,5 @@
     <div id="UserAddressFormContainer" runat="server">
         <WineStore:UserAddressForm ID="UserAddressForm" runat="server" />
     </div>
+</div>
 </asp:Content>

@@ -6,7 +6,7 @@
             <td><%# GetHtmlEncodedString(Eval("Name")) %></td>
             <td><%# GetHtmlEncodedString(Eval("FirstName")) %> <%# GetHtmlEncodedString(Eval("LastName")) %></td>
             <td><%# GetHtmlEncodedString(Eval("Line1")) %>, <%# GetHtmlEncodedString(Eval("PostalCode")) %> <%# GetHtmlEncodedString(Eval("City")) %>, <%# GetCountryName(Eval("CountryCode")) %></td>
-            <td><asp:LinkButton runat="server" Text="Delete" CommandName="Delete" /></td>
+            <td><a href="#" class="editAddress" data-address-id="<%# Eval("AddressId") %>">Edit</a> <asp:LinkButton runat="server" Text="Delete" CommandName="Delete" /></td>
         </tr>
     </ItemTemplate>
 </asp:ListView>
