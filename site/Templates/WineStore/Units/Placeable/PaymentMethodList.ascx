@@ -14,6 +14,8 @@
 <WineStore:OptionalPaymentMethodList ID="OptionalPaymentMethodList" runat="server" />
 <asp:Button ID="SubmitButton" runat="server" Text="Place order" OnClick="SubmitButton_OnClick" />
 <asp:Panel ID="OnSuccessResultScript" runat="server" Visible="false">
+    <div class="orderResult" data-order-number="<%: OrderNumber %>" data-email-address="<%: EmailAddress %>">
     Order number: <%= OrderNumber %>
     E-mail: <%= EmailAddress %>
+    </div>
 </asp:Panel>

@@ -1,8 +1,8 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.CheckoutAddress.OtherAddresses, EPiServer.Business.WineStore.UI" %>
+<ul class="addressList">
 <asp:Repeater ID="AddressList" runat="server">
-    <HeaderTemplate><ul></HeaderTemplate>
     <ItemTemplate>
-        <li><%# Eval("FirstName") %> <%# Eval("LastName") %>, <%# Eval("Line1") %>, <%# Eval("PostalCode") %> <%# Eval("Town") %>, <%# Eval("CountryName") %></li>
+        <li><label><input type="radio" name="<%# AddressType %>Address" value="<%# Eval("AddressId") %>" /> <%# Eval("FirstName") %> <%# Eval("LastName") %>, <%# Eval("Line1") %>, <%# Eval("PostalCode") %> <%# Eval("Town") %>, <%# Eval("CountryName") %></label></li>
     </ItemTemplate>
-    <FooterTemplate></ul></FooterTemplate>
 </asp:Repeater>
+</ul>
