@@ -34,6 +34,8 @@ cp "$u/widget.js" "$s/jquery.ui.widget.min.js"
 cp "$u/widgets/mouse.js" "$s/jquery.ui.mouse.min.js"
 cp "$u/position.js" "$s/jquery.ui.position.min.js"
 cat "$u/widgets/button.js" "$u/widgets/dialog.js" > "$s/jquery.ui.dialog.min.js"
+# The stand-in for Facebook's client SDK (stubs/Facebook), loaded by ConnectWithFacebook.ascx.
+cp stubs/Facebook/sdk.js "$s/facebook.sdk.js"
 mkdir -p site/Templates/WineStore/Styles
 cp "$m/jquery-ui/dist/themes/base/jquery-ui.min.css" site/Templates/WineStore/Styles/jqueryui.css
 cp -r "$m/jquery-ui/dist/themes/base/images" site/Templates/WineStore/Styles/
