@@ -134,6 +134,25 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void TheProductPagePostsBackItsCurrencyPickAndItsQuickSearch()
+        {
+            SiteHost.Run(TheProductPagePostsBackItsCurrencyPickAndItsQuickSearchInSite);
+        }
+
+        private static void TheProductPagePostsBackItsCurrencyPickAndItsQuickSearchInSite()
+        {
+            const string currency = "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect";
+            var visitor = new Visitor();
+            visitor.Get(DetailPage + "W-001");
+            visitor.Post(DetailPage + "W-003", "__EVENTTARGET", currency, currency, "EUR");
+            Assert.Equal(302, visitor.Status);
+            Assert.Contains("\"MainPrice\":\"19,30 €\"", visitor.Call("Services/BuyModuleService.svc/GetBuyModuleInformation", "{ \"productCode\" : \"W-003\" , \"languageCode\" : \"en\" }"));
+
+            visitor.Post(DetailPage + "B-001", "__EVENTTARGET", "", "ctl00$HeaderArea$MainMenu$QuickSearch$SearchText", "Rioja", "ctl00$HeaderArea$MainMenu$QuickSearch$SearchSubmitButton", "Search");
+            Assert.Equal("/23/?search=Rioja", visitor.Location);
+        }
+
+        [Fact]
         public void BrowseHistoryKeepsFourCodesShowsThreeAndSkipsTheCurrentAndUnknownOnes()
         {
             SiteHost.Run(BrowseHistoryKeepsFourCodesShowsThreeAndSkipsTheCurrentAndUnknownOnesInSite);

@@ -4,7 +4,7 @@
 <h1><%# Entry == null ? string.Empty : Entry.Name %></h1>
 <WineStore:AssetImage ID="PrimaryImage" runat="server" Entry='<%# Entry %>' />
 <span class="rating<%# Entry == null ? string.Empty : Round05RatedValue %>">Rating: <%# Entry == null ? string.Empty : GetPercentageOfRating() %></span> (<%# Entry == null ? 0 : GetNumberOfVote() %> votes)
-<asp:ListView ID="ProductAttributes" runat="server">
+<asp:ListView ID="ProductAttributes" runat="server" EnableViewState="false">
     <LayoutTemplate><dl><asp:PlaceHolder ID="itemPlaceholder" runat="server" /></dl></LayoutTemplate>
     <ItemTemplate><dt><%# Eval("Title") %></dt><dd><%# Eval("Value") %></dd></ItemTemplate>
 </asp:ListView>
