@@ -15,11 +15,18 @@ namespace EPiServer.Web.WebControls
     /// <summary>
     /// Lists pages: the pages in DataSource, else the children of PageLink that are visible in menus. DataBind
     /// instantiates HeaderTemplate, then ItemTemplate per page (SeparatorTemplate between), then FooterTemplate;
-    /// templates bind against a PageTemplateContainer (Container.CurrentPage). Renders only its items.
+    /// templates bind against a PageTemplateContainer (Container.CurrentPage). Renders only its items. Keeps PageLink
+    /// in view state and binds itself before it renders when nothing bound it.
     /// </summary>
     public class PageList : WebControl, INamingContainer
     {
-        public PageReference PageLink { get; set; }
+        private bool _bound;
+
+        public PageReference PageLink
+        {
+            get { return (PageReference)ViewState["PageLink"]; }
+            set { ViewState["PageLink"] = value; }
+        }
 
         public object DataSource { get; set; }
 
@@ -37,6 +44,7 @@ namespace EPiServer.Web.WebControls
 
         public override void DataBind()
         {
+            _bound = true;
             OnDataBinding(EventArgs.Empty);
             Controls.Clear();
             var pages = DataSource != null
@@ -53,6 +61,15 @@ namespace EPiServer.Web.WebControls
             }
             AddContainer(FooterTemplate, null);
             ChildControlsCreated = true;
+        }
+
+        protected override void OnPreRender(EventArgs e)
+        {
+            base.OnPreRender(e);
+            if (!_bound)
+            {
+                DataBind();
+            }
         }
 
         private void AddContainer(ITemplate template, PageData page)
