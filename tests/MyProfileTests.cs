@@ -87,6 +87,21 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void MySettingsSavesANewEmailAndPasswordTogetherOnTheSignInRecord()
+        {
+            SiteHost.Run(MySettingsSavesANewEmailAndPasswordTogetherOnTheSignInRecordInSite);
+        }
+
+        private static void MySettingsSavesANewEmailAndPasswordTogetherOnTheSignInRecordInSite()
+        {
+            var name = AccountTests.NewMember("Nora");
+            var email = "new." + name;
+            SaveSettings(new Visitor(name), "Nora", email, "Secret123", false);
+            Assert.Equal(email, Membership.GetUser(name).Email);
+            Assert.True(Membership.ValidateUser(name, "Secret456"));
+        }
+
+        [Fact]
         public void MySettingsChangesNothingWithAWrongCurrentPasswordATakenEmailOrAForgedToken()
         {
             SiteHost.Run(MySettingsChangesNothingWithAWrongCurrentPasswordATakenEmailOrAForgedTokenInSite);

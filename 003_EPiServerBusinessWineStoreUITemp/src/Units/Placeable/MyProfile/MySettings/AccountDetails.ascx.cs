@@ -280,14 +280,13 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 				return;
 			}
 
-			currentUser.Email = EmailText.Text;
-
 			// A new password identical to the current one skips ChangePassword, but the e-mail is
 			// still saved by UpdateUser.
 			if (ChangePasswordOption.Checked && !CurrentPasswordText.Text.Equals(PasswordText.Text, StringComparison.CurrentCulture))
 			{
 				currentUser.ChangePassword(CurrentPasswordText.Text, PasswordText.Text);
 			}
+			currentUser.Email = EmailText.Text;
 			Membership.UpdateUser(currentUser);
 		}
 	}
