@@ -81,6 +81,22 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
+        public void TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToIt()
+        {
+            SiteHost.Run(TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToItInSite);
+        }
+
+        private static void TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToItInSite()
+        {
+            var visitor = new Visitor();
+            visitor.Get("Admin/ScheduledJobs.axd");
+            LogIn(visitor, visitor.Location, "siteadmin@example.com", "Admin123");
+            Assert.StartsWith(SiteUrl + "Admin/", visitor.Location);
+            Assert.EndsWith("/ScheduledJobs.axd", visitor.Location);
+            Assert.Contains("<h1>Scheduled jobs</h1>", visitor.Get("Admin/ScheduledJobs.axd"));
+        }
+
+        [Fact]
         public void LoginSendsAForeignReturnUrlToTheStartPageAndGivesWrongOrLockedAccountsTheirMessage()
         {
             SiteHost.Run(LoginSendsAForeignReturnUrlToTheStartPageAndGivesWrongOrLockedAccountsTheirMessageInSite);

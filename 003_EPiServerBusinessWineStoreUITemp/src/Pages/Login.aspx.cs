@@ -56,8 +56,13 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             get
             {
                 string returnUrl = Request.QueryString["ReturnUrl"];
+                // A path on this site (forms authentication sends one) is made absolute as AddReturnLink does.
+                if (!string.IsNullOrEmpty(returnUrl) && returnUrl.StartsWith("/", StringComparison.Ordinal))
+                {
+                    returnUrl = UriSupport.Combine(UriSupport.SiteUrl.AbsoluteUri, returnUrl);
+                }
                 // Only absolute URLs that start with the site URL are used, compared without
-                // regard to case. Relative or foreign URLs go to the start page.
+                // regard to case. Foreign URLs go to the start page.
                 if (!string.IsNullOrEmpty(returnUrl) && returnUrl.StartsWith(UriSupport.SiteUrl.AbsoluteUri, true, CultureInfo.InvariantCulture))
                 {
                     return returnUrl;
