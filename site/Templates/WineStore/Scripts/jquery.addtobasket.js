@@ -1,9 +1,9 @@
 /*
  * Add to basket, on every page: $.addToBasket(productCode, quantity) adds the product to the cart (CartService
- * AddToCart), keeps the anti-forgery token, refreshes the header's basket count (MiniCartService
+ * AddToCart), keeps the anti-forgery token, refreshes the header's basket count and subtotal (MiniCartService
  * ObtainMiniCartContent) and opens the dialog with the result and a link to the basket. Returns the $.ajax promise.
  * Reads div.addToBasketPopup (data-service-url, data-added-text, data-failed-text, p.addToBasketMessage) and
- * a.miniCart (data-service-url, span.miniCartCount), whose count it also fills when the page is ready.
+ * a.miniCart (data-service-url, span.miniCartCount, span.miniCartSubtotal), which it also fills when the page is ready.
  */
 (function ($) {
     function refreshBasketCount() {
@@ -11,6 +11,7 @@
             var $basket = $(this);
             $.getJSON($basket.data("serviceUrl") + "ObtainMiniCartContent").done(function (content) {
                 $basket.find(".miniCartCount").text(content.ItemCount);
+                $basket.find(".miniCartSubtotal").text(content.FormattedSubtotal);
             });
         });
     }
