@@ -1,7 +1,8 @@
 // Multiple deliveries at the company checkout (.isMultipleShipment check box; .multipleDelivery holds rows .dynamicRow
 // with data-product-id, .quantity, select.address and select.shippingMethod). The check box shows the rows in place of
 // the single delivery (.singleDelivery); turning it off merges the cart's deliveries back into one with CheckoutService
-// ResetShippingAddress. $(container).deliveryInfo() gives the rows as the DeliveryInfo list the service takes.
+// ResetShippingAddress, then sends the chosen delivery address again, as that one delivery has none.
+// $(container).deliveryInfo() gives the rows as the DeliveryInfo list the service takes.
 (function ($) {
     // DeliveryInfo is [Serializable]: its JSON members are the fields' names.
     $.fn.deliveryInfo = function () {
@@ -23,7 +24,9 @@
             step.find(".multipleDelivery").toggle(multiple);
             step.find(".singleDelivery").toggle(!multiple);
             if (!multiple) {
-                $.checkout.post(step.data("serviceUrl") + "ResetShippingAddress", {});
+                $.checkout.post(step.data("serviceUrl") + "ResetShippingAddress", {}).done(function () {
+                    step.find("input[name=ShippingAddress]:checked").change();
+                });
             }
         });
     });
