@@ -197,28 +197,7 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void TheCompareListAddsChecksAndRemovesAProduct()
-        {
-            SiteHost.Run(CompareList);
-        }
-
-        private static void CompareList()
-        {
-            using (new RequestContext())
-            {
-                var service = new CompareProductService();
-                var added = service.AddToCompareList("W-001");
-                Assert.True(added.IsSuccess);
-                Assert.Equal(Translate("/WineStore/Service/SuccessfullyAdded"), added.Message);
-                Assert.True(service.IsInCompareList("W-001").IsSuccess);
-
-                Assert.True(service.RemoveFromCompareList("W-001").IsSuccess);
-                Assert.False(service.IsInCompareList("W-001").IsSuccess);
-            }
-        }
-
-        [Fact]
-        public void TheCompareListTakesAtMostFourProductsOfOneKind()
+        public void TheCompareListTakesAtMostFourProductsOfOneKindAndRemovesOne()
         {
             SiteHost.Run(CompareLimit);
         }
@@ -237,6 +216,9 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.True(service.AddToCompareList("B-001").IsSuccess);
                 Assert.True(new SearchProductService().SearchProducts("Red-Wines", 0, 6, "en", null).Items.Single(p => p.Code == "W-002").IsInCompareList);
                 foreach (var code in new[] { "W-999", "" }) Assert.Equal(Translate("/WineStore/Service/NoSuchProduct"), service.AddToCompareList(code).Message);
+
+                Assert.True(service.RemoveFromCompareList("W-001").IsSuccess);
+                Assert.False(service.IsInCompareList("W-001").IsSuccess);
             }
         }
 

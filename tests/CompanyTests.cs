@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Web;
 using EPiServer.Business.WineStore.Controllers;
 using EPiServer.Business.WineStore.Helpers;
@@ -84,13 +85,9 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Equal(numbers, CompanyOrders("member@bacchus.example", 0, 1000).Items.Select(o => o.TrackingNumber));
             Assert.Empty(CompanyOrders(Admin, all.TotalCount, 5).Items);
 
-            string link;
-            using (new RequestContext())
-            {
-                // The order's link in the company's order list: the detail page's link with "?OrderId=" and the order's id.
-                link = PageHelper.GetPageLinkValueFromStartPage("CompanyOrderDetail") + "?OrderId=" + all.Items.Single(o => o.TrackingNumber == first).OrderGroupId;
-            }
-            var detail = new Visitor(Admin).Get(link.Substring(1));
+            var admin = new Visitor(Admin);
+            var link = Regex.Match(admin.Get(CompanyPage), "data-order-link=\"/([^\"]*)\"").Groups[1].Value;
+            var detail = admin.Get(link + all.Items.Single(o => o.TrackingNumber == first).OrderGroupId);
             Assert.Contains(first, detail);
             Assert.DoesNotContain("The order could not be found.", detail);
 

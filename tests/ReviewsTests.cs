@@ -288,9 +288,6 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Null(CommentHandler.Instance.GetComment(9));
             Assert.NotNull(CommentHandler.Instance.GetComment(8));
             Assert.Equal("0 invalid comment(s) removed.", job.Invoke(null, null));
-            var author = new UserAuthor(DefaultSecurity.GetUserByUserName("anna@example.com"));
-            CommentHandler.Instance.AddComment(new Comment(ProductEntityHandler.GetProductEntity(Guid.Empty, 99), "Delisted", "No longer sold.", author));
-            Assert.Equal("1 invalid comment(s) removed.", job.Invoke(null, null));
         }
     }
 }

@@ -11,14 +11,14 @@ var FB = (function () {
         login: function (callback) {
             var email = window.prompt("Facebook (stand-in): your e-mail address");
             if (!email) {
-                callback({ status: "unknown", authResponse: null });
+                callback({ status: "unknown" });
                 return;
             }
             me = { email: email, first_name: window.prompt("Facebook (stand-in): your first name") || "", last_name: window.prompt("Facebook (stand-in): your last name") || "" };
-            callback({ status: "connected", authResponse: { userID: email } });
+            callback({ status: "connected" });
         },
         api: function (path, callback) {
-            callback(me || { error: { message: "Not signed in." } });
+            callback(me);
         }
     };
 })();

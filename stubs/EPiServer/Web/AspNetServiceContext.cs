@@ -160,7 +160,7 @@ namespace EPiServer.Web
         {
             _inner = inner;
             var invoke = operation == null ? null : operation.Behaviors.Find<WebInvokeAttribute>();
-            if (invoke != null && invoke.Method == "POST" && (invoke.BodyStyle == WebMessageBodyStyle.WrappedRequest || invoke.BodyStyle == WebMessageBodyStyle.Wrapped))
+            if (invoke != null && invoke.Method == "POST" && (invoke.BodyStyle == WebMessageBodyStyle.WrappedRequest))
             {
                 _wrappedParameters = operation.Messages[0].Body.Parts;
             }

@@ -6,9 +6,7 @@
         $(document).on("click", "a.addtobasket", function (e) {
             e.preventDefault();
             var $product = $(this).closest("[data-code]");
-            if ($.addToBasket) {
-                $.addToBasket($product.attr("data-code"), parseInt($product.find("select.quantity").val(), 10));
-            }
+            $.addToBasket($product.attr("data-code"), parseInt($product.find("select.quantity").val(), 10));
         });
     });
 })(jQuery);

@@ -19,9 +19,7 @@
                             $("<td>").text(order.OrderDate),
                             $("<td>").text(order.Total)).appendTo(rows);
                     });
-                    if (pages > 1) {
-                        container.find(".pager").pager({ pagenumber: page, pagecount: pages, buttonClickCallback: load });
-                    }
+                    container.find(".pager").pager({ pagenumber: page, pagecount: pages, buttonClickCallback: load });
                 });
             }
 

@@ -5,9 +5,6 @@
 (function ($) {
     $(function () {
         var container = $(".connectWithFacebook");
-        if (!container.length || typeof FB === "undefined") {
-            return;
-        }
         FB.init({ appId: container.data("appId"), cookie: false, xfbml: false });
         container.find(".facebookLogin").click(function () {
             FB.login(function (response) {

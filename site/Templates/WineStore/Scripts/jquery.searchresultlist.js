@@ -3,28 +3,13 @@
 // data-items-per-page and data-language), renders each product, review or page by a copy of the container's
 // .template .product, .review or .page, and the pager below.
 (function ($) {
-    // Each list: the body of its operation, and the items and the total count of its result.
+    // Each list: the names of the items and of the total count in its result. The operations take their parameters by
+    // name, so one body serves them all (those that take no language leave it).
     var lists = {
-        all: {
-            body: function (start, size, o) { return { startingRecord: start, recordsToRetrieve: size, languageCode: o.language, keyword: o.keyword }; },
-            items: function (result) { return result.SearchAllItems; },
-            total: function (result) { return result.TotalCount; }
-        },
-        products: {
-            body: function (start, size, o) { return { startingRecord: start, recordsToRetrieve: size, languageCode: o.language, keyword: o.keyword }; },
-            items: function (result) { return result.Items; },
-            total: function (result) { return result.ProductCount; }
-        },
-        reviews: {
-            body: function (start, size, o) { return { startingRecord: start, recordsToRetrieve: size, keyword: o.keyword }; },
-            items: function (result) { return result.Items; },
-            total: function (result) { return result.TotalCount; }
-        },
-        pages: {
-            body: function (start, size, o) { return { keyword: o.keyword, startingRecord: start, recordsToRetrieve: size }; },
-            items: function (result) { return result.Items; },
-            total: function (result) { return result.TotalCount; }
-        }
+        all: ["SearchAllItems", "TotalCount"],
+        products: ["Items", "ProductCount"],
+        reviews: ["Items", "TotalCount"],
+        pages: ["Items", "TotalCount"]
     };
 
     function product($container, item) {
@@ -76,16 +61,16 @@
                 type: "POST",
                 url: $container.data(options.list + "Url"),
                 contentType: "application/json; charset=utf-8",
-                data: JSON.stringify(list.body((options.pagenumber - 1) * size, size, { language: $container.data("language"), keyword: options.keyword })),
+                data: JSON.stringify({ startingRecord: (options.pagenumber - 1) * size, recordsToRetrieve: size, languageCode: $container.data("language"), keyword: options.keyword }),
                 dataType: "json"
             }).done(function (result) {
                 var $items = $container.find(".items").empty();
-                $.each(list.items(result) || [], function (i, item) {
+                $.each(result[list[0]] || [], function (i, item) {
                     $items.append(render($container, options.list, item));
                 });
                 $container.find(".pager").pager({
                     pagenumber: options.pagenumber,
-                    pagecount: Math.ceil(list.total(result) / size),
+                    pagecount: Math.ceil(result[list[1]] / size),
                     buttonClickCallback: function (n) {
                         $container.searchresultlist($.extend({}, options, { pagenumber: n }));
                     }
