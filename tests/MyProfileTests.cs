@@ -142,7 +142,7 @@ namespace EPiServer.Business.WineStore.Tests
             }
 
             var visitor = new Visitor(name);
-            Assert.Contains("Wells", visitor.Get(AddressBookPage));
+            Assert.Contains("BA1 1AA&nbsp;Wells", visitor.Get(AddressBookPage));
             visitor.Post(AddressBookPage, "__EVENTTARGET", Settings + "MyAddressList$AddressItemList$ctl01$ctl00");
             var contact = AccountTests.ContactOf(name);
             Assert.Empty(contact.ContactAddresses);
