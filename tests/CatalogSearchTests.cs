@@ -260,6 +260,7 @@ namespace EPiServer.Business.WineStore.Tests
             var html = visit.Get("Templates/WineStore/Pages/ProductCompare.aspx?id=30");
 
             Assert.Contains(">Pauillac Réserve 2012</a>", html);
+            Assert.Matches("<tr>\\s*<th></th>\\s*<td><img", html);
             Assert.Matches("<tr class=\"[^\"]*enoCompareSameProperty\">\\s*<th>Colour</th>\\s*<td>Red</td><td>Red</td>", html);
             Assert.Matches("<tr class=\"[^\"]*\">\\s*<th>Vintage</th>\\s*<td>2015</td><td>2012</td>", html);
             Assert.DoesNotMatch("enoCompareSameProperty\">\\s*<th>Vintage", html);

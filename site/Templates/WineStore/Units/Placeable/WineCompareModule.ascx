@@ -14,11 +14,13 @@
     </asp:Repeater>
     <table>
         <tr>
+            <th></th>
             <asp:Repeater ID="RepeaterProductImage" runat="server">
                 <ItemTemplate><td><img src="<%# ((Entry)Container.DataItem).GetThumbnailImageLink() %>" alt="" /></td></ItemTemplate>
             </asp:Repeater>
         </tr>
         <tr>
+            <th></th>
             <asp:Repeater ID="RepeaterProductSummary" runat="server">
                 <ItemTemplate>
                     <td>
@@ -30,16 +32,19 @@
             </asp:Repeater>
         </tr>
         <tr>
+            <th></th>
             <asp:Repeater ID="RepeaterProductPrice" runat="server">
                 <ItemTemplate><td><%# (StoreHelper.GetSalePrice((Entry)Container.DataItem, 1) ?? new Price()).FormattedPrice %></td></ItemTemplate>
             </asp:Repeater>
         </tr>
         <tr>
+            <th></th>
             <asp:Repeater ID="RepeaterProductDescription" runat="server">
                 <ItemTemplate><td><%# GetProductDescription((Entry)Container.DataItem) %></td></ItemTemplate>
             </asp:Repeater>
         </tr>
         <tr>
+            <th></th>
             <asp:Repeater ID="RepeaterProductQuantity" runat="server">
                 <ItemTemplate>
                     <td data-code="<%# ((Entry)Container.DataItem).ID %>" data-cart-service-url="<%# CartServiceUrl %>">
