@@ -209,6 +209,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("Pauillac", html);
             Assert.Contains("Credit on Account", html);
             Assert.Contains("Subtotal: £42.00", html);
+            Assert.Contains("Discount: £4.20", html);
 
             html = new Visitor("anna@example.com").Get(detail);
             Assert.Contains("The order could not be found.", html);

@@ -1,4 +1,5 @@
 <%@ Control Language="C#" AutoEventWireup="true" Inherits="EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.OrderDetail.OrderDetail, EPiServer.Business.WineStore.UI" %>
+<%@ Import Namespace="Mediachase.Commerce.Shared" %>
 <%@ Register TagPrefix="WineStore" TagName="OrderInfo" Src="~/Templates/WineStore/Units/Placeable/OrderDetail/OrderInfo.ascx" %>
 <%@ Register TagPrefix="WineStore" TagName="OrderAddressModule" Src="~/Templates/WineStore/Units/Placeable/OrderDetail/OrderAddressModule.ascx" %>
 <%@ Register TagPrefix="WineStore" TagName="PaymentInformation" Src="~/Templates/WineStore/Units/Placeable/OrderDetail/PaymentInformation.ascx" %>
@@ -10,5 +11,5 @@
     <WineStore:OrderAddressModule ID="BillingAddress" runat="server" Address='<%# OrderBillingAddress %>' />
     <WineStore:PaymentInformation ID="PaymentInformation" runat="server" OrderForm='<%# FirstOrderForm %>' />
     <WineStore:ShipmentModule ID="Shipment" runat="server" OrderForm='<%# FirstOrderForm %>' />
-    Discount: <%# DiscountTotal %>
+    Discount: <%# CurrencyFormatter.FormatCurrency(DiscountTotal, Order.BillingCurrency) %>
 </asp:PlaceHolder>
