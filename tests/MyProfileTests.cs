@@ -157,7 +157,7 @@ namespace EPiServer.Business.WineStore.Tests
             }
 
             var visitor = new Visitor(name);
-            Assert.Contains("Wells", visitor.Get(AddressBookPage));
+            Assert.Contains("BA1 1AA&nbsp;Wells", visitor.Get(AddressBookPage));
             visitor.Post(AddressBookPage, "__EVENTTARGET", Settings + "MyAddressList$AddressItemList$ctl01$ctl00");
             var contact = AccountTests.ContactOf(name);
             Assert.Empty(contact.ContactAddresses);
@@ -224,6 +224,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("Pauillac", html);
             Assert.Contains("Credit on Account", html);
             Assert.Contains("Subtotal: £42.00", html);
+            Assert.Contains("Discount: £4.20", html);
 
             html = new Visitor("anna@example.com").Get(detail);
             Assert.Contains("The order could not be found.", html);
