@@ -78,17 +78,9 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Equal(302, visitor.Status);
             Assert.Equal(SiteUrl + MyPage, visitor.Location);
             Assert.Contains("Anna Schmidt", visitor.Get(MyPage));
-        }
 
-        [Fact]
-        public void TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToIt()
-        {
-            SiteHost.Run(TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToItInSite);
-        }
-
-        private static void TheSiteAdministratorSentToSignInFromTheScheduledJobsPageComesBackToItInSite()
-        {
-            var visitor = new Visitor();
+            // Sent to sign in by the site: the return address is a path.
+            visitor = new Visitor();
             visitor.Get("Admin/ScheduledJobs.axd");
             LogIn(visitor, visitor.Location, "siteadmin@example.com", "Admin123");
             Assert.StartsWith(SiteUrl + "Admin/", visitor.Location);

@@ -90,11 +90,6 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void TheFootersPageListsStayAfterAPostBackThatStaysOnThePage()
         {
-            SiteHost.Run(FooterAfterPostBack);
-        }
-
-        private static void FooterAfterPostBack()
-        {
             var visit = new Visitor();
             var html = visit.Post("Default.aspx?id=3", "__EVENTTARGET", "", "ctl00$HeaderArea$MainMenu$QuickSearch$SearchText", "", "ctl00$HeaderArea$MainMenu$QuickSearch$SearchSubmitButton", "Search");
 

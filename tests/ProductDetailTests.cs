@@ -136,11 +136,6 @@ namespace EPiServer.Business.WineStore.Tests
         [Fact]
         public void TheProductPagePostsBackItsCurrencyPickAndItsQuickSearch()
         {
-            SiteHost.Run(TheProductPagePostsBackItsCurrencyPickAndItsQuickSearchInSite);
-        }
-
-        private static void TheProductPagePostsBackItsCurrencyPickAndItsQuickSearchInSite()
-        {
             const string currency = "ctl00$HeaderArea$headerCommands$currencyPicker$currencySelect";
             var visitor = new Visitor();
             visitor.Get(DetailPage + "W-001");

@@ -5,7 +5,7 @@
     <a href="#" class="writeReview"><%: Translate("/WineStore/RecentReviews/WriteReview") %></a>
     <div class="reviewForm" style="display: none" title="<%: Translate("/WineStore/RecentReviews/WriteReview") %>">
         <label><%: Translate("/WineStore/RecentReviews/Title") %> <input type="text" name="reviewHeader" /></label>
-        <label><%: Translate("/WineStore/RecentReviews/Review") %> <textarea name="reviewBody" rows="5" cols="40"></textarea></label>
+        <label><%: Translate("/WineStore/RecentReviews/Review") %> <textarea name="reviewBody" rows="5" cols="30"></textarea></label>
         <input type="button" class="postReview" value="<%: Translate("/WineStore/RecentReviews/Post") %>" />
         <p class="reviewMessage"></p>
     </div>
