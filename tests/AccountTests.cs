@@ -73,8 +73,29 @@ namespace EPiServer.Business.WineStore.Tests
 
         private static void AMemberSignsInAndReturnsToTheSamePageAskedInSite()
         {
+            // The sign-on token is asked of Commerce Manager with the credentials in the posted form, not in the address.
+            var setting = EPiServer.Business.Commerce.SettingFactory.Instance.Setting;
+            var link = setting.CommerceManagerLink;
+            var commerceManager = new System.Net.HttpListener();
+            commerceManager.Prefixes.Add(setting.CommerceManagerLink = "http://127.0.0.1:8099/");
+            commerceManager.Start();
+            string asked = null;
+            commerceManager.GetContextAsync().ContinueWith(t =>
+            {
+                asked = t.Result.Request.Url.PathAndQuery + " " + new System.IO.StreamReader(t.Result.Request.InputStream).ReadToEnd();
+                t.Result.Response.Close();
+            });
             var visitor = new Visitor();
-            LogIn(visitor, LoginPage + "&ReturnUrl=" + HttpUtility.UrlEncode(SiteUrl + MyPage), "anna@example.com", "Anna123");
+            try
+            {
+                LogIn(visitor, LoginPage + "&ReturnUrl=" + HttpUtility.UrlEncode(SiteUrl + MyPage), "anna@example.com", "Anna123");
+            }
+            finally
+            {
+                setting.CommerceManagerLink = link;
+                commerceManager.Close();
+            }
+            Assert.Equal("/apps/shell/pages/login.aspx?esso_type=GenerateToken esso_u=anna%40example.com&esso_p=Anna123", asked);
             Assert.Equal(302, visitor.Status);
             Assert.Equal(SiteUrl + MyPage, visitor.Location);
             Assert.Contains("Anna Schmidt", visitor.Get(MyPage));

@@ -138,13 +138,21 @@ namespace EPiServer.Business.WineStore.HttpModules
 			}
 
 			var url = new Uri(SettingFactory.Instance.Setting.CommerceManagerLink);
-			var requestUrl = string.Format(CultureInfo.CurrentCulture, "{0}://{1}:{2}/apps/shell/pages/login.aspx?esso_type=GenerateToken&esso_u={3}&esso_p={4}", url.Scheme, url.Host, url.Port, Uri.EscapeDataString(username), Uri.EscapeDataString(password));
+			var requestUrl = string.Format(CultureInfo.CurrentCulture, "{0}://{1}:{2}/apps/shell/pages/login.aspx?esso_type=GenerateToken", url.Scheme, url.Host, url.Port);
+			var credentials = string.Format(CultureInfo.CurrentCulture, "esso_u={0}&esso_p={1}", Uri.EscapeDataString(username), Uri.EscapeDataString(password));
 
 			//make a web request to sso end point to verify the trust relationship and generate a security token.
+			//The credentials go in the posted form, not in the address.
 			try
 			{
 				WebRequest request = WebRequest.Create(requestUrl);
 				request.Timeout = WebRequestTimeout;
+				request.Method = "POST";
+				request.ContentType = "application/x-www-form-urlencoded";
+				using (var writer = new StreamWriter(request.GetRequestStream()))
+				{
+					writer.Write(credentials);
+				}
 				WebResponse response = request.GetResponse();
 				using (var sr = new StreamReader(response.GetResponseStream()))
 				{
