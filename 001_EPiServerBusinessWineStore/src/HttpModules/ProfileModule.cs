@@ -212,63 +212,67 @@ namespace EPiServer.Business.WineStore.HttpModules
 				if (!_isMigrated)
 				{
 					_isMigrated = true;
-
-					CustomerContact currentContact = CustomerContext.Current.GetContactForUser(SecurityContext.Current.CurrentUser);
-
-					//It is too complicated to filter all the orders by just one stored procedure call.
-					//So first get CustomerId for LatestOrderId in order to filter the anonymous orders in next step.
-					string latestOrderId = CookieHelper.Get("LatestOrderId");
-					if (latestOrderId != null)
+					try
 					{
-						PurchaseOrder[] temp = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
-						if (temp != null)
+						CustomerContact currentContact = CustomerContext.Current.GetContactForUser(SecurityContext.Current.CurrentUser);
+
+						//It is too complicated to filter all the orders by just one stored procedure call.
+						//So first get CustomerId for LatestOrderId in order to filter the anonymous orders in next step.
+						string latestOrderId = CookieHelper.Get("LatestOrderId");
+						if (latestOrderId != null)
 						{
-							foreach (PurchaseOrder t in temp)
+							PurchaseOrder[] temp = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
+							if (temp != null)
 							{
-								t.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
-								t.CustomerName = currentContact.FullName;
-								t.AcceptChanges();
+								foreach (PurchaseOrder t in temp)
+								{
+									t.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
+									t.CustomerName = currentContact.FullName;
+									t.AcceptChanges();
+								}
 							}
 						}
-					}
 
-					CartHelper customerCartHelper = new CartHelper(Cart.DefaultName);
-					CartHelper anonymousCartHelper = new CartHelper(Cart.DefaultName, new Guid(pe.AnonymousID));
-					if (!anonymousCartHelper.IsEmpty)
-					{
-						if (customerCartHelper.IsEmpty)
+						CartHelper customerCartHelper = new CartHelper(Cart.DefaultName);
+						CartHelper anonymousCartHelper = new CartHelper(Cart.DefaultName, new Guid(pe.AnonymousID));
+						if (!anonymousCartHelper.IsEmpty)
 						{
-                            customerCartHelper.OrderForm.AuthorizedPaymentTotal = anonymousCartHelper.OrderForm.AuthorizedPaymentTotal;
-                            customerCartHelper.OrderForm.CapturedPaymentTotal = anonymousCartHelper.OrderForm.CapturedPaymentTotal;
-						}
-						customerCartHelper.Cart.Add(anonymousCartHelper.Cart, true);
+							if (customerCartHelper.IsEmpty)
+							{
+	                            customerCartHelper.OrderForm.AuthorizedPaymentTotal = anonymousCartHelper.OrderForm.AuthorizedPaymentTotal;
+	                            customerCartHelper.OrderForm.CapturedPaymentTotal = anonymousCartHelper.OrderForm.CapturedPaymentTotal;
+							}
+							customerCartHelper.Cart.Add(anonymousCartHelper.Cart, true);
 
-						customerCartHelper.Cart.AcceptChanges();
-						anonymousCartHelper.Cart.Delete();
-						anonymousCartHelper.Cart.AcceptChanges();
-					}
-
-					CartHelper customerWishListHelper = new CartHelper(CartHelper.WishListName);
-					CartHelper anonymousWishListHelper = new CartHelper(CartHelper.WishListName, new Guid(pe.AnonymousID));
-					if (!anonymousWishListHelper.IsEmpty)
-					{
-						customerWishListHelper.Cart.Add(anonymousWishListHelper.Cart, true);
-						if (string.IsNullOrEmpty(customerWishListHelper.OrderForm.Parent.BillingCurrency))
-						{
-							customerWishListHelper.OrderForm.Parent.BillingCurrency = SiteContext.Current.CurrencyCode;
+							customerCartHelper.Cart.AcceptChanges();
+							anonymousCartHelper.Cart.Delete();
+							anonymousCartHelper.Cart.AcceptChanges();
 						}
 
-						customerWishListHelper.Cart.AcceptChanges();
-						anonymousWishListHelper.Cart.Delete();
-						anonymousWishListHelper.Cart.AcceptChanges();
+						CartHelper customerWishListHelper = new CartHelper(CartHelper.WishListName);
+						CartHelper anonymousWishListHelper = new CartHelper(CartHelper.WishListName, new Guid(pe.AnonymousID));
+						if (!anonymousWishListHelper.IsEmpty)
+						{
+							customerWishListHelper.Cart.Add(anonymousWishListHelper.Cart, true);
+							if (string.IsNullOrEmpty(customerWishListHelper.OrderForm.Parent.BillingCurrency))
+							{
+								customerWishListHelper.OrderForm.Parent.BillingCurrency = SiteContext.Current.CurrencyCode;
+							}
+
+							customerWishListHelper.Cart.AcceptChanges();
+							anonymousWishListHelper.Cart.Delete();
+							anonymousWishListHelper.Cart.AcceptChanges();
+						}
+
+						// Remove anonymous user after copying the profile props over
+						ProfileManager.DeleteProfile(pe.AnonymousID);
+						Membership.DeleteUser(pe.AnonymousID);
+						AnonymousIdentificationModule.ClearAnonymousIdentifier();
 					}
-
-					// Remove anonymous user after copying the profile props over
-					ProfileManager.DeleteProfile(pe.AnonymousID);
-					Membership.DeleteUser(pe.AnonymousID);
-					AnonymousIdentificationModule.ClearAnonymousIdentifier();
-
-					_isMigrated = false;
+					finally
+					{
+						_isMigrated = false;
+					}
 				}
 			}
         }
