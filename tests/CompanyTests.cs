@@ -215,11 +215,17 @@ namespace EPiServer.Business.WineStore.Tests
             var memberId = new Guid("cf6b0d1a-9daf-41d9-aa1c-3d9bcb0be358");
             using (ServiceCall(Admin))
             {
-                Assert.Equal("The company's primary contact cannot be deleted.", new ProfileService().DeleteContactFromOrganization(adminId).Message);
+                var refused = new ProfileService().DeleteContactFromOrganization(adminId);
+                Assert.False(refused.IsSuccess);
+                Assert.Equal("The company's primary contact cannot be deleted.", refused.Message);
             }
             using (ServiceCall("member@bacchus.example"))
             {
                 new ProfileService().DeleteContactFromOrganization(memberId);
+            }
+            using (ServiceCall("anna@example.com"))
+            {
+                Assert.False(new ProfileService().DeleteContactFromOrganization(memberId).IsSuccess);
             }
             Assert.NotNull(CustomerContext.Current.GetContactById(adminId).ContactOrganization);
             Assert.NotNull(CustomerContext.Current.GetContactById(memberId).ContactOrganization);

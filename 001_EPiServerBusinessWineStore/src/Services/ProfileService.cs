@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel.Activation;
 using EPiServer.Business.WineStore.Controllers;
+using EPiServer.Business.WineStore.Helpers;
 using EPiServer.Business.WineStore.Objects;
 using EPiServer.Core;
 using Mediachase.BusinessFoundation.Data;
@@ -17,7 +18,6 @@ namespace EPiServer.Business.WineStore.Services
 
             var generatedToken = ExecuteWithAntiForgery(() => { ret = DeleteContact(contactPrimaryKeyId); });
             ret.TokenKey = generatedToken;
-            ret.IsSuccess = true;
             return ret;
         }
         
@@ -43,7 +43,8 @@ namespace EPiServer.Business.WineStore.Services
             var contact = CustomerContext.Current.GetContactById(contactPrimaryKeyId);
             var currentContact = CustomerContext.Current.CurrentContact;
 
-            if (contact != null && contact.PrimaryKeyId != currentContact.PrimaryKeyId)
+            // Only the company admin takes a member out, and only one of the admin's own company.
+            if (contact != null && ProfileHelper.IsCompanyAdmin && contact.OwnerId == organization.PrimaryKeyId && contact.PrimaryKeyId != currentContact.PrimaryKeyId)
             {
                 contact.OwnerId = null;
                 contact = contact.SaveChanges();

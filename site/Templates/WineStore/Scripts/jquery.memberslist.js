@@ -1,7 +1,7 @@
 // The company's members list (MembersList.aspx: .membersList with data-service-url, a.unlinkMember with
 // data-contact-id in each row, .message): unlinking takes the member out of the company with ProfileService
-// DeleteContactFromOrganization, keeping the anti-forgery token. The service answers IsSuccess even when it refuses,
-// so its Message is shown when it gives one, and the list is loaded anew otherwise.
+// DeleteContactFromOrganization, keeping the anti-forgery token. The service's Message is shown when it gives one, and
+// the list is loaded anew otherwise.
 (function ($) {
     $(function () {
         var list = $(".membersList");
