@@ -189,7 +189,7 @@ namespace EPiServer.Business.WineStore.Tests
                 request.SetCookie("tokenKey", new AddressService().EditAddress(foreign, true, true).TokenKey);
                 Assert.Equal(annasAddress.City, AccountTests.ContactOf("anna@example.com").ContactAddresses.Single(a => a.AddressId == annasAddress.AddressId).City);
                 Assert.Null(AccountTests.ContactOf(name).PreferredBillingAddressId);
-                Assert.Equal(Guid.Empty, new AddressService().GetAddress((Guid)annasAddress.AddressId).Address.AddressId);
+                Assert.Null(new AddressService().GetAddress((Guid)annasAddress.AddressId).Address);
             }
         }
 

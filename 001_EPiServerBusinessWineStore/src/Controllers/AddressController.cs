@@ -195,14 +195,12 @@ namespace EPiServer.Business.WineStore.Controllers
             if (customerContact == null)
                 return null;
 
-            // The constructor is called even when no address matches, so the null check that
-            // follows never returns null on its own.
-            var result = new Address(
-                    customerContact.ContactAddresses.FirstOrDefault(x => x.PrimaryKeyId.HasValue && x.PrimaryKeyId.Value == addressId)
-                );
+            var address = customerContact.ContactAddresses.FirstOrDefault(x => x.PrimaryKeyId.HasValue && x.PrimaryKeyId.Value == addressId);
 
-            if (result == null)
+            if (address == null)
                 return null;
+
+            var result = new Address(address);
 
             // The default flags are derived from the contact's preferred ids at read time, not
             // stored on the address.
