@@ -74,6 +74,11 @@ namespace EPiServer.Business.WineStore.Tests
         {
             var first = CheckoutTests.PlaceOrderOnAccount("member@bacchus.example", "W-003").OrderContent.OrderNumber;
             var second = CheckoutTests.PlaceOrderOnAccount(Admin, "W-003").OrderContent.OrderNumber;
+            using (new RequestContext())
+            {
+                // A contact of the company without a sign-in account.
+                new CustomerContact { FullName = "Nora Vine", OwnerId = AccountTests.ContactOf(Admin).OwnerId }.SaveChanges();
+            }
 
             var all = CompanyOrders(Admin, 0, 1000);
             Assert.True(all.IsSuccess);

@@ -83,8 +83,8 @@ namespace EPiServer.Business.WineStore.Controllers
             var organization = CustomerContext.Current.CurrentContact.ContactOrganization;
             var filter = new StringBuilder("(1=1)");
             // Each contact's user key is quoted and single quotes are doubled before going into
-            // the SQL IN list; every contact must have a key and a matching user, or this throws.
-            var userIds = string.Join(",", organization.Contacts.Select(c => string.Format(CultureInfo.InvariantCulture, "'{0}'", Convert.ToString(CustomerContext.Current.GetUserForContactId(c.PrimaryKeyId.Value).ProviderUserKey, CultureInfo.InvariantCulture).Replace("'", "''"))).ToArray());
+            // the SQL IN list; a contact without a user has no orders and is left out.
+            var userIds = string.Join(",", organization.Contacts.Select(c => CustomerContext.Current.GetUserForContactId(c.PrimaryKeyId.Value)).Where(u => u != null).Select(u => string.Format(CultureInfo.InvariantCulture, "'{0}'", Convert.ToString(u.ProviderUserKey, CultureInfo.InvariantCulture).Replace("'", "''"))).ToArray());
 
             // The filter starts with "(1=1)" so each condition can be appended with AND.
             filter.AppendFormat(" AND (CustomerId  IN ({0}))", userIds);
