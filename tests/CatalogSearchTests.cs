@@ -146,6 +146,7 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.False(search.SearchPagesByKeyword("office", -1, 6).IsSuccess);
                 Assert.Throws<ArgumentOutOfRangeException>(() => search.SearchReview(-1, 6, "office"));
                 Assert.Equal(0, search.SearchAllByKeyword(0, 6, "en", "").TotalCount);
+                Assert.Empty(search.SearchPagesByKeyword(" ", 0, 6).Items);
             }
         }
 

@@ -48,7 +48,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 return result;
             }
 
-            if (string.IsNullOrEmpty(keyword))
+            if (string.IsNullOrWhiteSpace(keyword))
             {
                 result.IsSuccess = true;
                 return result;
