@@ -82,9 +82,8 @@ namespace EPiServer.Business.WineStore.Extensions
                 // cleared by reflection to allow adding and replacing keys.
                 fieldInfo.SetValue(queryString, false, null);
 
-                // Add appends, so a key "nc" already present ends up holding both the old and the
-                // new code as a comma-joined value.
-                queryString.Add("nc", catalogNodeCode);
+                // The node code replaces one already in the query string.
+                queryString["nc"] = catalogNodeCode;
 
                 var mapped = mappedFilters.ParseJsonToDictionary();
                 if (mapped != null)
