@@ -10,8 +10,11 @@ namespace EPiServer.Business.WineStore.Helpers
     {
         public bool Equals(EntryAssociation x, EntryAssociation y)
         {
-            // Equals expects Entry and ID to be set, while GetHashCode maps a missing entry or ID
-            // to 0.
+            // An association whose entry is not loaded or has no ID shares no ID with another.
+            if (x.Entry == null || x.Entry.ID == null || y.Entry == null || y.Entry.ID == null)
+            {
+                return ReferenceEquals(x, y);
+            }
             return x.Entry.ID.Equals(y.Entry.ID);
         }
 
