@@ -84,15 +84,13 @@ namespace EPiServer.Business.WineStore.Services
         }
 
         /// <summary>
-        /// This constructor leaves the store, URI, rating, promotion, cart, product and
-        /// compare-list helpers null. Any search with hits then fails inside ToProductOverview;
-        /// only empty results are handled safely.
+        /// The given controller, catalog and language manager, with the default store, URI, rating,
+        /// promotion, cart, product and compare-list helpers that ToProductOverview uses.
         /// </summary>
         public SearchProductService(SearchProductController searchProductHandler, ICatalogSystem catalogContext, ILanguageManager languageManager)
+            : this(searchProductHandler, catalogContext, languageManager, new PrivateUriSupport(), new DefaultStoreHelper(),
+                new CompareProductService().IsInCompareList, new PromotionHelper(), new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new RatingHelper(), new ProductHelper())
         {
-            _searchProductControllerHandler = searchProductHandler;
-            _catalogContext = catalogContext;
-            _languageManager = languageManager;
         }
 
         public string LanguageCode
