@@ -242,6 +242,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Equal(302, visitor.Status);
             Assert.True(visitor.SignedIn);
             var user = Membership.FindUsersByEmail(email).Cast<MembershipUser>().Single();
+            Assert.Equal("FacebookUser", user.Comment);
             Assert.Contains("Registered", Roles.GetRolesForUser(user.UserName));
             Assert.Equal("Fiona Book", ContactOf(user.UserName).FullName);
             Assert.Contains(PickedUpMails(), m => m.Contains(email));

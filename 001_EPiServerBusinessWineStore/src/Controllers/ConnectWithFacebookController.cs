@@ -48,7 +48,7 @@ namespace EPiServer.Business.WineStore.Controllers
             var userName = GenerateRandomString(userNameCharSet, userNameLength);
             if (Membership.FindUsersByName(userName).Count > 0)
             {
-                RandomUserName(userNameCharSet, userNameLength);
+                return RandomUserName(userNameCharSet, userNameLength);
             }
             return userName;
         }
@@ -97,6 +97,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 membershipUser = Membership.CreateUser(username, password, email);
 
                 membershipUser.Comment = _facebookUser; // mark this is created by facebook
+                Membership.UpdateUser(membershipUser);
                 new RoleHelper().AssignRolesToUser(membershipUser);
 
                 //Creates a customer contact for his new login.
