@@ -210,6 +210,10 @@ namespace EPiServer.Business.WineStore.Tests
             using (var request = new RequestContext())
             {
                 var member = Member(request, 500m, 1000m);
+                // Leeds is moved to the USA, where US sales tax applies.
+                member.ContactAddresses[1].CountryCode = "USA";
+                member.UpdateContactAddress(member.ContactAddresses[1]);
+                member = member.SaveChanges();
                 Guid london = (Guid)member.ContactAddresses[0].PrimaryKeyId.Value, leeds = (Guid)member.ContactAddresses[1].PrimaryKeyId.Value;
                 new CartController().AddToCart("W-001", 2);
                 new CartController().AddToCart("W-004", 6);
@@ -225,13 +229,13 @@ namespace EPiServer.Business.WineStore.Tests
                 Assert.True(submitted.IsSuccess, submitted.Message);
 
                 var summary = service.GetPaymentStepInformation(SiteContext.Current.LanguageName).Result;
-                Assert.Equal(new[] { "1 London Road First class delivery (1-2 days) £19.50 £10.00", "2 Leeds Road Express delivery (1 day) £169.50 £20.00" },
-                    summary.Items.Select(i => string.Join(" ", i.Index, i.ShippingAddressContent, i.ShippingMethodName, i.SubtotalCost, i.ShippingCost)));
+                Assert.Equal(new[] { "1 London Road First class delivery (1-2 days) £19.50 £10.00 £0.00", "2 Leeds Road Express delivery (1 day) £169.50 £20.00 £13.40" },
+                    summary.Items.Select(i => string.Join(" ", i.Index, i.ShippingAddressContent, i.ShippingMethodName, i.SubtotalCost, i.ShippingCost, i.ShipmentTax)));
                 Assert.Equal("£215.10", summary.TotalToPay);
 
                 var order = Order(PlaceOrder(null, null, "CreditOnAccount"));
                 Assert.Equal(new[] { "First class delivery (1-2 days)", "Express delivery (1 day)" }, order.OrderForms[0].Shipments.Select(s => s.ShippingMethodName));
-                Assert.Equal(215.10m, order.Total);
+                Assert.Equal(228.50m, order.Total);
             }
         }
 

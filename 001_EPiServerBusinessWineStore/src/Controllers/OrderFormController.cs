@@ -68,9 +68,10 @@ namespace EPiServer.Business.WineStore.Controllers
         }
 
         /// <summary>
-        /// Sums sales tax for the shipment's line items at the shipping address. Despite the
-        /// variable name, the result is tax, not a discount. Example: ExtendedPrice 50 with a 25%
-        /// sales tax adds 12.5.
+        /// Sums sales tax for the shipment's line items at the shipping address, each on its share of
+        /// the line's ExtendedPrice for the quantity in this shipment. Despite the variable name, the
+        /// result is tax, not a discount. Example: ExtendedPrice 50 for 2, 1 of them in this shipment,
+        /// with a 25% sales tax adds 6.25.
         /// </summary>
         public decimal CalculateTaxes(Shipment shipment)
         {
@@ -108,7 +109,7 @@ namespace EPiServer.Business.WineStore.Controllers
                     {
                         // Tax types other than SalesTax are ignored here.
                         if (tax.TaxType == TaxType.SalesTax)
-                            couponDiscount += item.ExtendedPrice *  ((decimal)tax.Percentage / 100);
+                            couponDiscount += item.ExtendedPrice * Shipment.GetLineItemQuantity(shipment, item.Id) / item.Quantity * ((decimal)tax.Percentage / 100);
                     }
                 }
             }
