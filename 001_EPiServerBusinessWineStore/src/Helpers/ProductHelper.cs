@@ -609,6 +609,9 @@ namespace EPiServer.Business.WineStore.Helpers
       // Uses the first catalog entry row, or null when there is none, to find the variant page and
       // then its parent page link.
       var entryDto = _getCatalogEntryDataObject(productCode);
+      if (entryDto == null)
+        return null;
+
       var variantPageData = _getProductViewPage(entryDto.CatalogEntry.FirstOrDefault(), languageCode);
       return _getProductParentPageLink(variantPageData);
     }
