@@ -108,12 +108,11 @@ namespace EPiServer.Business.WineStore.Helpers
                 IncludeInactive = false
             };
 
-            // The base amount comes from the sale price for the minimum quantity, while the
-            // evaluated quantity is then set to the maximum quantity.
+            // The entry is evaluated at the minimum quantity, priced at its sale price for it.
             var promotionEntry = new PromotionEntry(catalogName, catalogNodeCodes, entry.ID, _storeHelper.GetSalePrice(entry, quantity).Amount);
 
             this._promotionPopulate.Populate(ref promotionEntry, entry);
-            promotionEntry.Quantity = entry.ItemAttributes.MaxQuantity;
+            promotionEntry.Quantity = quantity;
             var promotionRequestSet = new PromotionEntriesSet();
             promotionRequestSet.Entries.Add(promotionEntry);
             // The shared promotion context keeps records between calls, so they are cleared first
