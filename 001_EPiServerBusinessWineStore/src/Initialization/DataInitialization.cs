@@ -89,9 +89,9 @@ namespace EPiServer.Business.WineStore.Initialization
 
             string connectionString = GetCommerceManagerConnectionString();
 
-            // The application id is looked up before the connection string is checked. The check
-            // below therefore also catches an empty id that came from a failed lookup.
-            Guid catalogApplicationId = GetApplicationIdByName(catalogApplicationName, connectionString);
+            // The application id is looked up only with a connection string. The check below also
+            // catches an empty id that came from a failed lookup.
+            Guid catalogApplicationId = string.IsNullOrEmpty(connectionString) ? Guid.Empty : GetApplicationIdByName(catalogApplicationName, connectionString);
 
             if (string.IsNullOrEmpty(connectionString) || Guid.Empty.Equals(catalogApplicationId))
             {
@@ -362,33 +362,33 @@ namespace EPiServer.Business.WineStore.Initialization
             NameValueCollection configurationValues = new NameValueCollection();
             NameValueCollection parameterValues = new NameValueCollection();
 
-            // The keyword match is ordinal. An existing GiftCard method makes the whole method
-            // return here, so Credit on Account is checked and created only in a run that also
-            // creates the gift card method.
+            // The keyword match is ordinal. An existing GiftCard method is left as it is, and
+            // Credit on Account is checked and created in any case.
             PaymentMethodDto.PaymentMethodRow giftCardPaymentMethodRow =
                     existingPaymentMethods.PaymentMethod.FirstOrDefault(
                         s => s.SystemKeyword.Equals("GiftCard", StringComparison.Ordinal));
             if (giftCardPaymentMethodRow != null)
             {
                 _logger.Debug("GiftCard payment provider existed.");
-                return;
             }
+            else
+            {
+                configurationValues.Add("Name", "Gift Card");
+                configurationValues.Add("Description", "Gift Card payment method");
+                configurationValues.Add("SystemKeyword", "GiftCard");
+                configurationValues.Add("LanguageId", "en-us");
+                configurationValues.Add("ClassName", "EPiServer.Business.WineStore.Payment.GiftCard.GiftCardPaymentGateway, EPiServer.Business.WineStore.Payment");
+                configurationValues.Add("PaymentImplementationClassName", "Mediachase.Commerce.Orders.GiftCardPayment, Mediachase.Commerce");
+                // Ordering 0 lists the gift card first; Credit on Account uses 100.
+                configurationValues.Add("Ordering", "0");
+                configurationValues.Add("IsActive", "True");
+                configurationValues.Add("SupportsRecurring", "False");
 
-            configurationValues.Add("Name", "Gift Card");
-            configurationValues.Add("Description", "Gift Card payment method");
-            configurationValues.Add("SystemKeyword", "GiftCard");
-            configurationValues.Add("LanguageId", "en-us");
-            configurationValues.Add("ClassName", "EPiServer.Business.WineStore.Payment.GiftCard.GiftCardPaymentGateway, EPiServer.Business.WineStore.Payment");
-            configurationValues.Add("PaymentImplementationClassName", "Mediachase.Commerce.Orders.GiftCardPayment, Mediachase.Commerce");
-            // Ordering 0 lists the gift card first; Credit on Account uses 100.
-            configurationValues.Add("Ordering", "0");
-            configurationValues.Add("IsActive", "True");
-            configurationValues.Add("SupportsRecurring", "False");
+                parameterValues.Add("GiftCardIsOptional", "True");
 
-            parameterValues.Add("GiftCardIsOptional", "True");
-
-            // Neither sample payment method is marked as default.
-            CreatePaymentMethod(configurationValues, parameterValues, false);
+                // Neither sample payment method is marked as default.
+                CreatePaymentMethod(configurationValues, parameterValues, false);
+            }
 
             PaymentMethodDto.PaymentMethodRow creditOnAccountPaymentMethodRow =
                 existingPaymentMethods.PaymentMethod.FirstOrDefault(
