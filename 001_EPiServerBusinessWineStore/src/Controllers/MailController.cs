@@ -51,22 +51,24 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             // Host, port and credentials come from the application's mail settings; a pickup folder
             // there is set here.
-            var smtpClient = new SmtpClient
+            using (var smtpClient = new SmtpClient
             {
                 EnableSsl = EnableSecureSocketLayer,
-            };
-            // Mono's SmtpClient does not read the pickup folder of the mail settings, and no runtime takes a relative one.
-            var settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
-            if (settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+            })
             {
-                smtpClient.DeliveryMethod = settings.DeliveryMethod;
-                smtpClient.PickupDirectoryLocation = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings.SpecifiedPickupDirectory.PickupDirectoryLocation)).FullName;
-            }
+                // Mono's SmtpClient does not read the pickup folder of the mail settings, and no runtime takes a relative one.
+                var settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+                if (settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                {
+                    smtpClient.DeliveryMethod = settings.DeliveryMethod;
+                    smtpClient.PickupDirectoryLocation = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings.SpecifiedPickupDirectory.PickupDirectoryLocation)).FullName;
+                }
 
-            // The message is disposed after sending; the SMTP client is not.
-            using (MailMessage message = new MailMessage(from, to, subject, body) { IsBodyHtml = IsBodyHtml })
-            {
-                smtpClient.Send(message);
+                // The message and the SMTP client are disposed after sending.
+                using (MailMessage message = new MailMessage(from, to, subject, body) { IsBodyHtml = IsBodyHtml })
+                {
+                    smtpClient.Send(message);
+                }
             }
         }
     }
