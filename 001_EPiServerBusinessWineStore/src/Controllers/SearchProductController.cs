@@ -85,8 +85,9 @@ namespace EPiServer.Business.WineStore.Controllers
 
                 return searchResults;
             }
-            catch (SearchException)
+            catch (SearchException ex)
             {
+              _log.Error(string.Format(CultureInfo.CurrentUICulture, "Error when searching products, catalog node was '{0}'", catalogNodeCode), ex);
               return _emptyEntries;
             }
         }
