@@ -377,6 +377,8 @@ namespace EPiServer.Business.WineStore.Tests
                 var message = string.Empty;
                 Assert.False(gateway.ProcessPayment(new GiftCardPayment { GiftCardNumber = "GC-1001", GiftCardSecurityCode = "321", Amount = 10m }, ref message));
                 Assert.Equal("The gift card number or security code is not correct.", message);
+                Assert.False(gateway.ProcessPayment(new GiftCardPayment { GiftCardNumber = "GC-1001", GiftCardSecurityCode = "123", Amount = 1000m }, ref message));
+                Assert.Equal("The gift card's balance does not cover this payment.", message);
                 Assert.Equal("This gift card has expired.", PlaceOrder("GC-1002", "456", null).Message);
                 Assert.Equal(100m, GiftCard("GC-1001"));
                 Assert.Equal(20.96m, Order(PlaceOrder("GC-1001", "123", null)).Total);

@@ -66,7 +66,7 @@ namespace EPiServer.Business.WineStore.Payment.GiftCard
             var expirationDateTime = (DateTime)giftCard.Properties["ExpirationDate"].Value;
             expirationDateTime = expirationDateTime.AddDays(1);
             var expirationDate = expirationDateTime.Date;
-            if (DateTime.Compare(expirationDate.Date, DateTime.Now.Date) < 0)
+            if (DateTime.Compare(expirationDate.Date, DateTime.Now.Date) <= 0)
             {
                 message = LanguageManager.Instance.Translate("/WineStore/CheckOut/PaymentStep/GiftCard/Errors/CardExpired");
                 return false;
@@ -85,7 +85,8 @@ namespace EPiServer.Business.WineStore.Payment.GiftCard
 
             if (newAmount < 0)
             {
-                newAmount = 0;
+                message = LanguageManager.Instance.Translate("/WineStore/CheckOut/PaymentStep/GiftCard/Errors/NotEnoughBalance");
+                return false;
             }
 
             giftCard.Properties["Amount"].Value = newAmount;
