@@ -65,6 +65,9 @@ namespace EPiServer.Business.WineStore.Tests
                 var id = Post(member, 1, "W-001", "Lovely cedar", "Decanted an hour ahead; it opened up beautifully.");
                 Assert.True(new RecentReviewsService().GetRecentReviews("W-001", true).Items.Single(r => r.Id == id).IsPending);
                 Assert.Equal(new[] { "catalognodeid_7" }, CommentHandler.Instance.GetComment(id).EntityTags.Select(t => t.Tag.Name));
+                var gone = CommentHandler.Instance.AddComment(new Comment(ProductEntityHandler.GetProductEntity(Guid.Empty, 99), "Sold out", "Gone.", new UserAuthor(DefaultSecurity.CurrentUser)));
+                Assert.DoesNotContain(gone.ID, new RecentReviewsService().GetMyProfileReviews(true, "en").Items.Select(r => r.Id));
+                CommentHandler.Instance.RemoveComment(gone);
                 Assert.True(Renew(member, new RecentReviewsService().DeleteReview(id)).IsSuccess);
             }
         }

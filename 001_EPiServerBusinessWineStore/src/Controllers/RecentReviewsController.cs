@@ -353,9 +353,13 @@ namespace EPiServer.Business.WineStore.Controllers
             var result = new List<Review>();
             foreach (IComment item in commentCollection)
             {
-                // GetProduct can return null, and the next line reads the overview without a
-                // check.
+                // GetProduct returns null for a product no longer in the catalog; its review is
+                // left out.
                 var productOverview = _getProductOverview(item);
+                if (productOverview == null)
+                {
+                    continue;
+                }
                 var review = new Review(_getCommentSerializable(item), UriSupport.ResolveUrlBySettings(productOverview.ProductPageLink), _productHelper.GetRegionPageLink(productOverview.Code, languageCode), _productHelper.GetRegionDisplayName(productOverview.Code));
                 // The long date form including the weekday is used here, unlike the month-and-year
                 // form on product pages.
