@@ -154,6 +154,7 @@ namespace EPiServer.Business.WineStore.Tests
                     Assert.False(refused.IsSuccess);
                     Assert.Equal("Please enter both a title and a review.", refused.Message);
                 }
+                Assert.Equal("The product could not be found.", Renew(member, service.PostComment("0", Guid.Empty, "Crisp", "Gooseberry.")).Message);
                 Assert.Empty(service.GetRecentReviews("W-005", true).Items);
                 id = Post(member, 5, "W-005", "Grassy", "Gooseberry and cut grass.");
                 Assert.False(Renew(member, service.ReportReview(id, "Mine")).IsSuccess);

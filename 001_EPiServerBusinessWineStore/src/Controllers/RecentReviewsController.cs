@@ -703,6 +703,11 @@ namespace EPiServer.Business.WineStore.Controllers
             // The entity id is parsed with the current culture; text that is not a number throws
             // FormatException.
             var productEntity = ProductEntityHandler.GetProductEntity(pageId, int.Parse(entityId, System.Globalization.CultureInfo.CurrentCulture));
+            if (productEntity == null)
+            {
+                errorMessageResult.Message = LanguageManager.Instance.Translate("/WineStore/RecentReviews/Error/ProductNotFound");
+                return errorMessageResult;
+            }
             EPiServer.Common.Comments.Comment commentToPost = new EPiServer.Common.Comments.Comment(productEntity, header, body, new UserAuthor(currentUser));
 
             Entry catalogEntry = Mediachase.Commerce.Catalog.CatalogContext.Current.GetCatalogEntry(productEntity.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
