@@ -3,6 +3,7 @@ using System.Linq;
 using System.ServiceModel.Syndication;
 using EPiServer.Business.Commerce.DynamicEntities;
 using EPiServer.Business.Commerce.Services;
+using EPiServer.Business.WineStore.Controllers;
 using EPiServer.Business.WineStore.Helpers;
 using EPiServer.Business.WineStore.Objects;
 using EPiServer.Business.WineStore.Services;
@@ -11,6 +12,7 @@ using EPiServer.Common.Comments;
 using EPiServer.Common.Security;
 using EPiServer.Common.Settings;
 using EPiServer.Common.Tags;
+using Mediachase.Commerce.Catalog.Managers;
 using Xunit;
 using Comment = EPiServer.Common.Comments.Comment;
 
@@ -215,7 +217,7 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void RemovingARegionCommentDropsTheCachedRegionQueries()
+        public void RemovingACommentDropsTheCachedRegionAndNewestReviewQueries()
         {
             SiteHost.Run(CommentCache);
         }
@@ -230,6 +232,23 @@ namespace EPiServer.Business.WineStore.Tests
                 var rest = Renew(member, region.DeleteComment(CommentEntityType.CatalogNode, 11, ids[2]));
                 Assert.Equal(new[] { "Note 4", "Note 2", "Note 1" }, rest.Items.Select(c => c.Header));
                 foreach (var id in ids.Where(i => i != ids[2])) Assert.True(Renew(member, new RecentReviewsService().DeleteReview(id)).IsSuccess);
+            }
+            // Comments without region tags: the newest reviews (approved ones, and the member's pending ones) are listed anew once one is removed.
+            Func<string[]> newest = () => new RecentReviewsController().GetRecentReviews(2, CommentHandler.Instance, new SearchProductService(),
+                new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Nodes)).Select(r => r.Header).ToArray();
+            using (var member = Visitor(Member))
+            {
+                var entity = ProductEntityHandler.GetProductEntity(new ProductHelper().GetProductGuid("W-005"), 5);
+                var ids = new[] { EntityStatus.Active, EntityStatus.Pending, EntityStatus.Pending, EntityStatus.Pending }.Select((status, n) => CommentHandler.Instance.AddComment(
+                    new Comment(entity, "Untagged " + n, "No region.", new UserAuthor(DefaultSecurity.CurrentUser)) { Status = status, Created = new DateTime(2030, 1, 9 - n) }).ID).ToList();
+                Assert.Equal(new[] { "Untagged 0", "Untagged 1" }, newest());
+                foreach (var id in ids.Take(2)) Assert.True(Renew(member, new RecentReviewsService().DeleteReview(id)).IsSuccess);
+                Assert.Equal(new[] { "Untagged 2", "Untagged 3" }, newest());
+                foreach (var id in ids.Skip(2)) Assert.True(Renew(member, new RecentReviewsService().DeleteReview(id)).IsSuccess);
+            }
+            using (new RequestContext())
+            {
+                Assert.Equal(new[] { "A fine introduction to Bordeaux", "Worth the wait" }, newest());
             }
         }
 

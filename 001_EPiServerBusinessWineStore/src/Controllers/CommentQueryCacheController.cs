@@ -256,6 +256,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             if (comment.EntityTags == null || comment.EntityTags.Count == 0)
             {
+                RemoveApprovedQuery(string.Empty);
                 return;
             }
 
@@ -342,6 +343,7 @@ namespace EPiServer.Business.WineStore.Controllers
             if (comment.EntityTags == null ||
                 comment.EntityTags.Count == 0)
             {
+                RemovePendingQuery(comment.Author.Email, string.Empty);
                 return;
             }
 
