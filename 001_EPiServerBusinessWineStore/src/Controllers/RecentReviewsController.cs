@@ -439,6 +439,7 @@ namespace EPiServer.Business.WineStore.Controllers
             ProductCommentResult result = GetCommentList(CommentEntityType.CatalogNode, entryDto.CatalogEntry[0].CatalogEntryId.ToString(CultureInfo.CurrentCulture), pageId);
             if (!result.IsSuccess)
             {
+                entryDto.Dispose();
                 return reviewResult;
             }
 
@@ -448,8 +449,8 @@ namespace EPiServer.Business.WineStore.Controllers
 
             reviewResult.Items = GetRecentReviewsList(result, viewAllMode, pageId, entryDto);
 
-            // The DTO is disposed only after GetRecentReviewsList has used it for ratings; the
-            // early returns above leave it undisposed.
+            // The DTO is disposed only after GetRecentReviewsList has used it for ratings, or
+            // above when the comment lookup fails.
             entryDto.Dispose();
             // An empty list is reported as unsuccessful even though the lookup worked.
             if (reviewResult.Items.Count() > 0)
@@ -674,7 +675,6 @@ namespace EPiServer.Business.WineStore.Controllers
         }
         public virtual RecentReviewsResult PostComment(string entityId, Guid pageId, string header, string body)
         {
-            // An anonymous user also gets IsSuccess true below, though nothing is posted.
             RecentReviewsResult postCommentResult = new RecentReviewsResult { IsSuccess = true };
             RecentReviewsResult errorMessageResult = new RecentReviewsResult
             {
@@ -695,8 +695,10 @@ namespace EPiServer.Business.WineStore.Controllers
             }
 
             IUser currentUser = DefaultSecurity.CurrentUser;
+            // An anonymous visitor posts nothing, which is reported as a failure.
             if (currentUser == null)
             {
+                postCommentResult.IsSuccess = false;
                 return postCommentResult;
             }
 
