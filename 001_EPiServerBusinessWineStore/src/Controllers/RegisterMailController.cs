@@ -178,10 +178,12 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         public static Guid StringToGuid(string userName)
         {
-            MD5 md5 = MD5.Create();
-            byte[] encodedBytes = md5.ComputeHash(Encoding.Default.GetBytes(userName));
-            Guid g = new Guid(encodedBytes);
-            return g;
+            using (MD5 md5 = MD5.Create())
+            {
+                byte[] encodedBytes = md5.ComputeHash(Encoding.Default.GetBytes(userName));
+                Guid g = new Guid(encodedBytes);
+                return g;
+            }
         }
 
         /// <summary>
@@ -218,6 +220,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 lock (syncRoot)
                 {
                     // Double-check locking;
+                    recipientContainer = _getRecipientContainer(mailListName);
                     if (recipientContainer == null)
                     {
                         // If creating the list fails, the result reports failure with
@@ -311,8 +314,8 @@ namespace EPiServer.Business.WineStore.Controllers
                     _dbHandler.Rollback();
                 throw;
             }
-            // Inside a caller's transaction the insert stays uncommitted and false is returned.
-            return false;
+            // Inside a caller's transaction the insert is left to that transaction to commit.
+            return true;
         }
     }
 }
