@@ -353,9 +353,13 @@ namespace EPiServer.Business.WineStore.Controllers
             var result = new List<Review>();
             foreach (IComment item in commentCollection)
             {
-                // GetProduct can return null, and the next line reads the overview without a
-                // check.
+                // GetProduct returns null for a product no longer in the catalog; its review is
+                // left out.
                 var productOverview = _getProductOverview(item);
+                if (productOverview == null)
+                {
+                    continue;
+                }
                 var review = new Review(_getCommentSerializable(item), UriSupport.ResolveUrlBySettings(productOverview.ProductPageLink), _productHelper.GetRegionPageLink(productOverview.Code, languageCode), _productHelper.GetRegionDisplayName(productOverview.Code));
                 // The long date form including the weekday is used here, unlike the month-and-year
                 // form on product pages.
@@ -435,6 +439,7 @@ namespace EPiServer.Business.WineStore.Controllers
             ProductCommentResult result = GetCommentList(CommentEntityType.CatalogNode, entryDto.CatalogEntry[0].CatalogEntryId.ToString(CultureInfo.CurrentCulture), pageId);
             if (!result.IsSuccess)
             {
+                entryDto.Dispose();
                 return reviewResult;
             }
 
@@ -444,8 +449,8 @@ namespace EPiServer.Business.WineStore.Controllers
 
             reviewResult.Items = GetRecentReviewsList(result, viewAllMode, pageId, entryDto);
 
-            // The DTO is disposed only after GetRecentReviewsList has used it for ratings; the
-            // early returns above leave it undisposed.
+            // The DTO is disposed only after GetRecentReviewsList has used it for ratings, or
+            // above when the comment lookup fails.
             entryDto.Dispose();
             // An empty list is reported as unsuccessful even though the lookup worked.
             if (reviewResult.Items.Count() > 0)
@@ -670,7 +675,6 @@ namespace EPiServer.Business.WineStore.Controllers
         }
         public virtual RecentReviewsResult PostComment(string entityId, Guid pageId, string header, string body)
         {
-            // An anonymous user also gets IsSuccess true below, though nothing is posted.
             RecentReviewsResult postCommentResult = new RecentReviewsResult { IsSuccess = true };
             RecentReviewsResult errorMessageResult = new RecentReviewsResult
             {
@@ -691,14 +695,21 @@ namespace EPiServer.Business.WineStore.Controllers
             }
 
             IUser currentUser = DefaultSecurity.CurrentUser;
+            // An anonymous visitor posts nothing, which is reported as a failure.
             if (currentUser == null)
             {
+                postCommentResult.IsSuccess = false;
                 return postCommentResult;
             }
 
             // The entity id is parsed with the current culture; text that is not a number throws
             // FormatException.
             var productEntity = ProductEntityHandler.GetProductEntity(pageId, int.Parse(entityId, System.Globalization.CultureInfo.CurrentCulture));
+            if (productEntity == null)
+            {
+                errorMessageResult.Message = LanguageManager.Instance.Translate("/WineStore/RecentReviews/Error/ProductNotFound");
+                return errorMessageResult;
+            }
             EPiServer.Common.Comments.Comment commentToPost = new EPiServer.Common.Comments.Comment(productEntity, header, body, new UserAuthor(currentUser));
 
             Entry catalogEntry = Mediachase.Commerce.Catalog.CatalogContext.Current.GetCatalogEntry(productEntity.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
