@@ -30,7 +30,7 @@ namespace EPiServer.Business.WineStore.Tests
         }
 
         [Fact]
-        public void TheDetailPageUsesTheEntrysTemplateShowsAnInactiveEntryAsUnavailableAndFailsOnAnUnknownCode()
+        public void TheDetailPageUsesTheEntrysTemplateShowsAnInactiveEntryAsUnavailableAndAnUnknownCodeIsNotFound()
         {
             var visitor = new Visitor();
             var bundle = visitor.Get(DetailPage + "B-001");
@@ -46,7 +46,7 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("<meta name=\"keywords\" content=\"View details, W-006\"", inactive);
 
             visitor.Get(DetailPage + "W-999");
-            Assert.Equal(500, visitor.Status);
+            Assert.Equal(404, visitor.Status);
         }
 
         [Fact]

@@ -144,8 +144,15 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                     // Get the CatalogEntryRow for the requested site context
                     _currentCatalogEntry = CatalogContext.Current.GetCatalogEntryDto(Code);
 
-                    // This assumes the code matched an entry, because row 0 is read without a
-                    // check.
+                    // A code that matches no entry, e.g. from an outdated link, is not found: the
+                    // page is answered as such, without a product.
+                    if (_currentCatalogEntry.CatalogEntry.Count == 0)
+                    {
+                        _currentCatalogEntry = null;
+                        Response.StatusCode = 404;
+                        return;
+                    }
+
                     string templatePath = renderController.GetTemplatePath(_currentCatalogEntry.CatalogEntry[0].TemplateName);
 
                     // A template name with no path stops the page with the template name and code
