@@ -111,7 +111,8 @@ namespace EPiServer.Business.WineStore.Tests
         {
             var name = AccountTests.NewMember("Rita");
             var visitor = new Visitor(name);
-            Assert.Contains(LanguageManager.Instance.Translate("/WineStore/MyProfile/MySettings/InvalidCurrentPassword"), SaveSettings(visitor, "Paul", name, "Wrong123", false));
+            Assert.Contains(LanguageManager.Instance.Translate("/WineStore/MyProfile/MySettings/InvalidCurrentPassword"), SaveSettings(visitor, "Paul", name, "Wrong123", true));
+            Assert.False(new RegisterMailController().IsSubscribed(name, "ThirdPartyEmail"));
             Assert.Contains(LanguageManager.Instance.Translate("/WineStore/validation/duplicateemail"), SaveSettings(visitor, "Paul", "anna@example.com", null, false));
             visitor.Get(MySettingsPage);
             visitor.Cookies["AntiForgery"] = "forged";

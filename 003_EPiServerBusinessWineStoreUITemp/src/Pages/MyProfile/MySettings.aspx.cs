@@ -23,15 +23,15 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages.MyProfile
         }
 
         /// <summary>
-        /// Both updates run before the validity check, so a failed validator does not stop them.
+        /// Both updates run only when the page is valid, so a failed validator saves nothing.
         /// </summary>
         private void SaveCommand_Click(object sender, EventArgs e)
         {
-            AccountDetailsControl.UpdateAccountDetails();
-            ProfileDetailsControl.UpdateMailList();
-
             if (Page.IsValid)
             {
+                AccountDetailsControl.UpdateAccountDetails();
+                ProfileDetailsControl.UpdateMailList();
+
                 // Redirecting to the same URL turns the postback into a GET, so a browser refresh
                 // cannot resubmit the form.
                 Response.Redirect(Request.RawUrl);
