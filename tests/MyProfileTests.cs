@@ -155,6 +155,11 @@ namespace EPiServer.Business.WineStore.Tests
                 var read = new AddressService().GetAddress(addressId).Address;
                 Assert.Equal("Wells", read.Town);
                 Assert.True(read.IsDefaultBillingAddress && read.IsDefaultShippingAddress);
+                // Sweden is no longer served (inactive in the country table).
+                var member = AccountTests.ContactOf(name);
+                member.ContactAddresses.Single().CountryCode = "SWE";
+                member.UpdateContactAddress(member.ContactAddresses.Single());
+                member.SaveChanges();
             }
 
             var visitor = new Visitor(name);

@@ -141,8 +141,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
                 return string.Empty;
             }
 
-            // Get the country name by language code
-            return CountryManager.GetCountry(countryCode.ToString(), false).Country[0]["Name"].ToString().ToHtmlEncoded();
+            // Get the country name by language code; a code not in the country table (or no longer
+            // active) gives an empty name.
+            var countries = CountryManager.GetCountry(countryCode.ToString(), false).Country;
+            return countries.Count == 0 ? string.Empty : countries[0]["Name"].ToString().ToHtmlEncoded();
         }
     }
 }
