@@ -231,6 +231,16 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("Credit on Account", html);
             Assert.Contains("Subtotal: £42.00", html);
             Assert.Contains("Discount: £4.20", html);
+            Assert.Contains("Shipping: £0.00", html);
+
+            // The order's delivery method is retired since: the order still shows its shipping.
+            var method = ShippingManager.GetShippingMethod(order.OrderForms[0].Shipments[0].ShippingMethodId, true);
+            method.ShippingMethod[0].IsActive = false;
+            ShippingManager.SaveShipping(method);
+            var retired = visitor.Get(detail);
+            method.ShippingMethod[0].IsActive = true;
+            ShippingManager.SaveShipping(method);
+            Assert.Contains("Shipping: £0.00", retired);
 
             html = new Visitor("anna@example.com").Get(detail);
             Assert.Contains("The order could not be found.", html);

@@ -34,8 +34,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.Or
         /// </summary>
         protected decimal CalculateShippingCost(Shipment shipment)
         {
-            // Shipping methods are read in the current page's language.
-            ShippingMethodDto dto = ShippingManager.GetShippingMethods(this.CurrentPage.LanguageID);
+            // The shipment's method is read by its id, inactive or of another language too.
+            ShippingMethodDto dto = ShippingManager.GetShippingMethod(shipment.ShippingMethodId, true);
             var currentShippingMethod =
                 (from c in dto.ShippingMethod
                  where c.ShippingMethodId.Equals(shipment.ShippingMethodId)
