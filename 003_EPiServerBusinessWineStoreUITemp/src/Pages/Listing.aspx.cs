@@ -80,9 +80,9 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             { 
                 return; 
             }
-            // GetCatalogNode is used straight away; an unknown code is not checked before
-            // CatalogNodeId is read.
-            int nodeId = CatalogContext.Current.GetCatalogNode(CatalogNodeData).CatalogNodeId;
+            // An unknown code (a renamed or deleted node) gives no node and id 0.
+            CatalogNode node = CatalogContext.Current.GetCatalogNode(CatalogNodeData);
+            int nodeId = node == null ? 0 : node.CatalogNodeId;
             
             // Only a positive id binds review data.
             if (nodeId > 0)
