@@ -33,6 +33,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                 // The hatch fill covers the whole bitmap clip region, giving a patterned
                 // background.
                 g.FillRegion(hatchBrush, g.Clip);
+                hatchBrush.Dispose();
 
                 // Generate random string
                 StringBuilder randomString = new StringBuilder();

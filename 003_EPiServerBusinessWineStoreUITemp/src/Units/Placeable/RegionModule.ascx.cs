@@ -108,13 +108,14 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
         }
 
         /// <summary>
-        /// Sets the region name as ToolTip of the primary image.
+        /// Sets the region name as ToolTip of the primary image; not encoded, since the image
+        /// encodes its attributes when it renders.
         /// </summary>
         /// <param name="e"></param>
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            this.PrimaryImage.ToolTip = RegionName;
+            this.PrimaryImage.ToolTip = _currentCatalogNode == null ? string.Empty : StoreHelper.GetNodeDisplayName(_currentCatalogNode);
         }
         #endregion
 

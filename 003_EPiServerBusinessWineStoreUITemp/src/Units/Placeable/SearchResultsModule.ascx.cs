@@ -107,6 +107,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
         /// <param name="e"><see cref="System.EventArgs"/> that contains the event data.</param>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             Page.RegisterClientScriptFile("jquery.productlist.js", UriSupport.ResolveUrlBySettings("~/Templates/WineStore/Scripts/jquery.productlist.js"));
             Page.RegisterClientScriptFile("jquery.addToCartUtil.js", UriSupport.ResolveUrlBySettings("~/Templates/WineStore/Scripts/jquery.addToCartUtil.js"));
             Page.RegisterClientScriptFile("jquery.pager.js", UriSupport.ResolveUrlBySettings("~/Templates/WineStore/Scripts/jquery.pager.js"));

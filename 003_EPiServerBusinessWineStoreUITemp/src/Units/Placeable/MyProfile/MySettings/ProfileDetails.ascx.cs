@@ -24,6 +24,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 		{
 			if (SecurityContext.Current.CurrentUser == null)
 			{
+				base.OnInit(e);
 				return;
 			}
 			DefaultSettings();
