@@ -78,8 +78,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
             this.Page.RegisterStyleSheetFile("AddReview.css", UriSupport.ResolveUrlBySettings("~/Templates/WineStore/Styles/AddReview.css"));
           
             this.PageId = CurrentPage.PageGuid;
-            // GetUserProfile is called on this value directly, so a null current user is not
-            // handled here.
+            // An anonymous visitor has no current user; GetUserProfile gives it the empty profile
+            // (ID 0), which the review script reads as "may not rate".
             var currentUser = DefaultSecurity.CurrentUser;
 
             // set client object
