@@ -111,7 +111,8 @@ namespace EPiServer.Business.WineStore.Tests
         {
             var name = AccountTests.NewMember("Rita");
             var visitor = new Visitor(name);
-            Assert.Contains(LanguageManager.Instance.Translate("/WineStore/MyProfile/MySettings/InvalidCurrentPassword"), SaveSettings(visitor, "Paul", name, "Wrong123", false));
+            Assert.Contains(LanguageManager.Instance.Translate("/WineStore/MyProfile/MySettings/InvalidCurrentPassword"), SaveSettings(visitor, "Paul", name, "Wrong123", true));
+            Assert.False(new RegisterMailController().IsSubscribed(name, "ThirdPartyEmail"));
             Assert.Contains(LanguageManager.Instance.Translate("/WineStore/validation/duplicateemail"), SaveSettings(visitor, "Paul", "anna@example.com", null, false));
             visitor.Get(MySettingsPage);
             visitor.Cookies["AntiForgery"] = "forged";
@@ -154,6 +155,11 @@ namespace EPiServer.Business.WineStore.Tests
                 var read = new AddressService().GetAddress(addressId).Address;
                 Assert.Equal("Wells", read.Town);
                 Assert.True(read.IsDefaultBillingAddress && read.IsDefaultShippingAddress);
+                // Sweden is no longer served (inactive in the country table).
+                var member = AccountTests.ContactOf(name);
+                member.ContactAddresses.Single().CountryCode = "SWE";
+                member.UpdateContactAddress(member.ContactAddresses.Single());
+                member.SaveChanges();
             }
 
             var visitor = new Visitor(name);
@@ -225,6 +231,16 @@ namespace EPiServer.Business.WineStore.Tests
             Assert.Contains("Credit on Account", html);
             Assert.Contains("Subtotal: £42.00", html);
             Assert.Contains("Discount: £4.20", html);
+            Assert.Contains("Shipping: £0.00", html);
+
+            // The order's delivery method is retired since: the order still shows its shipping.
+            var method = ShippingManager.GetShippingMethod(order.OrderForms[0].Shipments[0].ShippingMethodId, true);
+            method.ShippingMethod[0].IsActive = false;
+            ShippingManager.SaveShipping(method);
+            var retired = visitor.Get(detail);
+            method.ShippingMethod[0].IsActive = true;
+            ShippingManager.SaveShipping(method);
+            Assert.Contains("Shipping: £0.00", retired);
 
             html = new Visitor("anna@example.com").Get(detail);
             Assert.Contains("The order could not be found.", html);
