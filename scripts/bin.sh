@@ -3,9 +3,9 @@
 set -euo pipefail
 cd "$(dirname "$0")/.."
 mkdir -p site/bin
-for f in 001_EPiServerBusinessWineStore/bin/Debug/{EPiServer.Business.WineStore,EPiServer,Mediachase.Commerce,Lucene.Net,log4net} \
-         002_EPiServerBusinessWineStorePaymen/bin/Debug/EPiServer.Business.WineStore.Payment \
-         003_EPiServerBusinessWineStoreUITemp/bin/Debug/EPiServer.Business.WineStore.UI; do
+for f in EPiServer.Business.WineStore/bin/Debug/{EPiServer.Business.WineStore,EPiServer,Mediachase.Commerce,Lucene.Net,log4net} \
+         EPiServer.Business.WineStore.Payment/bin/Debug/EPiServer.Business.WineStore.Payment \
+         EPiServer.Business.WineStore.UI/bin/Debug/EPiServer.Business.WineStore.UI; do
   cp -f "$f.dll" site/bin/
   [ ! -f "$f.pdb" ] || cp -f "$f.pdb" site/bin/
 done
