@@ -26,10 +26,10 @@ namespace EPiServer.Business.WineStore.Payment.CreditOnAccount
         {
             if (_paymentMethodDto != null && _paymentMethodDto.PaymentMethodParameter != null)
             {
-                var drParamUserName = GetParameterByName("CreditOnAccountIsCompanyPaymentMethod");
-                if (drParamUserName != null)
+                var parameterRow = GetParameterByName("CreditOnAccountIsCompanyPaymentMethod");
+                if (parameterRow != null)
                 {
-                    IsCompanyPaymentMethod.Checked = bool.Parse(drParamUserName.Value);
+                    IsCompanyPaymentMethod.Checked = bool.Parse(parameterRow.Value);
                 }
             }
             else
@@ -53,10 +53,10 @@ namespace EPiServer.Business.WineStore.Payment.CreditOnAccount
                         id = _paymentMethodDto.PaymentMethod[0].PaymentMethodId;
                     }
 
-                    var drParamUserName = GetParameterByName("CreditOnAccountIsCompanyPaymentMethod");
-                    if (drParamUserName != null)
+                    var parameterRow = GetParameterByName("CreditOnAccountIsCompanyPaymentMethod");
+                    if (parameterRow != null)
                     {
-                        drParamUserName.Value = IsCompanyPaymentMethod.Checked.ToString();
+                        parameterRow.Value = IsCompanyPaymentMethod.Checked.ToString();
                     }
                     else
                     {

@@ -13,7 +13,7 @@ namespace EPiServer.Business.WineStore.Payment.CreditOnAccount
 {
     public partial class PaymentMethod : BaseStoreUserControl, IPaymentOption
     {
-        private EPiServer.Common.Security.IUser _curentUser = DefaultSecurity.CurrentUser;
+        private EPiServer.Common.Security.IUser _currentUser = DefaultSecurity.CurrentUser;
         private static string GetDefaultCurrencyCode()
         {
             var dto = CommonSettingsManager.GetSettingsDto();
@@ -27,7 +27,7 @@ namespace EPiServer.Business.WineStore.Payment.CreditOnAccount
         public bool ValidateData()
         {
             Page.Validate(ID);
-            if(_curentUser == null)
+            if(_currentUser == null)
             {
                 return false;
             }

@@ -26,10 +26,10 @@ namespace EPiServer.Business.WineStore.Payment.GiftCard
         {
             if (_paymentMethodDto != null && _paymentMethodDto.PaymentMethodParameter != null)
             {
-                var drParamUserName = GetParameterByName("GiftCardIsOptional");
-                if (drParamUserName != null)
+                var parameterRow = GetParameterByName("GiftCardIsOptional");
+                if (parameterRow != null)
                 {
-                    IsOptional.Checked = bool.Parse(drParamUserName.Value);
+                    IsOptional.Checked = bool.Parse(parameterRow.Value);
                 }
             }
             else
@@ -53,10 +53,10 @@ namespace EPiServer.Business.WineStore.Payment.GiftCard
                         id = _paymentMethodDto.PaymentMethod[0].PaymentMethodId;
                     }
 
-                    var drParamUserName = GetParameterByName("GiftCardIsOptional");
-                    if (drParamUserName != null)
+                    var parameterRow = GetParameterByName("GiftCardIsOptional");
+                    if (parameterRow != null)
                     {
-                        drParamUserName.Value = IsOptional.Checked.ToString();
+                        parameterRow.Value = IsOptional.Checked.ToString();
                     }
                     else
                     {

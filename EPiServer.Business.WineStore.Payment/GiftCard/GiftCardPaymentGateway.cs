@@ -75,13 +75,13 @@ namespace EPiServer.Business.WineStore.Payment.GiftCard
             var amount = (decimal)giftCard.Properties["Amount"].Value; // left balance
 
             var defaultCurrency = GetDefaultCurrencyCode();
-            var giftCardPaymentAmmount = CurrencyFormatter.ConvertCurrency(
+            var giftCardPaymentAmount = CurrencyFormatter.ConvertCurrency(
                 giftCardPayment.Amount,
                 SiteContext.Current.CurrencyCode,
                 ref defaultCurrency
             );
 
-            var newAmount = amount - giftCardPaymentAmmount; // take out gift card redeemed amount from total
+            var newAmount = amount - giftCardPaymentAmount; // take out gift card redeemed amount from total
 
             if (newAmount < 0)
             {
