@@ -107,12 +107,12 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
         {
             if (CustomerContext.Current != null && CustomerContext.Current.CurrentContact != null && CustomerContext.Current.CurrentContact.PreferredShippingAddress != null)
             {
-                CustomerAddress currentCustomerPreferedShippingAdress = CustomerContext.Current.CurrentContact.PreferredShippingAddress;
+                CustomerAddress preferredShippingAddress = CustomerContext.Current.CurrentContact.PreferredShippingAddress;
                 // The country name is added to the copied address so that displays need no second
                 // lookup.
-                return new Address(currentCustomerPreferedShippingAdress)
+                return new Address(preferredShippingAddress)
                 {
-                    CountryName = this.GetCountryName(currentCustomerPreferedShippingAdress.CountryCode)
+                    CountryName = this.GetCountryName(preferredShippingAddress.CountryCode)
                 };
             }
 
@@ -127,10 +127,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
         {
             if (CustomerContext.Current != null && CustomerContext.Current.CurrentContact != null && CustomerContext.Current.CurrentContact.PreferredBillingAddress != null)
             {
-                CustomerAddress currentCustomerPreferedBillingAdress = CustomerContext.Current.CurrentContact.PreferredBillingAddress;
-                return new Address(currentCustomerPreferedBillingAdress)
+                CustomerAddress preferredBillingAddress = CustomerContext.Current.CurrentContact.PreferredBillingAddress;
+                return new Address(preferredBillingAddress)
                 {
-                    CountryName = this.GetCountryName(currentCustomerPreferedBillingAdress.CountryCode)
+                    CountryName = this.GetCountryName(preferredBillingAddress.CountryCode)
                 };
             }
 
