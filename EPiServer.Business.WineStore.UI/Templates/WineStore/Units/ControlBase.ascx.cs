@@ -48,8 +48,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
         {
             get
             {
-                PageReference startPageRef = PageReference.StartPage;
-                return DataFactory.Instance.GetPage(startPageRef);
+                return DataFactory.Instance.GetPage(PageReference.StartPage);
             }
         }
 

@@ -57,8 +57,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.Or
                 if (_orderGroupId == 0)
                 {
                     var orderGroupIdStr = Request.QueryString["OrderId"];
-                    var result = int.TryParse(orderGroupIdStr, out _orderGroupId);
-                    if (!result)
+                    if (!int.TryParse(orderGroupIdStr, out _orderGroupId))
                     {
                         return -1;
                     }
