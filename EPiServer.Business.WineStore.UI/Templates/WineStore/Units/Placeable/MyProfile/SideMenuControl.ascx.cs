@@ -41,9 +41,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 
 			MenuListView.DataSource = items;
 
-			int index = -1;
-
-			index = GetMenuIndex(items);
+			int index = GetMenuIndex(items);
 
 			if (index >= 0)
 			{
@@ -94,20 +92,20 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 					}
 				}
 
-				items = SetMenuItemsCollection(dataItems);
+				items = CreateMenuItems(dataItems);
 			}
 
 			return items;
 		}
 
-		private static List<MenuItem> SetMenuItemsCollection(IList<SiteMapNode> nodes)
+		private static List<MenuItem> CreateMenuItems(IList<SiteMapNode> nodes)
 		{
 			var items = new List<MenuItem>();
 
 			for (int i = 0; i < nodes.Count; i++)
 			{
-				var item = nodes[i];
-				var newItem = new MenuItem(item.Title, item.Key)	{NavigateUrl = item.Url};
+				var node = nodes[i];
+				var newItem = new MenuItem(node.Title, node.Key)	{NavigateUrl = node.Url};
 
 				items.Add(newItem);
 			}
@@ -117,11 +115,11 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 
 		private PageReference GetPageReferencePropertyValue(string propertyName)
 		{
-			var page = StartPageData.Property[propertyName];
+			var property = StartPageData.Property[propertyName];
 
-			if (page != null && !page.IsNull && page.PropertyValueType == typeof(PageReference))
+			if (property != null && !property.IsNull && property.PropertyValueType == typeof(PageReference))
 			{
-				return page.Value as PageReference;
+				return property.Value as PageReference;
 			}
 
 			return null;
