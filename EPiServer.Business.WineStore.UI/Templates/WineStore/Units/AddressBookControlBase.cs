@@ -25,12 +25,12 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
                     return null;
                 }
 
-                CustomerAddress[] contactAddress = CurrentCustomerContact.ContactAddresses;
-                if (contactAddress.Count() != 0)
+                CustomerAddress[] contactAddresses = CurrentCustomerContact.ContactAddresses;
+                if (contactAddresses.Count() != 0)
                 {
                     // OrderBy on a bool puts false first, so public addresses sort last, after the
                     // other types.
-                    return contactAddress.OrderBy(c => c.AddressType == CustomerAddressTypeEnum.Public).ThenBy(c => c.AddressType == CustomerAddressTypeEnum.Billing).ThenBy(c => c.AddressType == CustomerAddressTypeEnum.Shipping);
+                    return contactAddresses.OrderBy(c => c.AddressType == CustomerAddressTypeEnum.Public).ThenBy(c => c.AddressType == CustomerAddressTypeEnum.Billing).ThenBy(c => c.AddressType == CustomerAddressTypeEnum.Shipping);
                 }
 
                 return null;

@@ -20,8 +20,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.Co
         {
             base.OnLoad(e);
 
-            var currentUser = CustomerContext.Current.CurrentContact;
-            var organization = currentUser.ContactOrganization;
+            var currentContact = CustomerContext.Current.CurrentContact;
+            var organization = currentContact.ContactOrganization;
 
             // Only try to get members if the user belongs to an organisation
             if (organization != null && organization.Contacts != null)

@@ -77,14 +77,14 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 
 		private void RegisterMail(string mailList)
 		{
-			var randomNumber = new System.Random();
+			var random = new System.Random();
 			// Produces a code from 1000 to 9998, because the upper bound of Next is exclusive. The
 			// code is stored in the session and passed along with the registration.
-			string captchCode = randomNumber.Next(1000, 9999).ToString();
-			Session["captcha"] = captchCode;
+			string captchaCode = random.Next(1000, 9999).ToString();
+			Session["captcha"] = captchaCode;
 
             var registerMailController = new RegisterMailController();
-			registerMailController.RegisterEmail(CurrentCustomerContact.Email, captchCode, mailList, RegisterMailController.StringToGuid(Mediachase.Commerce.Security.SecurityContext.Current.CurrentUser.Email).ToString());
+			registerMailController.RegisterEmail(CurrentCustomerContact.Email, captchaCode, mailList, RegisterMailController.StringToGuid(Mediachase.Commerce.Security.SecurityContext.Current.CurrentUser.Email).ToString());
 		}
 	}
 }
