@@ -84,7 +84,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
                 var collection = new Collection<AttributeEntry>();
                 // The region entries are added first, so they appear before the meta-class
                 // attributes.
-                this.GetWineRegion(collection);
+                this.AddWineRegionAttributes(collection);
                 return _productHelper.GetListOfAttributes(this.CurrentMetaClass, this.Entry, collection);
             }
         }
@@ -96,7 +96,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
                     StoreHelper.GetEntryUrl(Entry)));
         }
 
-        protected void GetWineRegion(Collection<AttributeEntry> collection)
+        protected void AddWineRegionAttributes(Collection<AttributeEntry> collection)
         {
             var list = new List<string>();
             var stringBuilder = new StringBuilder();
