@@ -106,7 +106,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
             get
             {
                 // Always zero here, so it does not change the total.
-                return new decimal(0);
+                return 0m;
             }
         }
 
@@ -142,7 +142,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units
         {
             if (currentLineItem == null)
             {
-                return new decimal(0);
+                return 0m;
             }
 
             return currentLineItem.LineItemDiscountAmount;
