@@ -80,10 +80,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
                 // A missing parameter yields false through FirstOrDefault, so such methods are
                 // offered to every shopper; a value that is not "true" or "false" makes
                 // Boolean.Parse throw.
-                var companyPaymentPayment = paymentParameterRows.Where(paramRow => paramRow.Parameter == "CreditOnAccountIsCompanyPaymentMethod").Select(paramRow => Boolean.Parse(paramRow.Value)).FirstOrDefault();
+                var isCompanyPaymentMethod = paymentParameterRows.Where(paramRow => paramRow.Parameter == "CreditOnAccountIsCompanyPaymentMethod").Select(paramRow => Boolean.Parse(paramRow.Value)).FirstOrDefault();
                 
                 // Company-only methods are hidden unless the profile is a company account.
-                if (!companyPaymentPayment || ProfileHelper.IsCompanyAccount)
+                if (!isCompanyPaymentMethod || ProfileHelper.IsCompanyAccount)
                 {
                     // Methods flagged optional go to the separate optional list and never appear
                     // as radio buttons.
@@ -114,7 +114,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
             var optionalPaymentOptionControlList = OptionalPaymentMethodList.GetPaymentOptionControls().ToList();
             var optionalPaymentMethodRowList = OptionalPaymentMethodList.GetCheckedPaymentMethods().ToList();
 
-            var radiobuttonPaymentControlList = GetPaymentOptionControl().ToList();
+            var radiobuttonPaymentControlList = GetPaymentOptionControls().ToList();
             var radiobuttonPaymentMethodList = GetSelectedPaymentMethods().ToList();
 
             // Union removes duplicates, so a control or row found in both lists is passed to
@@ -175,18 +175,18 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
             }
         }
 
-        private IEnumerable<IPaymentOption> GetPaymentOptionControl()
+        private IEnumerable<IPaymentOption> GetPaymentOptionControls()
         {
-            var paymentOptionControllList = new List<IPaymentOption>();
+            var paymentOptionControlList = new List<IPaymentOption>();
 
             var selectedPaymentMethods = GetSelectedPaymentMethods();
             if (selectedPaymentMethods.Count() > 0)
             {
                 // A keyword with no matching control adds null to the list.
-                paymentOptionControllList.AddRange(selectedPaymentMethods.Select(row => FindPaymentControl(row.SystemKeyword)));
+                paymentOptionControlList.AddRange(selectedPaymentMethods.Select(row => FindPaymentControl(row.SystemKeyword)));
             }
 
-            return paymentOptionControllList;
+            return paymentOptionControlList;
         }
 
         private IPaymentOption FindPaymentControl(string keyword)
@@ -228,13 +228,13 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
 
             if (_paymentMethodDto != null)
             {
-                foreach (PaymentMethodDto.PaymentMethodRow rowView in _paymentMethodDto.PaymentMethod)
+                foreach (PaymentMethodDto.PaymentMethodRow row in _paymentMethodDto.PaymentMethod)
                 {
                     // Keywords are matched ignoring case, and only the first matching row is
                     // returned; with no selection the result is empty.
-                    if (string.Compare(rowView.SystemKeyword, selectedKey, StringComparison.OrdinalIgnoreCase) == 0)
+                    if (string.Compare(row.SystemKeyword, selectedKey, StringComparison.OrdinalIgnoreCase) == 0)
                     {
-                        paymentMethodRows.Add(rowView);
+                        paymentMethodRows.Add(row);
                         break;
                     }
                 }
