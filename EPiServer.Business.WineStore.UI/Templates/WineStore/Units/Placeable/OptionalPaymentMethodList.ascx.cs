@@ -102,9 +102,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
 
 				if (checkbox.Checked)
 				{
-					var row = this.OptionalPaymentOptionList.DataKeys[item.DataItemIndex].Value;
-
-					checkedPaymentSystemKeyword = row.ToString();
+					checkedPaymentSystemKeyword = this.OptionalPaymentOptionList.DataKeys[item.DataItemIndex].Value.ToString();
 				}
 			}
 
