@@ -84,9 +84,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
         protected string GetCommentBody(RepeaterItem objRepeaterItem)
         {
             var contentReview = objRepeaterItem.DataItem as ProductRecentReview;
-            var htmlBody = ((Comment)contentReview).Body;
-
-            return htmlBody;
+            return contentReview.Body;
         }
 
         /// <summary>
@@ -155,7 +153,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
                 return false;
             }
 
-            return ((Comment)contentReview).Status == EntityStatus.Pending;
+            return contentReview.Status == EntityStatus.Pending;
         }
         #endregion
         #region Public methods
