@@ -27,7 +27,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable
     /// </summary>
     public class WineCompareModule : ControlBase
     {
-        #region Constantsions
+        #region Constants
         private const string EVEN_ROW_CLASS_NAME = "enoComparePropertyRow";
         private const string EQUAL_VALUE_CLASS_NAME = " enoCompareSameProperty";
         private const string BOTTOM_ROW_CLASS_NAME = " enoCompareBottom";
