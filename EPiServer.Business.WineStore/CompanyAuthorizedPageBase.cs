@@ -6,7 +6,7 @@ namespace EPiServer.Business.WineStore
 {
     public class CompanyAuthorizedPageBase : AuthorizedPageBase
     {
-        private const string MyPageProperyName = "MyPageLink";
+        private const string MyPagePropertyName = "MyPageLink";
         /// <summary>
         /// The company admin check runs before base.OnInit, so non-admins are sent to the start
         /// page's "MyPageLink" even if not logged in.
@@ -15,7 +15,7 @@ namespace EPiServer.Business.WineStore
         {
             if (!ProfileHelper.IsCompanyAdmin)
             {
-                string redirectUrl = GetPageLinkValueFromStartPage(MyPageProperyName);
+                string redirectUrl = GetPageLinkValueFromStartPage(MyPagePropertyName);
                 Response.Redirect(redirectUrl);
             }
             base.OnInit(e);

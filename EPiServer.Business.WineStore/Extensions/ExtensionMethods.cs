@@ -454,7 +454,7 @@ namespace EPiServer.Business.WineStore.Extensions
         }
     #endregion
 
-        #region DateTIme
+        #region DateTime
         public static string FormatDate(this DateTime date, string pattern)
         {
           return date.ToString(pattern, CultureInfo.InvariantCulture);

@@ -95,15 +95,15 @@ namespace EPiServer.Business.WineStore.Helpers
     /// <param name="getProductGuid">A delegate method to get the product's guid.</param>
     /// <param name="getCatalogEntryDataObject">A delegate method to get the catalog entry data object.</param>
     /// <param name="getCommentList">A delegate method to get the comment list.</param>
-    /// <param name="getProductGuidByproductCode">A delegate method to get the product's guid by product code.</param>
-    public ProductHelper(Func<CatalogEntryDto.CatalogEntryRow, Guid> getProductGuid, Func<string, CatalogEntryDto> getCatalogEntryDataObject, Func<CommentEntityType, string, Guid, ProductCommentResult> getCommentList, Func<string, Guid> getProductGuidByproductCode)
+    /// <param name="getProductGuidByProductCode">A delegate method to get the product's guid by product code.</param>
+    public ProductHelper(Func<CatalogEntryDto.CatalogEntryRow, Guid> getProductGuid, Func<string, CatalogEntryDto> getCatalogEntryDataObject, Func<CommentEntityType, string, Guid, ProductCommentResult> getCommentList, Func<string, Guid> getProductGuidByProductCode)
     {
       // This constructor serves the review and guid lookups; GetMainPrice needs the currency,
       // time, user and group from the pricing constructor.
       _getProductGuid = getProductGuid;
       _getCatalogEntryDataObject = getCatalogEntryDataObject;
       _getCommentList = getCommentList;
-      _getProductGuidByProductCode = getProductGuidByproductCode;
+      _getProductGuidByProductCode = getProductGuidByProductCode;
     }
     #endregion
 
@@ -471,11 +471,11 @@ namespace EPiServer.Business.WineStore.Helpers
       var quantities = new List<int>();
 
       // Fill drop down list
-      var startQuatity = (int)entry.ItemAttributes.MinQuantity;
-      var endQuatity = CalculateMaximumQuantity(entry, cartHelper);
+      var startQuantity = (int)entry.ItemAttributes.MinQuantity;
+      var endQuantity = CalculateMaximumQuantity(entry, cartHelper);
       // Yields MinQuantity through the remaining maximum; when the cart already holds the maximum
       // or more, the list is empty.
-      for (int i = startQuatity; i <= endQuatity; i++)
+      for (int i = startQuantity; i <= endQuantity; i++)
       {
         quantities.Add(i);
       }
@@ -501,11 +501,11 @@ namespace EPiServer.Business.WineStore.Helpers
       var existedLineItem = cartHelper.LineItems.FirstOrDefault(x => x.CatalogEntryId == entry.ID);
       // Example: MaxQuantity 12 with 5 already in the cart gives 7. Fractional quantities are
       // truncated, and the result can be negative.
-      var endQuatity = (int)entry.ItemAttributes.MaxQuantity;
+      var endQuantity = (int)entry.ItemAttributes.MaxQuantity;
       if (existedLineItem != null)
-        endQuatity = endQuatity - (int)existedLineItem.Quantity;
+        endQuantity = endQuantity - (int)existedLineItem.Quantity;
 
-      return endQuatity;
+      return endQuantity;
     }
 
     /// <summary>

@@ -59,9 +59,9 @@ namespace EPiServer.Business.WineStore.HttpModules
 		{
 			string username;
 			string password;
-			var userNameAndPassWord = InterceptUsernameAndPassword();
-			username = userNameAndPassWord[0];
-			password = userNameAndPassWord[1];
+			var userNameAndPassword = InterceptUsernameAndPassword();
+			username = userNameAndPassword[0];
+			password = userNameAndPassword[1];
 
 			if (!string.IsNullOrEmpty(username) 
 				&& !string.IsNullOrEmpty(password) 

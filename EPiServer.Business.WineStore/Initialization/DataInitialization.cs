@@ -39,7 +39,7 @@ namespace EPiServer.Business.WineStore.Initialization
         private readonly ILog _logger = LogManager.GetLogger(typeof(DataInitialization));
         private readonly string _defaultCurrencyForSetting = "GBP";
 
-        #region IInitializableModue interface
+        #region IInitializableModule interface
 
         /// <summary>
         /// Sample data is set up only once. The flag is saved after Process returns, including when
