@@ -77,10 +77,10 @@ namespace EPiServer.Business.WineStore.Extensions
             if (queryString != null)
             {
                 // Temporary change IsReadOnly flag
-                var fieldInfo = typeof(NameValueCollection).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
+                var isReadOnlyProperty = typeof(NameValueCollection).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
                 // The request query string is read-only, so the non-public IsReadOnly flag is
                 // cleared by reflection to allow adding and replacing keys.
-                fieldInfo.SetValue(queryString, false, null);
+                isReadOnlyProperty.SetValue(queryString, false, null);
 
                 // The node code replaces one already in the query string.
                 queryString["nc"] = catalogNodeCode;
@@ -105,7 +105,7 @@ namespace EPiServer.Business.WineStore.Extensions
                 }
                 // The read-only flag must be restored after editing; an exception thrown between
                 // the two SetValue calls would leave it writable.
-                fieldInfo.SetValue(queryString, true, null);
+                isReadOnlyProperty.SetValue(queryString, true, null);
             }
         }
 
@@ -380,16 +380,16 @@ namespace EPiServer.Business.WineStore.Extensions
 
         #region RecipientContainer
         /// <summary>
-        /// Return whether contain contains email
+        /// Return whether container contains email
         /// </summary>
-        /// <param name="contain"></param>
+        /// <param name="container"></param>
         /// <param name="email"></param>
         /// <returns></returns>
-        public static bool ContainEmail(this RecipientContainer contain, string email)
+        public static bool ContainEmail(this RecipientContainer container, string email)
         {
             // Email matching ignores case.
-            return contain != null && contain.GetRecipients() != null 
-                && contain.GetRecipients().Where(p => p.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).Count() > 0;
+            return container != null && container.GetRecipients() != null 
+                && container.GetRecipients().Where(p => p.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).Count() > 0;
         }
         #endregion
 

@@ -10,7 +10,7 @@ namespace EPiServer.Business.WineStore.Extensions
         /// Matches only flat "key":"value" pairs of string values followed by ,"" or }; escaped
         /// quotes, numbers and nested objects are not handled.
         /// </summary>
-        private static readonly Regex RegexPattern = new Regex(@"""(?<key>.+?)"":""(?<value>.*?)""(?=(,"")|(}))", RegexOptions.Compiled);
+        private static readonly Regex JsonKeyValueRegex = new Regex(@"""(?<key>.+?)"":""(?<value>.*?)""(?=(,"")|(}))", RegexOptions.Compiled);
         private static Regex regexAllHtmlTags = new Regex("<(.|\n)*?>", RegexOptions.Compiled);
         private static Regex regexBrTag = new Regex(@"<br\s*[\/]*?>", RegexOptions.IgnoreCase);
 
@@ -25,15 +25,15 @@ namespace EPiServer.Business.WineStore.Extensions
             {
                 return null;
             }
-            var match = RegexPattern.Match(json);
+            var match = JsonKeyValueRegex.Match(json);
             var dic = new Dictionary<string, string>();
 
             while (match.Success)
             {
-                string filter = match.Groups["key"].Value;
+                string key = match.Groups["key"].Value;
                 string value = match.Groups["value"].Value;
                 // A repeated key makes Add throw an ArgumentException.
-                dic.Add(filter, value);
+                dic.Add(key, value);
 
                 match = match.NextMatch();
             }

@@ -221,14 +221,14 @@ namespace EPiServer.Business.WineStore.HttpModules
 						string latestOrderId = CookieHelper.Get("LatestOrderId");
 						if (latestOrderId != null)
 						{
-							PurchaseOrder[] temp = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
-							if (temp != null)
+							PurchaseOrder[] anonymousOrders = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
+							if (anonymousOrders != null)
 							{
-								foreach (PurchaseOrder t in temp)
+								foreach (PurchaseOrder order in anonymousOrders)
 								{
-									t.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
-									t.CustomerName = currentContact.FullName;
-									t.AcceptChanges();
+									order.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
+									order.CustomerName = currentContact.FullName;
+									order.AcceptChanges();
 								}
 							}
 						}

@@ -315,8 +315,8 @@ namespace EPiServer.Business.WineStore.Initialization
             // hold that option, the option row is copied in from a language-specific load.
             if (dto.ShippingOption.Select(query).Length == 0)
             {
-                ShippingMethodDto dto2 = ShippingManager.GetShippingMethods(configurationValues["LanguageId"], true);
-                ShippingMethodDto.ShippingOptionRow[] rows = (ShippingMethodDto.ShippingOptionRow[])dto2.ShippingOption.Select(query);
+                ShippingMethodDto languageShippingMethods = ShippingManager.GetShippingMethods(configurationValues["LanguageId"], true);
+                ShippingMethodDto.ShippingOptionRow[] rows = (ShippingMethodDto.ShippingOptionRow[])languageShippingMethods.ShippingOption.Select(query);
                 if (rows != null && rows.Length > 0)
                 {
                     ShippingMethodDto.ShippingOptionRow row = dto.ShippingOption.NewShippingOptionRow();
@@ -565,7 +565,7 @@ namespace EPiServer.Business.WineStore.Initialization
         {
             // Column 0 is TemplateId from the lookup query and is cast directly to int.
             var templateId = (int)templateTable.Rows[0][0];
-            var nameDefinition = new DataCommand
+            var updateTemplateCommand = new DataCommand
             {
                 ConnectionString = connectionString,
                 CommandType = CommandType.Text,
@@ -574,15 +574,15 @@ namespace EPiServer.Business.WineStore.Initialization
                 Parameters = new DataParameters()
             };
 
-            nameDefinition.Parameters.Add(new DataParameter("Name", (object)name, DataParameterType.NVarChar, 50));
-            nameDefinition.Parameters.Add(new DataParameter("FriendlyName", (object)friendlyName, DataParameterType.NVarChar, 250));
-            nameDefinition.Parameters.Add(new DataParameter("Path", (object)path, DataParameterType.NVarChar, 2048));
-            nameDefinition.Parameters.Add(new DataParameter("ApplicationId", (object)applicationId, DataParameterType.UniqueIdentifier));
-            nameDefinition.Parameters.Add(new DataParameter("TemplateType", (object)templateType, DataParameterType.NVarChar, 50));
-            nameDefinition.Parameters.Add(new DataParameter("LanguageCode", (object)languageCode, DataParameterType.NVarChar, 50));
-            nameDefinition.Parameters.Add(new DataParameter("TemplateId", (object)templateId, DataParameterType.Int));
+            updateTemplateCommand.Parameters.Add(new DataParameter("Name", (object)name, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("FriendlyName", (object)friendlyName, DataParameterType.NVarChar, 250));
+            updateTemplateCommand.Parameters.Add(new DataParameter("Path", (object)path, DataParameterType.NVarChar, 2048));
+            updateTemplateCommand.Parameters.Add(new DataParameter("ApplicationId", (object)applicationId, DataParameterType.UniqueIdentifier));
+            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateType", (object)templateType, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("LanguageCode", (object)languageCode, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateId", (object)templateId, DataParameterType.Int));
 
-            DataService.ExecuteNonExec(nameDefinition);
+            DataService.ExecuteNonExec(updateTemplateCommand);
         }
 
 
