@@ -485,7 +485,7 @@ namespace EPiServer.Business.WineStore.Initialization
                 ConnectionString = connectionString,
                 CommandType = CommandType.Text,
                 CommandText = "SELECT TemplateId FROM main_Templates WHERE Name = @Name",
-                Parameters = new DataParameters { new DataParameter("Name", (object) name, DataParameterType.NVarChar, 50) }
+                Parameters = new DataParameters { new DataParameter("Name", name, DataParameterType.NVarChar, 50) }
             };
 
             using (var transactionScope = new TransactionScope())
@@ -531,7 +531,7 @@ namespace EPiServer.Business.WineStore.Initialization
                 ConnectionString = connectionString,
                 CommandText = "[ecf_ApplicationByName]",
                 CommandType = CommandType.StoredProcedure,
-                Parameters = new DataParameters { new DataParameter("Name", (object) applicationName, DataParameterType.NVarChar, 200) }
+                Parameters = new DataParameters { new DataParameter("Name", applicationName, DataParameterType.NVarChar, 200) }
             };
 
             var dataTable = DataService.LoadTable(loadApplicationIdCommandDefinition);
@@ -551,12 +551,12 @@ namespace EPiServer.Business.WineStore.Initialization
                 Parameters = new DataParameters()
             };
 
-            insertTemplateCommand.Parameters.Add(new DataParameter("Name", (object)name, DataParameterType.NVarChar, 50));
-            insertTemplateCommand.Parameters.Add(new DataParameter("FriendlyName", (object)friendlyName, DataParameterType.NVarChar, 250));
-            insertTemplateCommand.Parameters.Add(new DataParameter("Path", (object)path, DataParameterType.NVarChar, 2048));
-            insertTemplateCommand.Parameters.Add(new DataParameter("ApplicationId", (object)applicationId, DataParameterType.UniqueIdentifier));
-            insertTemplateCommand.Parameters.Add(new DataParameter("TemplateType", (object)templateType, DataParameterType.NVarChar, 50));
-            insertTemplateCommand.Parameters.Add(new DataParameter("LanguageCode", (object)languageCode, DataParameterType.NVarChar, 50));
+            insertTemplateCommand.Parameters.Add(new DataParameter("Name", name, DataParameterType.NVarChar, 50));
+            insertTemplateCommand.Parameters.Add(new DataParameter("FriendlyName", friendlyName, DataParameterType.NVarChar, 250));
+            insertTemplateCommand.Parameters.Add(new DataParameter("Path", path, DataParameterType.NVarChar, 2048));
+            insertTemplateCommand.Parameters.Add(new DataParameter("ApplicationId", applicationId, DataParameterType.UniqueIdentifier));
+            insertTemplateCommand.Parameters.Add(new DataParameter("TemplateType", templateType, DataParameterType.NVarChar, 50));
+            insertTemplateCommand.Parameters.Add(new DataParameter("LanguageCode", languageCode, DataParameterType.NVarChar, 50));
 
             DataService.ExecuteNonExec(insertTemplateCommand);
         }
@@ -574,13 +574,13 @@ namespace EPiServer.Business.WineStore.Initialization
                 Parameters = new DataParameters()
             };
 
-            updateTemplateCommand.Parameters.Add(new DataParameter("Name", (object)name, DataParameterType.NVarChar, 50));
-            updateTemplateCommand.Parameters.Add(new DataParameter("FriendlyName", (object)friendlyName, DataParameterType.NVarChar, 250));
-            updateTemplateCommand.Parameters.Add(new DataParameter("Path", (object)path, DataParameterType.NVarChar, 2048));
-            updateTemplateCommand.Parameters.Add(new DataParameter("ApplicationId", (object)applicationId, DataParameterType.UniqueIdentifier));
-            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateType", (object)templateType, DataParameterType.NVarChar, 50));
-            updateTemplateCommand.Parameters.Add(new DataParameter("LanguageCode", (object)languageCode, DataParameterType.NVarChar, 50));
-            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateId", (object)templateId, DataParameterType.Int));
+            updateTemplateCommand.Parameters.Add(new DataParameter("Name", name, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("FriendlyName", friendlyName, DataParameterType.NVarChar, 250));
+            updateTemplateCommand.Parameters.Add(new DataParameter("Path", path, DataParameterType.NVarChar, 2048));
+            updateTemplateCommand.Parameters.Add(new DataParameter("ApplicationId", applicationId, DataParameterType.UniqueIdentifier));
+            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateType", templateType, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("LanguageCode", languageCode, DataParameterType.NVarChar, 50));
+            updateTemplateCommand.Parameters.Add(new DataParameter("TemplateId", templateId, DataParameterType.Int));
 
             DataService.ExecuteNonExec(updateTemplateCommand);
         }
