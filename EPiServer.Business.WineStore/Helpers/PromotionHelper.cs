@@ -81,8 +81,7 @@ namespace EPiServer.Business.WineStore.Helpers
             var salePrices = entry.SalePrices.SalePrice.Where(p => (p.SaleType.Equals(SaleType.TypeKey.CustomerPriceGroup.ToString()) || p.SaleType.Equals(SaleType.TypeKey.Customer.ToString())) && (p.SaleCode.Equals(this._customerGroup) || p.SaleCode.Equals(this._currentUser.UserName)) && (p.StartDate < this._dateTimeNow && p.EndDate > this._dateTimeNow) && p.UnitPrice.CurrencyCode.Equals(this._currentCurrencyCode));
             if (salePrices.Count() <= 0) return null;
 
-            var query = salePrices.OrderBy(p => p.UnitPrice.Amount);
-            return query.First();
+            return salePrices.OrderBy(p => p.UnitPrice.Amount).First();
         }
 
         public virtual IEnumerable<string> GetPromotionsName(Entry entry, string languageCode)
