@@ -426,7 +426,7 @@ namespace EPiServer.Business.WineStore.Extensions
         public static string GetShippingAddressName(this Guid addressId)
         {
             // Example: "Shipping_" followed by the GUID in its default hyphenated form.
-            return string.Format(CultureInfo.InvariantCulture, "{0}{1}", "Shipping_", addressId);
+            return string.Format(CultureInfo.InvariantCulture, "{0}{1}", StoreConstants.ShippingAddressPrefix, addressId);
         }
         #endregion
 
