@@ -59,9 +59,9 @@ namespace EPiServer.Business.WineStore.HttpModules
 		{
 			string username;
 			string password;
-			var userNameAndPassWord = InterceptUsernameAndPassword();
-			username = userNameAndPassWord[0];
-			password = userNameAndPassWord[1];
+			var userNameAndPassword = InterceptUsernameAndPassword();
+			username = userNameAndPassword[0];
+			password = userNameAndPassword[1];
 
 			if (!string.IsNullOrEmpty(username) 
 				&& !string.IsNullOrEmpty(password) 
@@ -221,14 +221,14 @@ namespace EPiServer.Business.WineStore.HttpModules
 						string latestOrderId = CookieHelper.Get("LatestOrderId");
 						if (latestOrderId != null)
 						{
-							PurchaseOrder[] temp = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
-							if (temp != null)
+							PurchaseOrder[] anonymousOrders = OrderContext.Current.GetPurchaseOrders(new Guid(pe.AnonymousID));
+							if (anonymousOrders != null)
 							{
-								foreach (PurchaseOrder t in temp)
+								foreach (PurchaseOrder order in anonymousOrders)
 								{
-									t.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
-									t.CustomerName = currentContact.FullName;
-									t.AcceptChanges();
+									order.CustomerId = currentContact.PrimaryKeyId.HasValue ? (Guid)currentContact.PrimaryKeyId.Value : Guid.Empty;
+									order.CustomerName = currentContact.FullName;
+									order.AcceptChanges();
 								}
 							}
 						}
