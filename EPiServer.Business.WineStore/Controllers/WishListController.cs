@@ -29,19 +29,19 @@ namespace EPiServer.Business.WineStore.Controllers
         private static object _lock = new object();
 
         private const int MaxDescriptionLimit = 200;
-        private CartHelper _wishlistCartHelper;
+        private CartHelper _wishListCartHelper;
         private string _languageCode;
 
         public CartHelper WishListCartHelper
         {
             get
             {
-                if (_wishlistCartHelper == null)
+                if (_wishListCartHelper == null)
                 {
                     // Created on first use for the user who is current at that time.
-                    _wishlistCartHelper = new CartHelper(CartHelper.WishListName, SecurityContext.Current.CurrentUserId);
+                    _wishListCartHelper = new CartHelper(CartHelper.WishListName, SecurityContext.Current.CurrentUserId);
                 }
-                return _wishlistCartHelper;
+                return _wishListCartHelper;
             }
         }
 
@@ -70,7 +70,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 }
 
                 var result = new WishListResult {IsSuccess = true};
-                var result1 = new List<WishListItem>();
+                var items = new List<WishListItem>();
                 foreach (LineItem lineItem in WishListCartHelper.LineItems)
                 {
                     if (lineItem == null)
@@ -84,13 +84,13 @@ namespace EPiServer.Business.WineStore.Controllers
                     if (item != null)
                     {
                         item.LineItemId = lineItem.LineItemId;
-                        result1.Add(item);
+                        items.Add(item);
                     }
                 }
 
-                result.Items = result1;
+                result.Items = items;
 
-                if (result1.Count == 0)
+                if (items.Count == 0)
                 {
                     result.Message = LanguageManager.Instance.Translate("/WineStore/MyProfile/WishList/EmptyWishList");
                 }
@@ -120,14 +120,14 @@ namespace EPiServer.Business.WineStore.Controllers
 
         private WishListItem GetWishListItem(LineItem item)
         {
-            Entry e = CatalogContext.Current.GetCatalogEntry(item.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
+            Entry entry = CatalogContext.Current.GetCatalogEntry(item.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
 
-            if (e == null || !e.IsActive)
+            if (entry == null || !entry.IsActive)
             {
                 return null;
             }
 
-            return ToWishListItem(e);
+            return ToWishListItem(entry);
         }
 
         private WishListItem ToWishListItem(Entry entry)
