@@ -70,18 +70,18 @@ namespace EPiServer.Business.WineStore.Controllers
                 return pageList.ToArray();
             }
 
-            var pageDataCollections = dataSource.ToList().GetRange(startingRecord, Math.Min(dataSource.Count - startingRecord, recordsToRetrieve));
-            foreach (var pageData in pageDataCollections)
+            var pages = dataSource.ToList().GetRange(startingRecord, Math.Min(dataSource.Count - startingRecord, recordsToRetrieve));
+            foreach (var pageData in pages)
             {
-                var cmaPageItem = new CmsPageItem();
-                cmaPageItem.ShortDescription = GetPreviewText(pageData);
-                cmaPageItem.Title = pageData.PageName;
-                cmaPageItem.Editor = pageData.ChangedBy;
-                cmaPageItem.LastUpdateDay = pageData.Changed.Day;
-                cmaPageItem.LastUpdateMonth = pageData.Changed.ToString("MMM", CultureInfo.InvariantCulture);
-                cmaPageItem.LastUpdateYear = pageData.Changed.Year;
-                cmaPageItem.PageLink = _getFriendlyPageLink.Invoke(pageData);
-                pageList.Add(cmaPageItem);
+                var cmsPageItem = new CmsPageItem();
+                cmsPageItem.ShortDescription = GetPreviewText(pageData);
+                cmsPageItem.Title = pageData.PageName;
+                cmsPageItem.Editor = pageData.ChangedBy;
+                cmsPageItem.LastUpdateDay = pageData.Changed.Day;
+                cmsPageItem.LastUpdateMonth = pageData.Changed.ToString("MMM", CultureInfo.InvariantCulture);
+                cmsPageItem.LastUpdateYear = pageData.Changed.Year;
+                cmsPageItem.PageLink = _getFriendlyPageLink.Invoke(pageData);
+                pageList.Add(cmsPageItem);
             }
 
             return pageList.ToArray();
@@ -130,24 +130,22 @@ namespace EPiServer.Business.WineStore.Controllers
         protected PageDataCollection GetSearchDataSource(string keyword)
         {
 
-            string result = string.Empty;
+            string searchLocations = string.Empty;
             foreach (var kp in VirtualPathHandler.Instance.VirtualPathProviders)
             {
-                result += ("," + kp.Value.Name);
+                searchLocations += ("," + kp.Value.Name);
             }
         
             var searchProvider = new SearchDataSource();
-            result = result.TrimStart(',');
+            searchLocations = searchLocations.TrimStart(',');
 
-            searchProvider.SearchLocations = result;
+            searchProvider.SearchLocations = searchLocations;
             searchProvider.SearchQuery = Regex.Replace(keyword, @"\s+", " ");
             searchProvider.PageLink = PageReference.StartPage;
             searchProvider.LanguageBranches = ContentLanguage.PreferredCulture.Name;
             searchProvider.SearchQuery = GetFirstTenWords(searchProvider.SearchQuery);
 
-            var result2 = searchProvider.Select(DataSourceSelectArguments.Empty);
-            
-            return result2 as PageDataCollection;
+            return searchProvider.Select(DataSourceSelectArguments.Empty) as PageDataCollection;
         }
 
         private static string GetFirstTenWords(string str)
