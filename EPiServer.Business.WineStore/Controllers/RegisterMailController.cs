@@ -74,14 +74,14 @@ namespace EPiServer.Business.WineStore.Controllers
             _unsubscribeMail = unsubscribeEmail;
         }
 
-        public RegisterMailController(Func<Recipient, RecipientContainer, bool> addRecipient, Func<string, bool> createNewList, Func<string, RecipientContainer> getRecipientContainer, string secureText, Func<string, bool> isValidEmail, Func<string, string, bool> isNotExist)
+        public RegisterMailController(Func<Recipient, RecipientContainer, bool> addRecipient, Func<string, bool> createNewList, Func<string, RecipientContainer> getRecipientContainer, string secureText, Func<string, bool> isValidEmail, Func<string, string, bool> isRegisteredMail)
         {
             _addRecipient = addRecipient;
             _createNewList = createNewList;
             _getRecipientContainer = getRecipientContainer;
             _secureText = secureText;
             _isValidEmail = isValidEmail;
-            _isRegisteredMail = isNotExist;
+            _isRegisteredMail = isRegisteredMail;
         }
 
 
@@ -269,10 +269,10 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             // Lists are created in the "Standard" recipient source. If the source is not an
             // IRecipientStore, the cast throws instead of yielding null.
-            var iRecipientStore = (IRecipientStore)_getRecipientSource(_recipientSource);
-            if (iRecipientStore != null)
+            var recipientStore = (IRecipientStore)_getRecipientSource(_recipientSource);
+            if (recipientStore != null)
             {
-                var recipientContainer = new RecipientContainer(mailListName, iRecipientStore);
+                var recipientContainer = new RecipientContainer(mailListName, recipientStore);
                 return _addRecipientContainer(recipientContainer) != null;
             }
             return false;
