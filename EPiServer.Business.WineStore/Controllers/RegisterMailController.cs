@@ -94,8 +94,7 @@ namespace EPiServer.Business.WineStore.Controllers
             _addRecipientContainer = addRecipientContainer;
             _getRecipientContainer = getRecipientContainer;
             _secureText = "123456";
-            Func<string, bool> isValidEmail = s => { return true; };
-            _isValidEmail = isValidEmail;
+            _isValidEmail = s => { return true; };
             _isRegisteredMail = (a, b)=> false;
         }
 
@@ -106,8 +105,7 @@ namespace EPiServer.Business.WineStore.Controllers
             _getRecipientContainer = getRecipientContainer;
             _dbHandler = dbHandler;
             _secureText = "123456";
-            Func<string,bool> isValidEmail = s => { return true; };
-            _isValidEmail = isValidEmail;
+            _isValidEmail = s => { return true; };
             _isRegisteredMail = (a, b)=> false;
         }
 
@@ -157,9 +155,7 @@ namespace EPiServer.Business.WineStore.Controllers
             if (recipientContainer == null)
                 return false;
             var recipients = _getRecipients.Invoke(recipientContainer);
-            var check =
-                recipients.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase) && !a.IsUnsubscribed);
-            return check.Count() > 0;
+            return recipients.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase) && !a.IsUnsubscribed).Count() > 0;
         }
 
         /// <summary>
@@ -181,8 +177,7 @@ namespace EPiServer.Business.WineStore.Controllers
             using (MD5 md5 = MD5.Create())
             {
                 byte[] encodedBytes = md5.ComputeHash(Encoding.Default.GetBytes(userName));
-                Guid g = new Guid(encodedBytes);
-                return g;
+                return new Guid(encodedBytes);
             }
         }
 
