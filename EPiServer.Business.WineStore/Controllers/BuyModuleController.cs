@@ -40,16 +40,16 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <summary>
         /// Initializes a new instance of the <see cref="BuyModuleController"/> class.
         /// </summary>
-        /// <param name="getCatalogContext">The function that gets entry from databse.</param>
+        /// <param name="getCatalogEntry">The function that gets entry from databse.</param>
         /// <param name="promotionHelper">The method that retrieves promotions of an entry.</param>
         /// <param name="getDiscountPrice">The method that gets discount price of an entry.</param>
         /// <param name="isInCompareList">The function that checks an entry existed in compare list or not.</param>
         /// <param name="cartHelper">The <see cref="CartHelper"/> object.</param>
         /// <param name="productHelper">the <see cref="ProductHelper"/> object</param>
-        public BuyModuleController(Func<string, CatalogEntryResponseGroup, Entry> getCatalogContext,
+        public BuyModuleController(Func<string, CatalogEntryResponseGroup, Entry> getCatalogEntry,
             PromotionHelper promotionHelper, Func<Entry, Price> getDiscountPrice, Func<string, ResultMessage> isInCompareList, CartHelper cartHelper, ProductHelper productHelper)
         {
-            _getCatalogEntry = getCatalogContext;
+            _getCatalogEntry = getCatalogEntry;
             _promotionHelper = promotionHelper;
             _getDiscountPrice = getDiscountPrice;
             _isInCompareList = isInCompareList;

@@ -61,7 +61,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>The membership user related to the facebook account.</returns>
         public virtual MembershipUser Connect(string facebookUserData, string registrationSource)
         {
-            Exception exceptionMessage = null;
+            Exception exception = null;
             MembershipUser membershipUser = null;
             try
             {
@@ -108,32 +108,32 @@ namespace EPiServer.Business.WineStore.Controllers
             }
             catch (ArgumentException ex)
             {
-                exceptionMessage = ex;
+                exception = ex;
             }
             catch (FormatException ex)
             {
 
-                exceptionMessage = ex;
+                exception = ex;
             }
             catch (MembershipCreateUserException ex)
             {
 
-                exceptionMessage = ex;
+                exception = ex;
             }
             catch (ConfigurationErrorsException ex)
             {
 
-                exceptionMessage = ex;
+                exception = ex;
             }
             catch (SmtpException ex)
             {
 
-                exceptionMessage = ex;
+                exception = ex;
             }
 
-            if (exceptionMessage != null)
+            if (exception != null)
             {
-                _logger.Error("Error occurred with user creation / email confirmation", exceptionMessage);
+                _logger.Error("Error occurred with user creation / email confirmation", exception);
             }
             return membershipUser;
         }

@@ -73,16 +73,16 @@ namespace EPiServer.Business.WineStore.Controllers
             // only after the changes are accepted.
             OrderHelper.SwitchPurchaseOrderToEditMode(purchaseOrder, SecurityContext.Current.CurrentUserId);
             
-            var orderShipments = shippingPackages.ToList();
+            var packages = shippingPackages.ToList();
             foreach (OrderForm orderForm in purchaseOrder.OrderForms)
             {
                 // The first package reuses the existing shipment, which holds all items; each
                 // further package gets a new shipment whose items are moved out of the first one.
-                UpdateShipment(orderForm, orderForm.Shipments[0], orderShipments[0]);
+                UpdateShipment(orderForm, orderForm.Shipments[0], packages[0]);
 
-                for (var index = 1; index < orderShipments.Count; index++)
+                for (var index = 1; index < packages.Count; index++)
                 {
-                    UpdateShipment(orderForm, orderForm.Shipments.AddNew(), orderShipments[index]);
+                    UpdateShipment(orderForm, orderForm.Shipments.AddNew(), packages[index]);
                 }
             }
 

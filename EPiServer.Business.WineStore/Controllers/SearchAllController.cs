@@ -30,7 +30,7 @@ namespace EPiServer.Business.WineStore.Controllers
         private int _cmsPagesTotalCount;
         private int _productCount;
         private int _reviewCount;
-        private int _cmspagesCount;
+        private int _cmsPagesCount;
         /// <summary>
         /// Position in the merged sequence, counting records skipped before startingRecord as well
         /// as returned ones.
@@ -119,14 +119,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 }
                 else if (mod == 2)
                 {
-                    var cmspageItem = ProcessCmsPageRecord(keyword, startingRecord);
-                    if (cmspageItem != null)
+                    var cmsPageItem = ProcessCmsPageRecord(keyword, startingRecord);
+                    if (cmsPageItem != null)
                     {
-                        searchAllItems.Add(cmspageItem);
+                        searchAllItems.Add(cmsPageItem);
                     }
                     mod = 0;
                 }
-            } while (!(_recordIdx == (startingRecord + recordsToRetrieve) || (_productCount == _productTotalCount && _reviewCount == _reviewTotalCount && _cmspagesCount == _cmsPagesTotalCount)));
+            } while (!(_recordIdx == (startingRecord + recordsToRetrieve) || (_productCount == _productTotalCount && _reviewCount == _reviewTotalCount && _cmsPagesCount == _cmsPagesTotalCount)));
 
             searchResult.SearchAllItems = searchAllItems;
             return searchResult;
@@ -136,15 +136,15 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             SearchAllResultItem searchAllItem = null;
 
-            if (_cmspagesCount < _cmsPagesTotalCount)
+            if (_cmsPagesCount < _cmsPagesTotalCount)
             {
                 // Records before the window are still counted so the interleaving order stays the
                 // same on every page.
                 if (_recordIdx >= startingRecord)
                 {
-                    searchAllItem = GetCmsPage(keyword, _cmspagesCount);
+                    searchAllItem = GetCmsPage(keyword, _cmsPagesCount);
                 }
-                _cmspagesCount++;
+                _cmsPagesCount++;
                 _recordIdx++;
             }
             return searchAllItem;
@@ -183,11 +183,11 @@ namespace EPiServer.Business.WineStore.Controllers
             return searchAllItem;
         }
 
-        private SearchAllResultItem GetCmsPage(string keyword, int cmspagesCount)
+        private SearchAllResultItem GetCmsPage(string keyword, int cmsPagesCount)
         {
             // Each record is fetched by its own query of one item, so a page of n results issues
             // about n queries.
-            CmsPageSearchResult pages = _pagesController.SearchPagesByKeyword(keyword, cmspagesCount, 1);
+            CmsPageSearchResult pages = _pagesController.SearchPagesByKeyword(keyword, cmsPagesCount, 1);
             if (pages.TotalCount > 0)
             {
                 foreach (CmsPageItem page in pages.Items)
