@@ -106,12 +106,11 @@ namespace EPiServer.Business.WineStore.Controllers
                 OrderByClause = orderBy
             };
 
-            var search = new OrderSearch
+            return new OrderSearch
             {
                 SearchOptions = searchOptions,
                 SearchParameters = searchParams
             };
-            return search;
         }
 
         private IEnumerable<CompanyOrderItem> GetCompanyOrderItems(PurchaseOrder[] companyPurchaseOrders)

@@ -40,8 +40,7 @@ namespace EPiServer.Business.WineStore.Controllers
             // before the failure are kept.
             try
             {
-                var v = MappedPPDB.SplitKey(values);
-                foreach (var s in v)
+                foreach (var s in MappedPPDB.SplitKey(values))
                 {
                     // Empty and duplicate entries are skipped; extra entries past the limit are
                     // dropped, keeping the earliest ones.

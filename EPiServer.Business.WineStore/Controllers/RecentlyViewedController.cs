@@ -44,9 +44,7 @@ namespace EPiServer.Business.WineStore.Controllers
 
             var manager = new HistoryManager(old ?? string.Empty, limit);
 
-            var list = manager.StringList;
-
-            return list;
+            return manager.StringList;
         }
 
         public void AddBrowseHistory(string code)

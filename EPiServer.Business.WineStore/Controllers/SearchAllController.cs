@@ -192,12 +192,10 @@ namespace EPiServer.Business.WineStore.Controllers
             {
                 foreach (CmsPageItem page in pages.Items)
                 {
-                    var item = new SearchAllResultItem
+                    return new SearchAllResultItem
                     {
                         CmsPage = page,
                     };
-
-                    return item;
                 }
             }
             return null;
@@ -210,12 +208,10 @@ namespace EPiServer.Business.WineStore.Controllers
             {
                 foreach (ProductReview review in reviewList.Items)
                 {
-                    var item = new SearchAllResultItem
+                    return new SearchAllResultItem
                     {
                         Review = review,
                     };
-
-                    return item;
                 }
             }
             return null;

@@ -78,12 +78,10 @@ namespace EPiServer.Business.WineStore.Controllers
 
             try
             {
-                var searchResults = _searchFilterHelper.SearchEntries(
+                return _searchFilterHelper.SearchEntries(
                   searchCriteria,
                   new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.CatalogEntryInfo),
                   true, new TimeSpan(0, 10, 0));
-
-                return searchResults;
             }
             catch (SearchException ex)
             {
@@ -132,11 +130,9 @@ namespace EPiServer.Business.WineStore.Controllers
 
           try
           {
-            var searchResults = _searchFilterHelper.SearchEntries(searchCriteria,
+            return _searchFilterHelper.SearchEntries(searchCriteria,
               new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.CatalogEntryInfo),
               true, new TimeSpan(0, 10, 0));
-
-            return searchResults;
           }
           catch (SearchException ex)
           {
