@@ -32,7 +32,7 @@ namespace EPiServer.Business.WineStore.Controllers
                                       ImageLink = StoreHelper.GetThumbnailImageLink(association.Entry),
                                       SalePrice = StoreHelper.GetSalePrice(association.Entry, 1).FormattedPrice,
                                       ShortDescription = System.Convert.ToString(association.Entry.ItemAttributes["Description"], System.Globalization.CultureInfo.CurrentCulture)
-                                          .StripPreviewText(200)
+                                          .StripPreviewText(DescriptionLengthLimit)
                                           .StripHtmlTagsButSkipBRTag()
                                   };
         }

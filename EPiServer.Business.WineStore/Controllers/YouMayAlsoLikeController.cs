@@ -64,7 +64,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 ImageLink = StoreHelper.GetThumbnailImageLink(association.Entry),
                 PercentageRating = RatingHelper.GetPercentageOfRating(association.Entry.ID, 0),
                 RoundedRating = RatingHelper.GetRoundedRating(association.Entry.ID),
-                ShortDescription = Convert.ToString(association.Entry.ItemAttributes["Description"], CultureInfo.CurrentCulture).StripPreviewText(200)
+                ShortDescription = Convert.ToString(association.Entry.ItemAttributes["Description"], CultureInfo.CurrentCulture).StripPreviewText(DescriptionLengthLimit)
             };
         }
 
