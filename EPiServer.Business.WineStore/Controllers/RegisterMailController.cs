@@ -74,14 +74,14 @@ namespace EPiServer.Business.WineStore.Controllers
             _unsubscribeMail = unsubscribeEmail;
         }
 
-        public RegisterMailController(Func<Recipient, RecipientContainer, bool> addRecipient, Func<string, bool> createNewList, Func<string, RecipientContainer> getRecipientContainer, string secureText, Func<string, bool> isValidEmail, Func<string, string, bool> isNotExist)
+        public RegisterMailController(Func<Recipient, RecipientContainer, bool> addRecipient, Func<string, bool> createNewList, Func<string, RecipientContainer> getRecipientContainer, string secureText, Func<string, bool> isValidEmail, Func<string, string, bool> isRegisteredMail)
         {
             _addRecipient = addRecipient;
             _createNewList = createNewList;
             _getRecipientContainer = getRecipientContainer;
             _secureText = secureText;
             _isValidEmail = isValidEmail;
-            _isRegisteredMail = isNotExist;
+            _isRegisteredMail = isRegisteredMail;
         }
 
 
@@ -94,8 +94,7 @@ namespace EPiServer.Business.WineStore.Controllers
             _addRecipientContainer = addRecipientContainer;
             _getRecipientContainer = getRecipientContainer;
             _secureText = "123456";
-            Func<string, bool> isValidEmail = s => { return true; };
-            _isValidEmail = isValidEmail;
+            _isValidEmail = s => { return true; };
             _isRegisteredMail = (a, b)=> false;
         }
 
@@ -106,8 +105,7 @@ namespace EPiServer.Business.WineStore.Controllers
             _getRecipientContainer = getRecipientContainer;
             _dbHandler = dbHandler;
             _secureText = "123456";
-            Func<string,bool> isValidEmail = s => { return true; };
-            _isValidEmail = isValidEmail;
+            _isValidEmail = s => { return true; };
             _isRegisteredMail = (a, b)=> false;
         }
 
@@ -157,9 +155,7 @@ namespace EPiServer.Business.WineStore.Controllers
             if (recipientContainer == null)
                 return false;
             var recipients = _getRecipients.Invoke(recipientContainer);
-            var check =
-                recipients.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase) && !a.IsUnsubscribed);
-            return check.Count() > 0;
+            return recipients.Where(a => a.Email.Equals(email, StringComparison.OrdinalIgnoreCase) && !a.IsUnsubscribed).Count() > 0;
         }
 
         /// <summary>
@@ -181,8 +177,7 @@ namespace EPiServer.Business.WineStore.Controllers
             using (MD5 md5 = MD5.Create())
             {
                 byte[] encodedBytes = md5.ComputeHash(Encoding.Default.GetBytes(userName));
-                Guid g = new Guid(encodedBytes);
-                return g;
+                return new Guid(encodedBytes);
             }
         }
 
@@ -269,10 +264,10 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             // Lists are created in the "Standard" recipient source. If the source is not an
             // IRecipientStore, the cast throws instead of yielding null.
-            var iRecipientStore = (IRecipientStore)_getRecipientSource(_recipientSource);
-            if (iRecipientStore != null)
+            var recipientStore = (IRecipientStore)_getRecipientSource(_recipientSource);
+            if (recipientStore != null)
             {
-                var recipientContainer = new RecipientContainer(mailListName, iRecipientStore);
+                var recipientContainer = new RecipientContainer(mailListName, recipientStore);
                 return _addRecipientContainer(recipientContainer) != null;
             }
             return false;
