@@ -50,7 +50,7 @@ namespace EPiServer.Business.WineStore.Controllers
         private ILanguageManager _languageManager;
         private PromotionHelper _promotionHelper;
 
-        private static bool IsAuthenticate
+        private static bool IsAuthenticated
         {
             get
             {
@@ -218,7 +218,7 @@ namespace EPiServer.Business.WineStore.Controllers
 
             if (!useAsDeliveryAddress)
             {
-                if (!IsAuthenticate)
+                if (!IsAuthenticated)
                 {
                     if (billingAddress == null)
                     {
@@ -993,9 +993,9 @@ namespace EPiServer.Business.WineStore.Controllers
             // Single-shipment checkout names its address "Shipping Address"; multiple shipment
             // names them with a "Shipping_" prefix. Either kind counts as a shipping address.
             int shippingAddressCount = addresses.Count(i => i.Name.StartsWith("Shipping_", StringComparison.OrdinalIgnoreCase) || i.Name.Equals(_shippingAddressKey, StringComparison.OrdinalIgnoreCase));
-            int billingAdressCount = addresses.Count(i => i.Name.Equals(_billingAddressKey, StringComparison.OrdinalIgnoreCase));
+            int billingAddressCount = addresses.Count(i => i.Name.Equals(_billingAddressKey, StringComparison.OrdinalIgnoreCase));
 
-            if (shippingAddressCount == 0 || billingAdressCount == 0)
+            if (shippingAddressCount == 0 || billingAddressCount == 0)
             {
                 result.Message = _languageManager.Translate("/WineStore/Checkout/PaymentStep/Errors/NoAddressFound");
                 return result;
@@ -1175,10 +1175,10 @@ namespace EPiServer.Business.WineStore.Controllers
                     _cartHelper.Cart.Delete();
                     _cartHelper.Cart.AcceptChanges();
 
-                    string cargoCookieId = SecurityContext.Current.GetCurrentUserComplexKey(MarketingContext.ContextConstants.Coupons);
-                    if (!string.IsNullOrEmpty(cargoCookieId))
+                    string couponCookieName = SecurityContext.Current.GetCurrentUserComplexKey(MarketingContext.ContextConstants.Coupons);
+                    if (!string.IsNullOrEmpty(couponCookieName))
                     {
-                        CookieHelper.Remove(cargoCookieId);
+                        CookieHelper.Remove(couponCookieName);
                     }
 
                     // Post-processing gets the first form of the purchase order, not the cart
@@ -1285,15 +1285,15 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <summary>
         /// Adds the note to purchase order.
         /// </summary>
-        /// <param name="noteDetaisPatternName">Name of the note detais pattern.</param>
+        /// <param name="noteDetailsPatternName">Name of the note details pattern.</param>
         /// <param name="purchaseOrder">The purchase order.</param>
-        /// <param name="parmeters">The parmeters.</param>
-        private static void AddNoteToPurchaseOrder(string noteDetaisPatternName, PurchaseOrder purchaseOrder, params string[] parmeters)
+        /// <param name="parameters">The parameters.</param>
+        private static void AddNoteToPurchaseOrder(string noteDetailsPatternName, PurchaseOrder purchaseOrder, params string[] parameters)
         {
             StoreResourceManager rm = new StoreResourceManager();
-            string noteDetailsPattern = rm.GetString(noteDetaisPatternName);
+            string noteDetailsPattern = rm.GetString(noteDetailsPatternName);
             // The pattern gets the user name as {0} and the source label as {1}.
-            string noteDetails = string.Format(CultureInfo.InvariantCulture, noteDetailsPattern, parmeters);
+            string noteDetails = string.Format(CultureInfo.InvariantCulture, noteDetailsPattern, parameters);
             OrderNotesManager.AddNoteToPurchaseOrder(purchaseOrder, noteDetails, OrderNoteTypes.System, SecurityContext.Current.CurrentUserId);
         }
 
