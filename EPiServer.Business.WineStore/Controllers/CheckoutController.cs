@@ -41,8 +41,8 @@ namespace EPiServer.Business.WineStore.Controllers
     /// </summary>
     public class CheckoutController
     {
-        private const string _sessionShippingAddressKey = "CheckoutWizard-ShippingAddressId";
-        private const string _sessionBillingAddressKey = "CheckoutWizard-BillingAddressId";
+        private const string _shippingAddressCookieKey = "CheckoutWizard-ShippingAddressId";
+        private const string _billingAddressCookieKey = "CheckoutWizard-BillingAddressId";
         private const string _billingAddressKey = "Billing Address";
         private const string _shippingAddressKey = "Shipping Address";
         private CartHelper _cartHelper;
@@ -583,10 +583,10 @@ namespace EPiServer.Business.WineStore.Controllers
             // another, so the cookie's stored name finds the address on later calls.
             address.Name = isBillingAddress ? _billingAddressKey : _shippingAddressKey;
 
-            object addressIdInSession = isBillingAddress ? CookieHelper.Get(_sessionBillingAddressKey) : CookieHelper.Get(_sessionShippingAddressKey);
+            object addressNameInCookie = isBillingAddress ? CookieHelper.Get(_billingAddressCookieKey) : CookieHelper.Get(_shippingAddressCookieKey);
             // Without the cookie, or when its name matches no cart address, the address is added
             // as new and the cookie is set to its name.
-            OrderAddress existingAddress = addressIdInSession != null ? _cartHelper.FindAddressByName(addressIdInSession.ToString()) : null;
+            OrderAddress existingAddress = addressNameInCookie != null ? _cartHelper.FindAddressByName(addressNameInCookie.ToString()) : null;
 
             if (existingAddress == null)
             {
@@ -594,11 +594,11 @@ namespace EPiServer.Business.WineStore.Controllers
 
                 if (isBillingAddress)
                 {
-                    CookieHelper.Set(_sessionBillingAddressKey, address.Name);
+                    CookieHelper.Set(_billingAddressCookieKey, address.Name);
                 }
                 else
                 {
-                    CookieHelper.Set(_sessionShippingAddressKey, address.Name);
+                    CookieHelper.Set(_shippingAddressCookieKey, address.Name);
                 }
 
                 return address;
@@ -1277,9 +1277,9 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>billing address</returns>
         private OrderAddress GetBillingAddress()
         {
-            object addressIdInSession = CookieHelper.Get(_sessionBillingAddressKey);
+            object addressNameInCookie = CookieHelper.Get(_billingAddressCookieKey);
 
-            return _cartHelper.FindAddressByName((string)addressIdInSession);
+            return _cartHelper.FindAddressByName((string)addressNameInCookie);
         }
 
         /// <summary>
