@@ -583,10 +583,10 @@ namespace EPiServer.Business.WineStore.Controllers
             // another, so the cookie's stored name finds the address on later calls.
             address.Name = isBillingAddress ? _billingAddressKey : _shippingAddressKey;
 
-            object addressNameInCookie = isBillingAddress ? CookieHelper.Get(_billingAddressCookieKey) : CookieHelper.Get(_shippingAddressCookieKey);
+            string addressNameInCookie = isBillingAddress ? CookieHelper.Get(_billingAddressCookieKey) : CookieHelper.Get(_shippingAddressCookieKey);
             // Without the cookie, or when its name matches no cart address, the address is added
             // as new and the cookie is set to its name.
-            OrderAddress existingAddress = addressNameInCookie != null ? _cartHelper.FindAddressByName(addressNameInCookie.ToString()) : null;
+            OrderAddress existingAddress = addressNameInCookie != null ? _cartHelper.FindAddressByName(addressNameInCookie) : null;
 
             if (existingAddress == null)
             {
@@ -1277,9 +1277,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>billing address</returns>
         private OrderAddress GetBillingAddress()
         {
-            object addressNameInCookie = CookieHelper.Get(_billingAddressCookieKey);
-
-            return _cartHelper.FindAddressByName((string)addressNameInCookie);
+            return _cartHelper.FindAddressByName(CookieHelper.Get(_billingAddressCookieKey));
         }
 
         /// <summary>
