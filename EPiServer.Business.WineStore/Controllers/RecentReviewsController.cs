@@ -244,11 +244,11 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <summary>
         /// Return RecentReview instance
         /// </summary>
-        private RecentReview GetReviewData(Comment dataObject, Guid pageId, CatalogEntryDto entryDto)
+        private RecentReview GetReviewData(Comment comment, Guid pageId, CatalogEntryDto entryDto)
         {
             // Must be built from the comment first; the remaining fields are derived from the new
             // RecentReview.
-            RecentReview item = new RecentReview(dataObject);
+            RecentReview item = new RecentReview(comment);
             item.IsPending = IsPending(item);
             item.IsExpertReview = _roleHelper.IsCommerceExpert(item.AuthorName);
             // The rating is scaled by ten, rounded by GetRound05AverageRated, then printed with at
@@ -275,11 +275,11 @@ namespace EPiServer.Business.WineStore.Controllers
             bool expertFlag;
 
             // Items arrive newest first, so the kept reviews are the most recent of each kind.
-            foreach (Comment dataObject in commentList.Items)
+            foreach (Comment comment in commentList.Items)
             {
                 // Expert status is looked up per comment; GetReviewData looks it up again for each
                 // kept review.
-                expertFlag = _roleHelper.IsCommerceExpert(dataObject.AuthorName);
+                expertFlag = _roleHelper.IsCommerceExpert(comment.AuthorName);
 
                 // Once the expert quota is met, further expert reviews are skipped, but the loop
                 // carries on looking for user reviews.
@@ -287,14 +287,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 {
                     if (expertFlag == true)
                     {
-                        expertComments.Add(GetReviewData(dataObject, pageId, entryDto));
+                        expertComments.Add(GetReviewData(comment, pageId, entryDto));
                     }
                 }
                 if (isViewAllMode || userComments.Count() < UserCommentsLimit)
                 {
                     if (expertFlag == false)
                     {
-                        userComments.Add(GetReviewData(dataObject, pageId, entryDto));
+                        userComments.Add(GetReviewData(comment, pageId, entryDto));
                     }
                 }
                 // Stops early only when both quotas are full; if one kind runs short, every
