@@ -217,8 +217,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>guid object</returns>
         protected virtual Guid GetGuid(string productCode)
         {
-            ProductHelper helper = new ProductHelper();
-            return helper.GetProductGuid(productCode);
+            return new ProductHelper().GetProductGuid(productCode);
         }
 
         /// <summary>
@@ -339,9 +338,8 @@ namespace EPiServer.Business.WineStore.Controllers
             // Reviews are matched by the current user's email, so a changed email address hides
             // earlier reviews.
             CommentQuery commentQuery = ReviewHelper.CreateCommentQuery(_roleHelper.CurrentUser.EMail);
-            CommentCollection collection = new CommentCollection();
             // Without view-all mode only the first page of ReviewsPageSize items is fetched.
-            collection = !viewAllMode ? _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize) : _commentHandler.GetQueryResult(commentQuery);
+            CommentCollection collection = !viewAllMode ? _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize) : _commentHandler.GetQueryResult(commentQuery);
             reviewResult.Items = ToReviewList(collection, languageCode).ToArray();
             reviewResult.IsSuccess = true;
 
@@ -402,8 +400,7 @@ namespace EPiServer.Business.WineStore.Controllers
             // The cached result for this query is dropped first so newly posted or removed
             // colleague reviews show at once.
             QueryHandler.Instance.RemoveQueryResultCache(commentQuery);
-            CommentCollection commentCollection = new CommentCollection();
-            commentCollection = isViewAllMode ? _commentHandler.GetQueryResult(commentQuery) : _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize);
+            CommentCollection commentCollection = isViewAllMode ? _commentHandler.GetQueryResult(commentQuery) : _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize);
             reviewResult.Items = ToReviewList(commentCollection, languageCode).ToArray();
             reviewResult.IsSuccess = true;
             return reviewResult;
@@ -623,8 +620,7 @@ namespace EPiServer.Business.WineStore.Controllers
             }
 
             //Initiate the query for get a list of comments
-            CommentQuery comQuery = null;
-            comQuery = new CommentQuery();
+            CommentQuery comQuery = new CommentQuery();
             comQuery.Created = new DateTimeCriterion();
             // Sorts by creation time, newest first; the criterion is created only so it can be
             // sorted on.
@@ -669,9 +665,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             EntityReference reference = comment.CommentedEntity;
             // The commented entity's unique id and numeric id identify the product entity.
-            ProductEntity productEntity = ProductEntityHandler.GetProductEntity(reference.GetEntity().UniqueID, (int)reference.ID);
-
-            return productEntity;
+            return ProductEntityHandler.GetProductEntity(reference.GetEntity().UniqueID, reference.ID);
         }
         public virtual RecentReviewsResult PostComment(string entityId, Guid pageId, string header, string body)
         {
