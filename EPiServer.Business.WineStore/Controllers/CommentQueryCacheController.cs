@@ -39,7 +39,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         private static Dictionary<string, CommentQuery> _regionQueries = new Dictionary<string, CommentQuery>();
 
-        private static object _obj = new object();
+        private static object _syncLock = new object();
         
         private bool _eventsInitialized;
 
@@ -97,7 +97,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         public void AddEventHandlers()
         {
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_eventsInitialized)
                 {
@@ -115,7 +115,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         public void RemoveEventHandlers()
         {
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (!_eventsInitialized)
                 {
@@ -189,7 +189,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 throw new ArgumentNullException("query", "Query cannot be null");
             }
 
-            lock (_obj)
+            lock (_syncLock)
             {
                 //If Region is enabled, store it to Region Queries
                 if (null != query.Tags)
@@ -229,7 +229,7 @@ namespace EPiServer.Business.WineStore.Controllers
             {
                 key = Admin;
             }
-            lock (_obj)
+            lock (_syncLock)
             {
                 //If Region is enabled, store it to Region Queries
                 if (null != query.Tags)
@@ -278,7 +278,7 @@ namespace EPiServer.Business.WineStore.Controllers
         public virtual void RemoveApprovedQuery(string catalogNodeId)
         {
             
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_queries.ContainsKey(Approved))
                 {
@@ -304,7 +304,7 @@ namespace EPiServer.Business.WineStore.Controllers
         public virtual void RemovePendingQuery(string userEmail, string catalogNodeId)
         {
             
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_queries.ContainsKey(userEmail))
                 {
