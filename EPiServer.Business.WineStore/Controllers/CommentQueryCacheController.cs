@@ -260,14 +260,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var tag = comment.EntityTags[0] as EntityTag;
-            if (tag == null)
+            var entityTag = comment.EntityTags[0] as EntityTag;
+            if (entityTag == null)
             {
                 return;
             }
 
-            var entityTag = tag.Tag;
-            RemoveApprovedQuery(ExtractCatalogNodeId(entityTag.Name));
+            var tag = entityTag.Tag;
+            RemoveApprovedQuery(ExtractCatalogNodeId(tag.Name));
         }
 
         /// <summary>
@@ -347,14 +347,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var tag = comment.EntityTags[0] as EntityTag;
-            if (tag == null)
+            var entityTag = comment.EntityTags[0] as EntityTag;
+            if (entityTag == null)
             {
                 return;
             }
 
-            var entityTag = tag.Tag;
-            RemovePendingQuery(tag.Tagger.Email, ExtractCatalogNodeId(entityTag.Name));
+            var tag = entityTag.Tag;
+            RemovePendingQuery(entityTag.Tagger.Email, ExtractCatalogNodeId(tag.Name));
         }
 
         private static string ExtractCatalogNodeId(string catalogNodeTag)
