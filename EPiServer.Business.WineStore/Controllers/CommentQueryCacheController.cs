@@ -260,7 +260,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var entityTag = comment.EntityTags[0] as EntityTag;
+            var entityTag = comment.EntityTags[0];
             if (entityTag == null)
             {
                 return;
@@ -347,7 +347,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var entityTag = comment.EntityTags[0] as EntityTag;
+            var entityTag = comment.EntityTags[0];
             if (entityTag == null)
             {
                 return;
