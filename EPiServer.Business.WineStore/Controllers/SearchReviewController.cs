@@ -109,7 +109,7 @@ namespace EPiServer.Business.WineStore.Controllers
 
                 if (comments != null && totalItems > 0)
                 {
-                    List<ProductReview> convertedCommets =
+                    List<ProductReview> convertedComments =
                         comments.Select(
                             item =>
                             new ProductReview(_toSerializable(item))
@@ -118,9 +118,9 @@ namespace EPiServer.Business.WineStore.Controllers
                             }).ToList();
 
                     // Bodies are shortened to 150 characters for the result list.
-                    convertedCommets.ForEach(c => c.Body = c.Body.ToShorten(CommentLengthLimit, false));
+                    convertedComments.ForEach(c => c.Body = c.Body.ToShorten(CommentLengthLimit, false));
 
-                    searchResult.Items = convertedCommets;
+                    searchResult.Items = convertedComments;
                 }
             }
 
@@ -157,7 +157,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             try
             {
-                var bodyCriterion = new CommentQuery
+                var bodyQuery = new CommentQuery
                 {
                     Body = new StringCriterion
                     {
@@ -173,8 +173,8 @@ namespace EPiServer.Business.WineStore.Controllers
                 };
 
                 // The cached result is cleared first so newly approved or edited comments show up.
-                _queryHandler.RemoveQueryResultCache(bodyCriterion);
-                return _commentHandler.GetQueryResult(bodyCriterion);
+                _queryHandler.RemoveQueryResultCache(bodyQuery);
+                return _commentHandler.GetQueryResult(bodyQuery);
             }
             catch (ApplicationException ex)
             {
@@ -192,7 +192,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             try
             {
-                var headerCriterion = new CommentQuery
+                var headerQuery = new CommentQuery
                 {
                     Header = new StringCriterion
                     {
@@ -207,8 +207,8 @@ namespace EPiServer.Business.WineStore.Controllers
                     }
                 };
 
-                _queryHandler.RemoveQueryResultCache(headerCriterion);
-                return _commentHandler.GetQueryResult(headerCriterion);
+                _queryHandler.RemoveQueryResultCache(headerQuery);
+                return _commentHandler.GetQueryResult(headerQuery);
             }
             catch (ApplicationException ex)
             {
@@ -226,7 +226,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             try
             {
-                var authorCriterion = new CommentQuery
+                var authorQuery = new CommentQuery
                 {
                     Author = new AuthorCriterion
                     {
@@ -244,8 +244,8 @@ namespace EPiServer.Business.WineStore.Controllers
                     }
                 };
 
-                _queryHandler.RemoveQueryResultCache(authorCriterion);
-                return _commentHandler.GetQueryResult(authorCriterion);
+                _queryHandler.RemoveQueryResultCache(authorQuery);
+                return _commentHandler.GetQueryResult(authorQuery);
             }
             catch (ApplicationException ex)
             {
