@@ -69,29 +69,28 @@ namespace EPiServer.Business.WineStore.Controllers
 
         /// <summary>
         /// Sums sales tax for the shipment's line items at the shipping address, each on its share of
-        /// the line's ExtendedPrice for the quantity in this shipment. Despite the variable name, the
-        /// result is tax, not a discount. Example: ExtendedPrice 50 for 2, 1 of them in this shipment,
-        /// with a 25% sales tax adds 6.25.
+        /// the line's ExtendedPrice for the quantity in this shipment. Example: ExtendedPrice 50 for 2,
+        /// 1 of them in this shipment, with a 25% sales tax adds 6.25.
         /// </summary>
         public decimal CalculateTaxes(Shipment shipment)
         {
             var lineItems = Shipment.GetShipmentLineItems(shipment);
-            decimal couponDiscount = 0;
+            decimal taxTotal = 0;
             foreach (LineItem item in lineItems)
             {
                 var shippingAddress = GetShippingAddress(shipment);
                 // With no address, or an entry missing from the catalog, the running total so far
                 // is returned and the remaining items are skipped.
                 if (shippingAddress == null)
-                    return couponDiscount;
+                    return taxTotal;
                 //Retrieve tax rate
-                CatalogEntryDto catalog = CatalogContext.Current.GetCatalogEntryDto(item.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
-                if (catalog.CatalogEntry.Count <= 0)
-                    return couponDiscount;
+                CatalogEntryDto entryDto = CatalogContext.Current.GetCatalogEntryDto(item.CatalogEntryId, new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Variations));
+                if (entryDto.CatalogEntry.Count <= 0)
+                    return taxTotal;
 
                 // Only the first variation's tax category is used; entries without variations add
                 // no tax.
-                CatalogEntryDto.VariationRow[] variations = catalog.CatalogEntry[0].GetVariationRows();
+                CatalogEntryDto.VariationRow[] variations = entryDto.CatalogEntry[0].GetVariationRows();
                 if (variations.Length > 0)
                 {
                     string taxCategory = CatalogTaxManager.GetTaxCategoryNameById(variations[0].TaxCategoryId);
@@ -109,11 +108,11 @@ namespace EPiServer.Business.WineStore.Controllers
                     {
                         // Tax types other than SalesTax are ignored here.
                         if (tax.TaxType == TaxType.SalesTax)
-                            couponDiscount += item.ExtendedPrice * Shipment.GetLineItemQuantity(shipment, item.Id) / item.Quantity * ((decimal)tax.Percentage / 100);
+                            taxTotal += item.ExtendedPrice * Shipment.GetLineItemQuantity(shipment, item.Id) / item.Quantity * ((decimal)tax.Percentage / 100);
                     }
                 }
             }
-            return couponDiscount;
+            return taxTotal;
         }
 
         /// <summary>
