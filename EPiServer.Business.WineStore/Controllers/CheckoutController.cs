@@ -41,8 +41,8 @@ namespace EPiServer.Business.WineStore.Controllers
     /// </summary>
     public class CheckoutController
     {
-        private const string _sessionShippingAddressKey = "CheckoutWizard-ShippingAddressId";
-        private const string _sessionBillingAddressKey = "CheckoutWizard-BillingAddressId";
+        private const string _shippingAddressCookieKey = "CheckoutWizard-ShippingAddressId";
+        private const string _billingAddressCookieKey = "CheckoutWizard-BillingAddressId";
         private const string _billingAddressKey = "Billing Address";
         private const string _shippingAddressKey = "Shipping Address";
         private CartHelper _cartHelper;
@@ -50,7 +50,7 @@ namespace EPiServer.Business.WineStore.Controllers
         private ILanguageManager _languageManager;
         private PromotionHelper _promotionHelper;
 
-        private static bool IsAuthenticate
+        private static bool IsAuthenticated
         {
             get
             {
@@ -218,7 +218,7 @@ namespace EPiServer.Business.WineStore.Controllers
 
             if (!useAsDeliveryAddress)
             {
-                if (!IsAuthenticate)
+                if (!IsAuthenticated)
                 {
                     if (billingAddress == null)
                     {
@@ -583,10 +583,10 @@ namespace EPiServer.Business.WineStore.Controllers
             // another, so the cookie's stored name finds the address on later calls.
             address.Name = isBillingAddress ? _billingAddressKey : _shippingAddressKey;
 
-            object addressIdInSession = isBillingAddress ? CookieHelper.Get(_sessionBillingAddressKey) : CookieHelper.Get(_sessionShippingAddressKey);
+            string addressNameInCookie = isBillingAddress ? CookieHelper.Get(_billingAddressCookieKey) : CookieHelper.Get(_shippingAddressCookieKey);
             // Without the cookie, or when its name matches no cart address, the address is added
             // as new and the cookie is set to its name.
-            OrderAddress existingAddress = addressIdInSession != null ? _cartHelper.FindAddressByName(addressIdInSession.ToString()) : null;
+            OrderAddress existingAddress = addressNameInCookie != null ? _cartHelper.FindAddressByName(addressNameInCookie) : null;
 
             if (existingAddress == null)
             {
@@ -594,11 +594,11 @@ namespace EPiServer.Business.WineStore.Controllers
 
                 if (isBillingAddress)
                 {
-                    CookieHelper.Set(_sessionBillingAddressKey, address.Name);
+                    CookieHelper.Set(_billingAddressCookieKey, address.Name);
                 }
                 else
                 {
-                    CookieHelper.Set(_sessionShippingAddressKey, address.Name);
+                    CookieHelper.Set(_shippingAddressCookieKey, address.Name);
                 }
 
                 return address;
@@ -993,9 +993,9 @@ namespace EPiServer.Business.WineStore.Controllers
             // Single-shipment checkout names its address "Shipping Address"; multiple shipment
             // names them with a "Shipping_" prefix. Either kind counts as a shipping address.
             int shippingAddressCount = addresses.Count(i => i.Name.StartsWith("Shipping_", StringComparison.OrdinalIgnoreCase) || i.Name.Equals(_shippingAddressKey, StringComparison.OrdinalIgnoreCase));
-            int billingAdressCount = addresses.Count(i => i.Name.Equals(_billingAddressKey, StringComparison.OrdinalIgnoreCase));
+            int billingAddressCount = addresses.Count(i => i.Name.Equals(_billingAddressKey, StringComparison.OrdinalIgnoreCase));
 
-            if (shippingAddressCount == 0 || billingAdressCount == 0)
+            if (shippingAddressCount == 0 || billingAddressCount == 0)
             {
                 result.Message = _languageManager.Translate("/WineStore/Checkout/PaymentStep/Errors/NoAddressFound");
                 return result;
@@ -1175,10 +1175,10 @@ namespace EPiServer.Business.WineStore.Controllers
                     _cartHelper.Cart.Delete();
                     _cartHelper.Cart.AcceptChanges();
 
-                    string cargoCookieId = SecurityContext.Current.GetCurrentUserComplexKey(MarketingContext.ContextConstants.Coupons);
-                    if (!string.IsNullOrEmpty(cargoCookieId))
+                    string couponCookieName = SecurityContext.Current.GetCurrentUserComplexKey(MarketingContext.ContextConstants.Coupons);
+                    if (!string.IsNullOrEmpty(couponCookieName))
                     {
-                        CookieHelper.Remove(cargoCookieId);
+                        CookieHelper.Remove(couponCookieName);
                     }
 
                     // Post-processing gets the first form of the purchase order, not the cart
@@ -1277,23 +1277,21 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>billing address</returns>
         private OrderAddress GetBillingAddress()
         {
-            object addressIdInSession = CookieHelper.Get(_sessionBillingAddressKey);
-
-            return _cartHelper.FindAddressByName((string)addressIdInSession);
+            return _cartHelper.FindAddressByName(CookieHelper.Get(_billingAddressCookieKey));
         }
 
         /// <summary>
         /// Adds the note to purchase order.
         /// </summary>
-        /// <param name="noteDetaisPatternName">Name of the note detais pattern.</param>
+        /// <param name="noteDetailsPatternName">Name of the note details pattern.</param>
         /// <param name="purchaseOrder">The purchase order.</param>
-        /// <param name="parmeters">The parmeters.</param>
-        private static void AddNoteToPurchaseOrder(string noteDetaisPatternName, PurchaseOrder purchaseOrder, params string[] parmeters)
+        /// <param name="parameters">The parameters.</param>
+        private static void AddNoteToPurchaseOrder(string noteDetailsPatternName, PurchaseOrder purchaseOrder, params string[] parameters)
         {
             StoreResourceManager rm = new StoreResourceManager();
-            string noteDetailsPattern = rm.GetString(noteDetaisPatternName);
+            string noteDetailsPattern = rm.GetString(noteDetailsPatternName);
             // The pattern gets the user name as {0} and the source label as {1}.
-            string noteDetails = string.Format(CultureInfo.InvariantCulture, noteDetailsPattern, parmeters);
+            string noteDetails = string.Format(CultureInfo.InvariantCulture, noteDetailsPattern, parameters);
             OrderNotesManager.AddNoteToPurchaseOrder(purchaseOrder, noteDetails, OrderNoteTypes.System, SecurityContext.Current.CurrentUserId);
         }
 

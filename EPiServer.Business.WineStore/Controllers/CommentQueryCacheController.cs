@@ -39,7 +39,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         private static Dictionary<string, CommentQuery> _regionQueries = new Dictionary<string, CommentQuery>();
 
-        private static object _obj = new object();
+        private static object _syncLock = new object();
         
         private bool _eventsInitialized;
 
@@ -97,7 +97,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         public void AddEventHandlers()
         {
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_eventsInitialized)
                 {
@@ -115,7 +115,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// </summary>
         public void RemoveEventHandlers()
         {
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (!_eventsInitialized)
                 {
@@ -189,7 +189,7 @@ namespace EPiServer.Business.WineStore.Controllers
                 throw new ArgumentNullException("query", "Query cannot be null");
             }
 
-            lock (_obj)
+            lock (_syncLock)
             {
                 //If Region is enabled, store it to Region Queries
                 if (null != query.Tags)
@@ -229,7 +229,7 @@ namespace EPiServer.Business.WineStore.Controllers
             {
                 key = Admin;
             }
-            lock (_obj)
+            lock (_syncLock)
             {
                 //If Region is enabled, store it to Region Queries
                 if (null != query.Tags)
@@ -260,14 +260,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var tag = comment.EntityTags[0] as EntityTag;
-            if (tag == null)
+            var entityTag = comment.EntityTags[0];
+            if (entityTag == null)
             {
                 return;
             }
 
-            var entityTag = tag.Tag;
-            RemoveApprovedQuery(ExtractCatalogNodeId(entityTag.Name));
+            var tag = entityTag.Tag;
+            RemoveApprovedQuery(ExtractCatalogNodeId(tag.Name));
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace EPiServer.Business.WineStore.Controllers
         public virtual void RemoveApprovedQuery(string catalogNodeId)
         {
             
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_queries.ContainsKey(Approved))
                 {
@@ -304,7 +304,7 @@ namespace EPiServer.Business.WineStore.Controllers
         public virtual void RemovePendingQuery(string userEmail, string catalogNodeId)
         {
             
-            lock (_obj)
+            lock (_syncLock)
             {
                 if (_queries.ContainsKey(userEmail))
                 {
@@ -347,14 +347,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 return;
             }
 
-            var tag = comment.EntityTags[0] as EntityTag;
-            if (tag == null)
+            var entityTag = comment.EntityTags[0];
+            if (entityTag == null)
             {
                 return;
             }
 
-            var entityTag = tag.Tag;
-            RemovePendingQuery(tag.Tagger.Email, ExtractCatalogNodeId(entityTag.Name));
+            var tag = entityTag.Tag;
+            RemovePendingQuery(entityTag.Tagger.Email, ExtractCatalogNodeId(tag.Name));
         }
 
         private static string ExtractCatalogNodeId(string catalogNodeTag)

@@ -217,8 +217,7 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <returns>guid object</returns>
         protected virtual Guid GetGuid(string productCode)
         {
-            ProductHelper helper = new ProductHelper();
-            return helper.GetProductGuid(productCode);
+            return new ProductHelper().GetProductGuid(productCode);
         }
 
         /// <summary>
@@ -244,11 +243,11 @@ namespace EPiServer.Business.WineStore.Controllers
         /// <summary>
         /// Return RecentReview instance
         /// </summary>
-        private RecentReview GetReviewData(Comment dataObject, Guid pageId, CatalogEntryDto entryDto)
+        private RecentReview GetReviewData(Comment comment, Guid pageId, CatalogEntryDto entryDto)
         {
             // Must be built from the comment first; the remaining fields are derived from the new
             // RecentReview.
-            RecentReview item = new RecentReview(dataObject);
+            RecentReview item = new RecentReview(comment);
             item.IsPending = IsPending(item);
             item.IsExpertReview = _roleHelper.IsCommerceExpert(item.AuthorName);
             // The rating is scaled by ten, rounded by GetRound05AverageRated, then printed with at
@@ -275,11 +274,11 @@ namespace EPiServer.Business.WineStore.Controllers
             bool expertFlag;
 
             // Items arrive newest first, so the kept reviews are the most recent of each kind.
-            foreach (Comment dataObject in commentList.Items)
+            foreach (Comment comment in commentList.Items)
             {
                 // Expert status is looked up per comment; GetReviewData looks it up again for each
                 // kept review.
-                expertFlag = _roleHelper.IsCommerceExpert(dataObject.AuthorName);
+                expertFlag = _roleHelper.IsCommerceExpert(comment.AuthorName);
 
                 // Once the expert quota is met, further expert reviews are skipped, but the loop
                 // carries on looking for user reviews.
@@ -287,14 +286,14 @@ namespace EPiServer.Business.WineStore.Controllers
                 {
                     if (expertFlag == true)
                     {
-                        expertComments.Add(GetReviewData(dataObject, pageId, entryDto));
+                        expertComments.Add(GetReviewData(comment, pageId, entryDto));
                     }
                 }
                 if (isViewAllMode || userComments.Count() < UserCommentsLimit)
                 {
                     if (expertFlag == false)
                     {
-                        userComments.Add(GetReviewData(dataObject, pageId, entryDto));
+                        userComments.Add(GetReviewData(comment, pageId, entryDto));
                     }
                 }
                 // Stops early only when both quotas are full; if one kind runs short, every
@@ -339,9 +338,8 @@ namespace EPiServer.Business.WineStore.Controllers
             // Reviews are matched by the current user's email, so a changed email address hides
             // earlier reviews.
             CommentQuery commentQuery = ReviewHelper.CreateCommentQuery(_roleHelper.CurrentUser.EMail);
-            CommentCollection collection = new CommentCollection();
             // Without view-all mode only the first page of ReviewsPageSize items is fetched.
-            collection = !viewAllMode ? _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize) : _commentHandler.GetQueryResult(commentQuery);
+            CommentCollection collection = !viewAllMode ? _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize) : _commentHandler.GetQueryResult(commentQuery);
             reviewResult.Items = ToReviewList(collection, languageCode).ToArray();
             reviewResult.IsSuccess = true;
 
@@ -402,8 +400,7 @@ namespace EPiServer.Business.WineStore.Controllers
             // The cached result for this query is dropped first so newly posted or removed
             // colleague reviews show at once.
             QueryHandler.Instance.RemoveQueryResultCache(commentQuery);
-            CommentCollection commentCollection = new CommentCollection();
-            commentCollection = isViewAllMode ? _commentHandler.GetQueryResult(commentQuery) : _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize);
+            CommentCollection commentCollection = isViewAllMode ? _commentHandler.GetQueryResult(commentQuery) : _commentHandler.GetQueryResult(commentQuery, 1, ReviewsPageSize);
             reviewResult.Items = ToReviewList(commentCollection, languageCode).ToArray();
             reviewResult.IsSuccess = true;
             return reviewResult;
@@ -623,8 +620,7 @@ namespace EPiServer.Business.WineStore.Controllers
             }
 
             //Initiate the query for get a list of comments
-            CommentQuery comQuery = null;
-            comQuery = new CommentQuery();
+            CommentQuery comQuery = new CommentQuery();
             comQuery.Created = new DateTimeCriterion();
             // Sorts by creation time, newest first; the criterion is created only so it can be
             // sorted on.
@@ -669,9 +665,7 @@ namespace EPiServer.Business.WineStore.Controllers
         {
             EntityReference reference = comment.CommentedEntity;
             // The commented entity's unique id and numeric id identify the product entity.
-            ProductEntity productEntity = ProductEntityHandler.GetProductEntity(reference.GetEntity().UniqueID, (int)reference.ID);
-
-            return productEntity;
+            return ProductEntityHandler.GetProductEntity(reference.GetEntity().UniqueID, reference.ID);
         }
         public virtual RecentReviewsResult PostComment(string entityId, Guid pageId, string header, string body)
         {
