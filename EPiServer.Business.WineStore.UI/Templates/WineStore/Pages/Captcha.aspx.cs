@@ -40,8 +40,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                 // System.Random only varies font and position; the characters themselves come from
                 // the cryptographic generator.
                 Random rand = new Random();
-                float f = 0;
-                // Eight characters are drawn; f advances by each measured width plus up to 4
+                float x = 0;
+                // Eight characters are drawn; x advances by each measured width plus up to 4
                 // pixels of jitter.
                 for (int i = 0; i < 8; ++i)
                 {
@@ -51,9 +51,9 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                     // Convert string chars into bitmap
                     Font newFont = new Font(randomFonts[rand.Next(randomFonts.Length)], 10,
                         FontStyle.Bold | FontStyle.Italic);
-                    SizeF ef = g.MeasureString(sChar, newFont);
-                    g.DrawString(sChar, newFont, Brushes.Chocolate, f + rand.Next(0, 5), rand.Next(0, 4));
-                    f += ef.Width;
+                    SizeF charSize = g.MeasureString(sChar, newFont);
+                    g.DrawString(sChar, newFont, Brushes.Chocolate, x + rand.Next(0, 5), rand.Next(0, 4));
+                    x += charSize.Width;
                     newFont.Dispose();
                 }
 
