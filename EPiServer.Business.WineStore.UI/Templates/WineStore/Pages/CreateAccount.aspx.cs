@@ -27,7 +27,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
         /// <summary>
         /// The upper bound used by PasswordValid and shown in the password format error message.
         /// </summary>
-        protected const int PassWordMaxLength = 64;
+        protected const int PasswordMaxLength = 64;
         private string _passwordFormatErrorMessage;
 
         #endregion
@@ -70,7 +70,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                 {
                     _passwordFormatErrorMessage = string.Format(
                         LanguageManager.Instance.Translate("/WineStore/register/invalidpasswordformat")
-                        , Membership.MinRequiredPasswordLength, PassWordMaxLength);
+                        , Membership.MinRequiredPasswordLength, PasswordMaxLength);
                 }
 
                 return _passwordFormatErrorMessage;
@@ -191,8 +191,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                     break;
                 case System.Web.Security.MembershipCreateStatus.DuplicateUserName:
 
-                    Control lblUserNameDuplidatedError = CreateUserWizardStep1.ContentTemplateContainer.FindControl("lblUserNameDuplidatedError");
-                    lblUserNameDuplidatedError.Visible = true;
+                    Control lblUserNameDuplicatedError = CreateUserWizardStep1.ContentTemplateContainer.FindControl("lblUserNameDuplidatedError");
+                    lblUserNameDuplicatedError.Visible = true;
                     break;
                 case System.Web.Security.MembershipCreateStatus.InvalidPassword:
 
@@ -253,18 +253,18 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
 
             // A four-digit code from 1000 to 9999 is kept in session and sent in the newsletter
             // mail.
-            string iCaptcha = GetSecureRandomNumber(1000, 9999).ToString();
-            Session["captcha"] = iCaptcha;
+            string captcha = GetSecureRandomNumber(1000, 9999).ToString();
+            Session["captcha"] = captcha;
 
-            string isNews = GetClientName("newletterCheckBox");
+            string newsletterFieldName = GetClientName("newletterCheckBox");
             // Browsers post "on" for a ticked checkbox with no value attribute; a missing field
             // means it was not ticked.
-            if (!string.IsNullOrEmpty(isNews) && Request.Form[isNews] != null && Request.Form[isNews] == "on")
+            if (!string.IsNullOrEmpty(newsletterFieldName) && Request.Form[newsletterFieldName] != null && Request.Form[newsletterFieldName] == "on")
             {
-                RegisterMailController sendRegisterMail = new RegisterMailController();
+                RegisterMailController registerMailController = new RegisterMailController();
                 // The third argument is the list name, and the last is a GUID made from the email
                 // address.
-                sendRegisterMail.RegisterEmail(GetTextBoxValue("Email"), iCaptcha.ToString(), "Newsletter", RegisterMailController.StringToGuid(GetTextBoxValue("Email")).ToString());
+                registerMailController.RegisterEmail(GetTextBoxValue("Email"), captcha.ToString(), "Newsletter", RegisterMailController.StringToGuid(GetTextBoxValue("Email")).ToString());
             }
         }
 
@@ -348,7 +348,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
         {
             string password = args.Value;
             // The length must be from the membership minimum up to 64, both ends included.
-            args.IsValid = !string.IsNullOrEmpty(password) && Membership.MinRequiredPasswordLength <= password.Length && password.Length <= PassWordMaxLength;
+            args.IsValid = !string.IsNullOrEmpty(password) && Membership.MinRequiredPasswordLength <= password.Length && password.Length <= PasswordMaxLength;
         }
     }
 }
