@@ -264,7 +264,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
                 RegisterMailController registerMailController = new RegisterMailController();
                 // The third argument is the list name, and the last is a GUID made from the email
                 // address.
-                registerMailController.RegisterEmail(GetTextBoxValue("Email"), captcha.ToString(), "Newsletter", RegisterMailController.StringToGuid(GetTextBoxValue("Email")).ToString());
+                registerMailController.RegisterEmail(GetTextBoxValue("Email"), captcha, "Newsletter", RegisterMailController.StringToGuid(GetTextBoxValue("Email")).ToString());
             }
         }
 
