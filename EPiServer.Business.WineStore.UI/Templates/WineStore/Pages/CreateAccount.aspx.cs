@@ -336,7 +336,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             string email = args.Value;
             // Empty input fails, and so does input over 255 characters, before the regex ever
             // runs.
-            args.IsValid = !string.IsNullOrEmpty(email) && email.Length <= 255 && StoreConstants.EmailValidationRegex.IsMatch(email);
+            args.IsValid = !string.IsNullOrEmpty(email) && email.Length <= StoreConstants.EmailMaxLength && StoreConstants.EmailValidationRegex.IsMatch(email);
         }
 
         /// <summary>

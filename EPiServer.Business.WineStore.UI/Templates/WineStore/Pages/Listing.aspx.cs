@@ -51,7 +51,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             {
                 // Falls back to 4 items per page; the value must be an int, or the cast throws.
                 if (CurrentPage["ItemPerPage"] == null)
-                    return 4;
+                    return StoreConstants.DefaultItemPerPage;
                 return (int)CurrentPage["ItemPerPage"];
             }
         }

@@ -44,7 +44,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             {
                 // Falls back to 4 items per page when the page property is not set.
                 if (CurrentPage["ItemPerPage"] == null)
-                    return 4;
+                    return StoreConstants.DefaultItemPerPage;
                 // A cast, not a conversion: the property must hold an int, or the cast throws.
                 return (int)CurrentPage["ItemPerPage"];
             }
