@@ -33,7 +33,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
         /// <summary>
         /// Gets the catalog node code
         /// </summary>
-        protected string CatalogNodeData
+        protected string CatalogNodeCode
         {
             get
             {
@@ -67,8 +67,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
             // The filter and the result controls get the node code in init, before their own load
             // runs.
             base.OnInit(e);
-            ProductSearchFilter.CatalogNodeCode = CatalogNodeData;
-            searchResultControl.CatalogNodeCode = CatalogNodeData;
+            ProductSearchFilter.CatalogNodeCode = CatalogNodeCode;
+            searchResultControl.CatalogNodeCode = CatalogNodeCode;
             searchResultControl.ItemPerPage = ItemPerPage;
             Page.Title = CurrentPage.PageName.ToHtmlEncoded();
         }
@@ -76,12 +76,12 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages
         private void BindRecentReviewData()
         {
             // Without a node code there are no reviews to show, and the list stays unbound.
-            if (string.IsNullOrEmpty(CatalogNodeData))
+            if (string.IsNullOrEmpty(CatalogNodeCode))
             { 
                 return; 
             }
             // An unknown code (a renamed or deleted node) gives no node and id 0.
-            CatalogNode node = CatalogContext.Current.GetCatalogNode(CatalogNodeData);
+            CatalogNode node = CatalogContext.Current.GetCatalogNode(CatalogNodeCode);
             int nodeId = node == null ? 0 : node.CatalogNodeId;
             
             // Only a positive id binds review data.
