@@ -62,8 +62,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Pages.CompanyProfi
             // nothing.
             if (organization != null && organization.Contacts != null)
             {
-                var members = organization.Contacts.OrderBy(c => c.FullName);
-                MemberListRepeater.DataSource = members;
+                MemberListRepeater.DataSource = organization.Contacts.OrderBy(c => c.FullName);
                 MemberListRepeater.DataBind();
             }
         }

@@ -24,8 +24,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             if (container != null && !PageReference.IsNullOrEmpty(container))
             {
                 // Each child of the container gets its own FooterPageList, added in child order.
-                var pageCollection = EPiServer.DataFactory.Instance.GetChildren(container);
-                foreach (PageData page in pageCollection)
+                foreach (PageData page in EPiServer.DataFactory.Instance.GetChildren(container))
                 {
 
                     var ctrl = (FooterPageList)LoadControl("~/Templates/WineStore/Units/Placeable/FooterPageList.ascx");

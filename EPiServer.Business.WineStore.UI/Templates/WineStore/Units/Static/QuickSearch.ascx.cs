@@ -150,8 +150,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
 
         protected void PopularSearches_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string selectedItem = PopularSearches.SelectedItem.Value;
-            DoSearch(selectedItem);
+            DoSearch(PopularSearches.SelectedItem.Value);
         }
         #endregion
     }
