@@ -15,7 +15,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         /// {0} is the link URL and {1} the page name, used both as title and as text; callers
         /// HTML-encode both before formatting.
         /// </summary>
-        private const string _link = "<a href=\"{0}\" title='{1}'>{1}</a>";
+        private const string LinkFormat = "<a href=\"{0}\" title='{1}'>{1}</a>";
         #endregion
 
         #region Fields
@@ -28,7 +28,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         /// A page with no template that is also not visible on the site only groups other pages, so
         /// it gets no crumb.
         /// </summary>
-        private bool IsContainnerPage(PageData page)
+        private bool IsContainerPage(PageData page)
         {
             return !page.HasTemplate && !page.IsVisibleOnSite;
         }
@@ -57,19 +57,19 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         /// </summary>
         protected string GetElements(PageData page)
         {
-            string str;
+            string element;
             // The current page is plain text rather than a link, with its name cut to 50
             // characters.
             if (IsCurrentPage(page))
             {
-                str = page.PageName.ToShorten(50, true).ToHtmlEncoded();
+                element = page.PageName.ToShorten(50, true).ToHtmlEncoded();
             }
             else
             {
                 //Using encode to avoid script generate into link page
-                str = string.Format(_link, page.LinkURL.ToHtmlEncoded(), page.PageName.ToShorten(50, true).ToHtmlEncoded());
+                element = string.Format(LinkFormat, page.LinkURL.ToHtmlEncoded(), page.PageName.ToShorten(50, true).ToHtmlEncoded());
             }
-            return str;
+            return element;
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             return ignoredPages;
         }
 
-        private void GenerateBreabCrumbs()
+        private void GenerateBreadCrumbs()
         {
             var page = CurrentPage;
             if (page == null) return;
@@ -148,7 +148,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             // the top down.
             while (page != null)
             {
-                if (IsVisible(page.PageLink) && !IsContainnerPage(page))
+                if (IsVisible(page.PageLink) && !IsContainerPage(page))
                 {
                     pages.Add(page);
                 }
@@ -170,9 +170,9 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         {
             base.OnLoad(e);
 
-            // _ignoredPages must be filled before GenerateBreabCrumbs, because IsVisible reads it.
+            // _ignoredPages must be filled before GenerateBreadCrumbs, because IsVisible reads it.
             _ignoredPages = GetIgnoredPages();
-            GenerateBreabCrumbs();
+            GenerateBreadCrumbs();
         }
 
         #endregion
