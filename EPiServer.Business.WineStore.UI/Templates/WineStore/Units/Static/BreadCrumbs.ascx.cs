@@ -98,7 +98,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
                 return null;
             }
 
-            var parentPageData = BreadcrumbsFactory.GetParentPage(pageData) as PageData;
+            var parentPageData = BreadcrumbsFactory.GetParentPage(pageData);
             if(parentPageData == null)
             {
                 // When the factory finds no real parent, a catalog node page is built to stand in
