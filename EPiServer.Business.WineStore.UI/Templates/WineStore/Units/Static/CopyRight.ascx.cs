@@ -25,19 +25,19 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             {
                 // The current page's value comes first; the start page's value is used only when
                 // that one is empty.
-                string copyRightProperty = CurrentPage[CopyRightProperty] as string;
+                string copyRightText = CurrentPage[CopyRightProperty] as string;
 
-                if (string.IsNullOrEmpty(copyRightProperty))
+                if (string.IsNullOrEmpty(copyRightText))
                 {
                     var startPage = GetPage(PageReference.StartPage);
                     if (startPage != null)
                     {
-                        copyRightProperty = startPage[CopyRightProperty] as string;
+                        copyRightText = startPage[CopyRightProperty] as string;
                     }
                 }
 
                 // Never returns null; a missing value gives an empty string.
-                return string.IsNullOrEmpty(copyRightProperty) ? string.Empty : copyRightProperty;
+                return string.IsNullOrEmpty(copyRightText) ? string.Empty : copyRightText;
             }
         }
         #endregion

@@ -24,8 +24,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         {
             get
             {
-                PageReference ac = StartPageData["CreateAccountPageLink"] as PageReference;
-                return ac.GetFriendlyPageLink();
+                PageReference createAccountPageLink = StartPageData["CreateAccountPageLink"] as PageReference;
+                return createAccountPageLink.GetFriendlyPageLink();
             }
         }
 
@@ -42,12 +42,12 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
                 string contactName = string.Empty;
                 // The current contact's name is used first; without one, the login identity name
                 // is used.
-                string currentCartNameContact = CustomerContext.Current.CurrentContactName;
+                string currentContactName = CustomerContext.Current.CurrentContactName;
 
-                if (!string.IsNullOrEmpty(currentCartNameContact))
+                if (!string.IsNullOrEmpty(currentContactName))
                 {
                     // The name is cut to 10 characters and HTML-encoded before output.
-                    contactName = currentCartNameContact.ToShorten(10, false);
+                    contactName = currentContactName.ToShorten(10, false);
                 }
                 else
                 {   //Is Anonymous

@@ -84,12 +84,12 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
                 if (pageDataItem == null) return;
 
                 // The ancestor path is read again for every bound item.
-                PagePath CurrentPagePath = GetAncestorsList(CurrentPage.PageLink, true);
+                PagePath currentPagePath = GetAncestorsList(CurrentPage.PageLink, true);
 
                 // The start page item is active only on the start page itself; other items are
                 // active when they are ancestors of, or equal to, the current page.
                 var isOnStartPage = ((pageDataItem.PageLink == StartPageData.PageLink) && (CurrentPage.PageLink == StartPageData.PageLink));
-                var isOnSubPage = ((pageDataItem.PageLink != StartPageData.PageLink) && (CurrentPagePath.Contains(pageDataItem.PageLink)));
+                var isOnSubPage = ((pageDataItem.PageLink != StartPageData.PageLink) && (currentPagePath.Contains(pageDataItem.PageLink)));
 
                 if (!hasSetActiveMenuItem)
                 {
@@ -128,10 +128,10 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             }
         }
 
-        private PagePath GetAncestorsList(PageReference pageRefToGetFrom, bool includingItSelf)
+        private PagePath GetAncestorsList(PageReference pageRefToGetFrom, bool includingItself)
         {
             PagePath path = DataFactory.Instance.GetParents(pageRefToGetFrom);
-            if (includingItSelf)
+            if (includingItself)
             {
                 path.Add(pageRefToGetFrom);
             }

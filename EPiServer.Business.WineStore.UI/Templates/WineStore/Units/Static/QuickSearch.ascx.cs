@@ -63,8 +63,8 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             {
                 // Assumes SearchResultPageLink is set on the start page; the reference is used
                 // without a null check.
-                PageReference sr = StartPageData["SearchResultPageLink"] as PageReference;
-                return sr.GetFriendlyPageLink();
+                PageReference searchResultPageLink = StartPageData["SearchResultPageLink"] as PageReference;
+                return searchResultPageLink.GetFriendlyPageLink();
             }
         }
 
@@ -78,7 +78,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             // handler.
             if (!IsPostBack)
             {
-                BindPopulatSearches();
+                BindPopularSearches();
             }
         }
 
@@ -89,7 +89,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
         /// <summary>
         /// Binds popular searches.
         /// </summary>
-        private void BindPopulatSearches()
+        private void BindPopularSearches()
         {
             // Example: MaxNumberOfItem 0 asks for 15 phrases.
             IList<Tag> tags = controller.GetPopularSearchPhrases(MaxNumberOfItem > 0 ? MaxNumberOfItem : DEFAULT_NUMBER_OF_ITEM).ToList();
@@ -116,24 +116,24 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Static
             // they are never stored as popular phrases.
             if (searchText == null) return;
 
-            string decodedSearchText = searchText.Trim();
+            string trimmedSearchText = searchText.Trim();
             
-            if (decodedSearchText.Length==0) return;
+            if (trimmedSearchText.Length==0) return;
 
-            if (decodedSearchText.Equals(Translate("/WineStore/Home/PopularSearches"), StringComparison.OrdinalIgnoreCase))
+            if (trimmedSearchText.Equals(Translate("/WineStore/Home/PopularSearches"), StringComparison.OrdinalIgnoreCase))
             {
                 return;
             }
-            if (decodedSearchText.Equals(Translate("/WineStore/Home/DefaultSearchText"), StringComparison.OrdinalIgnoreCase))
+            if (trimmedSearchText.Equals(Translate("/WineStore/Home/DefaultSearchText"), StringComparison.OrdinalIgnoreCase))
             {
                 return;
             }
 
             // The phrase is stored before redirecting; Response.Redirect ends the request.
-            controller.AddPopularSearchPhrase(decodedSearchText);
+            controller.AddPopularSearchPhrase(trimmedSearchText);
 
             // The phrase is URL-encoded into the "search" query parameter.
-            string url = UriSupport.AddQueryString(SearchResultPageURL, SEARCH_QUERY_STRING, HttpUtility.UrlEncode(decodedSearchText));
+            string url = UriSupport.AddQueryString(SearchResultPageURL, SEARCH_QUERY_STRING, HttpUtility.UrlEncode(trimmedSearchText));
 
             Response.Redirect(url);
 
