@@ -15,7 +15,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.MasterPages
     public class WineStore : System.Web.UI.MasterPage
     {
         // Format {0} : page title, {1} : title separator, {2} : site description
-        private const string _title = "{0}{1}{2}";
+        private const string TitleFormat = "{0}{1}{2}";
         private string _titleSeparator = " - ";
 
         protected HtmlGenericControl DocumentHtml;
@@ -57,7 +57,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.MasterPages
             {
                 // Example: a page named "Wines" with the default separator gives "Wines - "
                 // followed by the site display name.
-                PageTitle.Text = string.Format(_title, pageBase.CurrentPage.Property["PageName"].ToWebString(), TitleSeparator,
+                PageTitle.Text = string.Format(TitleFormat, pageBase.CurrentPage.Property["PageName"].ToWebString(), TitleSeparator,
                     EPiServer.Configuration.Settings.Instance.SiteDisplayName);
             }
 
