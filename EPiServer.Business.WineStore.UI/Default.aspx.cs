@@ -58,10 +58,10 @@ namespace EPiServer.Business.WineStore.UI
         /// </summary>
         private void BindRecentReviewData()
         {
-            RecentReviewsController articleController = new RecentReviewsController();
+            RecentReviewsController reviewController = new RecentReviewsController();
 
             // At most MAX_NUMBER_OF_RECENT_REVIEW_ITEM reviews, currently 3, are requested.
-            RecentReviewList.DataSource = articleController.GetRecentReviews(MAX_NUMBER_OF_RECENT_REVIEW_ITEM, CommentHandler.Instance, new SearchProductService(), new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Nodes));
+            RecentReviewList.DataSource = reviewController.GetRecentReviews(MAX_NUMBER_OF_RECENT_REVIEW_ITEM, CommentHandler.Instance, new SearchProductService(), new CatalogEntryResponseGroup(CatalogEntryResponseGroup.ResponseGroup.Nodes));
         }
         
         #endregion
