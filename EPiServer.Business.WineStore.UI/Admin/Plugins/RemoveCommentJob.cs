@@ -25,11 +25,11 @@ namespace EPiServer.Business.WineStore.UI.Admin.Plugins
             var recordsRemovedMessage = LanguageManager.Instance.Translate("/WineStore/admin/plugins/removecommentjob/successmessage");
             var failedMessage = LanguageManager.Instance.Translate("/WineStore/admin/plugins/removecommentjob/failedmessage");
             var counter = 0;
-            var unavailableCommentQuery = CreateGetAllCommentsQuery();
+            var allCommentsQuery = CreateGetAllCommentsQuery();
             // The query fetches every comment; filtering by IsAvailable happens in memory
             // afterwards, so the whole result set is loaded before any removal.
-            var commentsQueryResult = CommentHandler.Instance.GetQueryResult(unavailableCommentQuery).Where(comment => !comment.IsAvailable());
-            foreach (var comment in commentsQueryResult)
+            var unavailableComments = CommentHandler.Instance.GetQueryResult(allCommentsQuery).Where(comment => !comment.IsAvailable());
+            foreach (var comment in unavailableComments)
             {
                 try
                 {
