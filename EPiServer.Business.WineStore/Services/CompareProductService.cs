@@ -148,24 +148,24 @@ namespace EPiServer.Business.WineStore.Services
         /// </summary>
         private class PrivateCommonHelper : ICommonHelper
         {
-            public int SetCompareCookie(string productId, string mcId)
+            public int SetCompareCookie(string productId, string metaClassName)
             {
-                return Mediachase.Commerce.Website.CommonHelper.SetCompareCookie(productId, mcId);
+                return Mediachase.Commerce.Website.CommonHelper.SetCompareCookie(productId, metaClassName);
             }
 
-            public int RemoveProductFromCookie(string productId, string mcId)
+            public int RemoveProductFromCookie(string productId, string metaClassName)
             {
-                return Mediachase.Commerce.Website.CommonHelper.RemoveProductFromCookie(productId, mcId);
+                return Mediachase.Commerce.Website.CommonHelper.RemoveProductFromCookie(productId, metaClassName);
             }
 
-            public System.Collections.Generic.IList<int> GetCompareProductsIds(string mcId)
+            public System.Collections.Generic.IList<int> GetCompareProductsIds(string metaClassName)
             {
-                return Mediachase.Commerce.Website.CommonHelper.GetCompareProductsIds(mcId);
+                return Mediachase.Commerce.Website.CommonHelper.GetCompareProductsIds(metaClassName);
             }
 
-            public int GetCompareProductsAmount(string mcId)
+            public int GetCompareProductsAmount(string metaClassName)
             {
-                return Mediachase.Commerce.Website.CommonHelper.GetCompareProductsAmount(mcId);
+                return Mediachase.Commerce.Website.CommonHelper.GetCompareProductsAmount(metaClassName);
             }
         }
 

@@ -3,16 +3,16 @@ namespace EPiServer.Business.WineStore.Services
     using System.Collections.Generic;
 
     /// <summary>
-    /// Compare-list state in cookies, keyed by an mcId; the methods return int counts.
+    /// Compare-list state in cookies, keyed by a meta class name; the methods return int counts.
     /// </summary>
     public interface ICommonHelper
     {
-        int SetCompareCookie(string productId, string mcId);
+        int SetCompareCookie(string productId, string metaClassName);
 
-        int RemoveProductFromCookie(string productId, string mcId);
+        int RemoveProductFromCookie(string productId, string metaClassName);
 
-        IList<int> GetCompareProductsIds(string mcId);
+        IList<int> GetCompareProductsIds(string metaClassName);
 
-        int GetCompareProductsAmount(string mcId);
+        int GetCompareProductsAmount(string metaClassName);
     }
 }
