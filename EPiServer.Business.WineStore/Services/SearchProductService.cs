@@ -45,7 +45,7 @@ namespace EPiServer.Business.WineStore.Services
         /// </summary>
         private const int MAX_DESCRIPTION_CHAR = 200;
 
-        private SearchProductController _searchProductControllerHandler;
+        private SearchProductController _searchProductController;
         private ICatalogSystem _catalogContext;
         private ILanguageManager _languageManager;
         private IUriSupport _uriSupport;
@@ -67,11 +67,11 @@ namespace EPiServer.Business.WineStore.Services
         /// Full constructor. Every helper that ToProductOverview uses must be supplied here,
         /// because it reads them all without null checks.
         /// </summary>
-        public SearchProductService(SearchProductController searchProductHandler, ICatalogSystem catalogContext, ILanguageManager languageManager,
+        public SearchProductService(SearchProductController searchProductController, ICatalogSystem catalogContext, ILanguageManager languageManager,
             IUriSupport uriSupport, IStoreHelper storeHelper, Func<string, ResultMessage> isInCompareList,
             PromotionHelper promotionHelper, CartHelper cartHelper, RatingHelper ratingHelper, ProductHelper productHelper)
         {
-            _searchProductControllerHandler = searchProductHandler;
+            _searchProductController = searchProductController;
             _catalogContext = catalogContext;
             _languageManager = languageManager;
             _uriSupport = uriSupport;
@@ -87,8 +87,8 @@ namespace EPiServer.Business.WineStore.Services
         /// The given controller, catalog and language manager, with the default store, URI, rating,
         /// promotion, cart, product and compare-list helpers that ToProductOverview uses.
         /// </summary>
-        public SearchProductService(SearchProductController searchProductHandler, ICatalogSystem catalogContext, ILanguageManager languageManager)
-            : this(searchProductHandler, catalogContext, languageManager, new PrivateUriSupport(), new DefaultStoreHelper(),
+        public SearchProductService(SearchProductController searchProductController, ICatalogSystem catalogContext, ILanguageManager languageManager)
+            : this(searchProductController, catalogContext, languageManager, new PrivateUriSupport(), new DefaultStoreHelper(),
                 new CompareProductService().IsInCompareList, new PromotionHelper(), new CartHelper(Mediachase.Commerce.Orders.Cart.DefaultName), new RatingHelper(), new ProductHelper())
         {
         }
@@ -118,7 +118,7 @@ namespace EPiServer.Business.WineStore.Services
                 IsSuccess = false
             };
 
-            var searchResult = _searchProductControllerHandler.Search(catalogNodeCode, startingRecord, recordsToRetrieve, mappedFilters);
+            var searchResult = _searchProductController.Search(catalogNodeCode, startingRecord, recordsToRetrieve, mappedFilters);
             // An empty result still counts as success: the caller gets an empty list, a count of
             // zero and the translated "no product" message instead of an error.
             if (searchResult.IsEmpty())
@@ -160,7 +160,7 @@ namespace EPiServer.Business.WineStore.Services
                 IsSuccess = false
             };
 
-            Entries searchResult = _searchProductControllerHandler.Search(startingRecord, recordsToRetrieve, keyword);
+            Entries searchResult = _searchProductController.Search(startingRecord, recordsToRetrieve, keyword);
             if (searchResult.IsEmpty())
             {
                 productOverviewResult.IsSuccess = true;
