@@ -100,7 +100,7 @@ namespace EPiServer.Business.WineStore.Objects
 						//validate email address
 						if (property.Name.Equals("Email", StringComparison.OrdinalIgnoreCase))
 						{
-							if (fieldValue.Length > 255 || (!StoreConstants.EmailValidationRegex.IsMatch(fieldValue)))
+							if (fieldValue.Length > StoreConstants.EmailMaxLength || (!StoreConstants.EmailValidationRegex.IsMatch(fieldValue)))
 							{
 								results.Add(new ValidateAddressResult
 								{
