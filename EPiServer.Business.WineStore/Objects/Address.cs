@@ -157,8 +157,7 @@ namespace EPiServer.Business.WineStore.Objects
 		{
 			get
 			{
-				var invalidResult = ValidationResults.Where(v => !v.IsValid);
-				return invalidResult.Count() == 0;
+				return ValidationResults.Where(v => !v.IsValid).Count() == 0;
 			}
 		}
 		#endregion

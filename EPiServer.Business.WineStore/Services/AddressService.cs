@@ -25,8 +25,7 @@ namespace EPiServer.Business.WineStore.Services
                 return result;
             }
 
-            var generatedToken = ExecuteWithAntiForgery(() => result.Address = new AddressController().AddAddress(address, isDefaultBillingAddress, isDefaultShippingAddress));
-            result.TokenKey = generatedToken;
+            result.TokenKey = ExecuteWithAntiForgery(() => result.Address = new AddressController().AddAddress(address, isDefaultBillingAddress, isDefaultShippingAddress));
             result.IsSuccess = true;
             return result;
         }
@@ -51,12 +50,11 @@ namespace EPiServer.Business.WineStore.Services
 
             var memberContact = CustomerContext.Current.GetContactById(contactPrimaryKeyId);
 
-            var generatedToken = ExecuteWithAntiForgery(()
+            result.TokenKey = ExecuteWithAntiForgery(()
                                                         =>
                                                         AddressController.AddAddress(memberContact, address,
                                                                                             isDefaultBillingAddress,
                                                                                             isDefaultShippingAddress));
-            result.TokenKey = generatedToken;
             result.IsSuccess = true;
             return result;
         }
@@ -77,8 +75,7 @@ namespace EPiServer.Business.WineStore.Services
                 return result;
             }
 
-            var generatedToken = ExecuteWithAntiForgery(() => new AddressController().EditAddress(address, isDefaultBillingAddress, isDefaultShippingAddress));
-            result.TokenKey = generatedToken;
+            result.TokenKey = ExecuteWithAntiForgery(() => new AddressController().EditAddress(address, isDefaultBillingAddress, isDefaultShippingAddress));
             result.IsSuccess = true;
             return result;
         }
@@ -101,13 +98,12 @@ namespace EPiServer.Business.WineStore.Services
 
             var memberContact = CustomerContext.Current.GetContactById(contactPrimaryKeyId);
 
-            var generatedToken = ExecuteWithAntiForgery(()
+            result.TokenKey = ExecuteWithAntiForgery(()
                                                         =>
                                                         AddressController.EditMemberAccountAddress(memberContact,
                                                                                                    address,
                                                                                                    isDefaultBillingAddress,
                                                                                                    isDefaultShippingAddress));
-            result.TokenKey = generatedToken;
             result.IsSuccess = true;
             return result;
         }
@@ -115,8 +111,7 @@ namespace EPiServer.Business.WineStore.Services
         public AddressResult GetAddress(Guid addressId)
         {
             var result = new AddressResult { IsSuccess = true };
-            var generatedToken = ExecuteWithAntiForgery(() => result.Address = new AddressController().GetAddress(addressId));
-            result.TokenKey = generatedToken;
+            result.TokenKey = ExecuteWithAntiForgery(() => result.Address = new AddressController().GetAddress(addressId));
             result.IsSuccess = true;
             return result;
         }
@@ -127,8 +122,7 @@ namespace EPiServer.Business.WineStore.Services
 
             var memberContact = CustomerContext.Current.GetContactById(contactPrimaryKeyId);
 
-            var generatedToken = ExecuteWithAntiForgery(() => result.Address = AddressController.GetMemberAccountAddress(memberContact, addressId));
-            result.TokenKey = generatedToken;
+            result.TokenKey = ExecuteWithAntiForgery(() => result.Address = AddressController.GetMemberAccountAddress(memberContact, addressId));
             result.IsSuccess = true;
             return result;
         }

@@ -24,8 +24,7 @@ namespace EPiServer.Business.WineStore.Services
     {
       // A new controller is made per call, so no state is kept between requests. ASP.NET
       // compatibility is allowed, not required.
-      var controller = new BuyModuleController();
-      return controller.GetBuyModuleInformation(productCode, languageCode);
+      return new BuyModuleController().GetBuyModuleInformation(productCode, languageCode);
     }
 
     #endregion

@@ -48,8 +48,7 @@ namespace EPiServer.Business.WineStore.Services
 			var result = new ResultMessage { IsSuccess = false, Message = string.Empty };
 			// The token key returned by ExecuteWithAntiForgery goes back to the caller in
 			// TokenKey, so only requests that pass validation receive a fresh token.
-			var tokenKey = ExecuteWithAntiForgery(() => { _cartController.AddToCart(productCode, quantity); });
-			result.TokenKey = tokenKey;
+			result.TokenKey = ExecuteWithAntiForgery(() => { _cartController.AddToCart(productCode, quantity); });
 			result.IsSuccess = true;
 			return result;
 		}
@@ -71,8 +70,7 @@ namespace EPiServer.Business.WineStore.Services
                 return new ResultMessage { IsSuccess = false, Message = _languageManager.Translate("/WineStore/Service/NoProductQuantity") };
             };
             var result = new ResultMessage { IsSuccess = false, Message = string.Empty };
-            var tokenKey = ExecuteWithAntiForgery(() => { _cartController.AddToWishList(productCode, quantity); });
-            result.TokenKey = tokenKey;
+            result.TokenKey = ExecuteWithAntiForgery(() => { _cartController.AddToWishList(productCode, quantity); });
             result.IsSuccess = true;
             return result;
         }

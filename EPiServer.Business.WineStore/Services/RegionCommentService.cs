@@ -30,8 +30,7 @@ namespace EPiServer.Business.WineStore.Services
 
             var tokenKey = ExecuteWithAntiForgery(() =>
                               {
-                                  var productComment = new ProductComment();
-                                  productComment.ReportComment(entityType, commentId, reportDescription);
+                                  new ProductComment().ReportComment(entityType, commentId, reportDescription);
 
                                   // After reporting, the region's comment list is reloaded and
                                   // returned in place of the failure result.
@@ -49,10 +48,9 @@ namespace EPiServer.Business.WineStore.Services
 
             var tokenKey = ExecuteWithAntiForgery(() =>
                 {
-                    var productComment = new ProductComment();
                     // Deletes, then returns the refreshed list so the client can redraw without
                     // another call.
-                    productComment.DeleteComment(entityType, commentId);
+                    new ProductComment().DeleteComment(entityType, commentId);
 
                     result = GetCommentList(catalogNodeId);
                 });

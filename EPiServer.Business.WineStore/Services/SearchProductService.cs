@@ -255,8 +255,7 @@ namespace EPiServer.Business.WineStore.Services
         /// </summary>
         private string GetCatalogNodeMessage(string catalogNodeCode, int numberOfProducts)
         {
-            var catalogNode = _catalogContext.GetCatalogNode(catalogNodeCode);
-            if (catalogNode != null)
+            if (_catalogContext.GetCatalogNode(catalogNodeCode) != null)
             {
                 return string.Format(CultureInfo.InvariantCulture, _languageManager.Translate("/WineStore/Service/NumberOfProducts"), numberOfProducts);
             }

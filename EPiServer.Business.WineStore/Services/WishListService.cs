@@ -9,14 +9,12 @@ namespace EPiServer.Business.WineStore.Services
     {
         public WishListResult GetWishListProducts(string languageCode)
         {
-            var controller = new WishListController(languageCode);
-            return controller.WishListProducts;
+            return new WishListController(languageCode).WishListProducts;
         }
 
         public WishListResult RemoveProduct(int lineItemId, string languageCode)
         {
-            var controller = new WishListController(languageCode);
-            return controller.RemoveFromWishList(lineItemId);
+            return new WishListController(languageCode).RemoveFromWishList(lineItemId);
         }
     }
 }
