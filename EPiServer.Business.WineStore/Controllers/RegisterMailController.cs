@@ -122,7 +122,7 @@ namespace EPiServer.Business.WineStore.Controllers
         private bool IsValidEmail(string inputEmail)
         {
             // Null input throws here. Over 255 characters is rejected before the regex runs.
-            return inputEmail.Length <= 255 && StoreConstants.EmailValidationRegex.IsMatch(inputEmail);
+            return inputEmail.Length <= StoreConstants.EmailMaxLength && StoreConstants.EmailValidationRegex.IsMatch(inputEmail);
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.Co
                 return Translate("/WineStore/validation/required");
             }
 
-            if (email.Length > 255 || !StoreConstants.EmailValidationRegex.IsMatch(email))
+            if (email.Length > StoreConstants.EmailMaxLength || !StoreConstants.EmailValidationRegex.IsMatch(email))
             {
                 return Translate("/WineStore/register/invalidemailformat");
             }

@@ -116,7 +116,7 @@ namespace EPiServer.Business.WineStore.UI.Templates.WineStore.Units.Placeable.My
 			string email = EmailText.Text;
 
 			// Addresses longer than 255 characters fail the same check as a malformed address.
-			if (email.Length > 255 || !StoreConstants.EmailValidationRegex.IsMatch(email))
+			if (email.Length > StoreConstants.EmailMaxLength || !StoreConstants.EmailValidationRegex.IsMatch(email))
 			{
 				args.IsValid = false;
 
