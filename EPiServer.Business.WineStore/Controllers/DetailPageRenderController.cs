@@ -79,7 +79,7 @@ namespace EPiServer.Business.WineStore.Controllers
                     CommandType = CommandType.StoredProcedure,
                     Parameters = new DataParameters
                                      {
-                                         new DataParameter("ApplicationId", _applicationID, DataParameterType.Uniqueidentifier),
+                                         new DataParameter("ApplicationId", _applicationID, DataParameterType.UniqueIdentifier),
                                          new DataParameter("TemplateId", 0, DataParameterType.Int)
                                      },
                     DataSet = data

@@ -14,8 +14,7 @@ namespace Mediachase.Data.Provider
     {
         Int,
         NVarChar,
-        UniqueIdentifier,
-        Uniqueidentifier
+        UniqueIdentifier
     }
 
     public class DataParameter
